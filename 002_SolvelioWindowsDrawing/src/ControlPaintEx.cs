@@ -1,0 +1,1182 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+using System.Drawing.Text;
+
+namespace Solvelio.Windows.Drawing
+{
+	public class ControlPaintEx
+	{
+		/// <summary>
+		/// This must be assigned before any non-Metro focus or border drawing runs, because those
+		/// methods read it directly.
+		/// </summary>
+		public static RenderColorTable ColorTable;
+
+		private static Image checkedImage = Solvelio.Windows.Drawing.Properties.Resources.checkbox;
+		private static Image checkedImageUnenabled = null;
+
+		public static void DrawCheckBox(Graphics g, Pen pen, Rectangle rect, bool chked)
+		{
+			DrawCheckBox(g, pen, rect, chked, true);
+		}
+
+		public static Bitmap GetUnenableImage(Bitmap image)
+		{
+			if (image == null)
+			{
+				return null;
+			}
+			// Built pixel by pixel with GetPixel and SetPixel, so the cost grows with the image
+			// area.
+			Bitmap map = new Bitmap(image.Width, image.Height);
+			for (int i = 0; i < image.Width; i++)
+			{
+				for (int j = 0; j < image.Height; j++)
+				{
+					Color pixel = image.GetPixel(i, j);
+					// Grayscale value is the plain average of R, G and B. Example: (90, 120, 150)
+					// becomes (120, 120, 120). Alpha is dropped because FromArgb with three
+					// arguments makes the pixel opaque.
+					int num1 = (pixel.R + pixel.G) + pixel.B;
+					num1 = num1 / 3;
+					map.SetPixel(i, j, Color.FromArgb(num1, num1, num1));
+				}
+			}
+			return map;
+		}
+
+		// Draws a check box
+		public static void DrawCheckBox(Graphics g, Pen pen, Rectangle rect, bool chked, bool enabled)
+		{
+			Rectangle rectangle1 = rect;
+			if (chked)
+			{
+				// The inset shrinks only the area the check mark is drawn in. The border below
+				// still uses the original rectangle saved in rectangle1.
+				rect.Inflate(-2, -2);
+				Image image1 = checkedImage;
+				if (!enabled)
+				{
+					// The gray image is built once from the shared check image and then cached in
+					// a static field for every later disabled call.
+					if (checkedImageUnenabled == null)
+					{
+						checkedImageUnenabled = GetUnenableImage(checkedImage as Bitmap);
+					}
+					image1 = checkedImageUnenabled;
+				}
+				// When no image resource is available, the check is drawn as two three-pixel-thick
+				// strokes offset 4 px from the inset corner.
+				if (image1 != null)
+				{
+					Rectangle rectangle = new Rectangle(0, 0, image1.Width, image1.Height);
+					ImageAttributes attributes = new ImageAttributes();
+					g.DrawImage(image1, rect, 0, 0, rectangle.Width, rectangle.Height, GraphicsUnit.Pixel, attributes);
+				}
+				else
+				{
+					Point point = new Point(rect.Left + 4, rect.Top + 4);
+					g.DrawLine(pen, point.X, point.Y + 2, point.X + 3, point.Y + 5);
+					g.DrawLine(pen, point.X, point.Y + 3, point.X + 3, point.Y + 6);
+					g.DrawLine(pen, point.X, point.Y + 4, point.X + 3, point.Y + 7);
+					g.DrawLine(pen, point.X + 4, point.Y + 4, point.X + 8, point.Y);
+					g.DrawLine(pen, point.X + 4, point.Y + 5, point.X + 8, point.Y + 1);
+					g.DrawLine(pen, point.X + 4, point.Y + 6, point.X + 8, point.Y + 2);
+				}
+			}
+			// Enabled boxes get the raised three-tone border. Disabled boxes get a flat 2 px gray
+			// one.
+			if (enabled)
+			{
+				DrawBorder(g, rectangle1, true);
+			}
+			else
+			{
+				DrawBorder(g, rectangle1, 2, Color.Gray);
+			}
+		}
+
+		// Draws a dialog border
+		public static void DrawDialogBorder(Graphics g, Color headerColor, Color backColor, Rectangle bounds)
+		{
+			// Create pen.
+			Pen pen = DrawingElement.GetPen(DarkDark(backColor));			
+			g.DrawRectangle(pen, bounds);
+		}
+
+		public static int RGBSum(Color color)
+		{
+			return color.R + color.G + color.B;;
+		}
+
+
+		public static void DrawDialogBorder(Graphics g, string text, Color backColor,
+			Color foreColor, System.Drawing.Font font, Rectangle bounds)
+		{
+			ControlPaintEx.DrawDialogBorder(g, text, backColor, foreColor, font, bounds, 10, 10);
+		}
+
+		public static void DrawDialogBorder(Graphics g, string text, Color backColor,
+			Color foreColor, System.Drawing.Font font, Rectangle bounds, int x, int y)
+		{
+			Color borderColor = Color.Empty;
+			// 240 * 6 / 3 is 480, so backgrounds whose channels average above 160 get a darker
+			// border and the rest get a lighter one. Example: (200, 200, 200) sums to 600 and
+			// takes Dark.
+			if (ControlPaintEx.RGBSum(backColor) > 240 * 6 / 3)
+			{
+				borderColor = ControlPaintEx.Dark(backColor);
+			}
+			else
+			{
+				borderColor = ControlPaintEx.Light(backColor);
+			}
+			ControlPaintEx.DrawBorder(g, bounds, 1, borderColor);
+			g.DrawString(text, font, DrawingElement.GetSolidBrush(foreColor), x, y);
+		}
+
+		// Draws a dialog border with expire style
+		public static void DrawDialogBorderExpire(Graphics g, Color headerColor, Color backColor, Rectangle bounds)
+		{
+			Color[] pe = new Color[24];
+			Color[] pf = new Color[8];
+			
+			int num = 110;
+			int[] numArray1 = new int[]{46, 9, -13, -7, 13, 8, -27, -10, -5, -4, -3, -2, -1, -1, 1, -2, 0, 
+                                           -1, -1, 0, 0, 0, 0, 0};
+			int[] numArray2 = new int[]{52, 12, -14, -10, 8, 5, -22, -9, -6, -5, -4, -1, -2, 0, 0, -2, 0, 
+                                           -1, -1, 0, 0, 0, 0, 0};
+			int[] numArray3 = new int[]{36, 16, -7, -8, 0, 1, -12, -7, -5, -4, -4, -2, -1, -1, 1, -2, 1, 
+                                           -2, 0, 0, 0, 0, 0, 0};
+			Color color = headerColor;
+			for (int i = 0; i < numArray1.Length; i++)
+			{
+				// Each row's colour is the previous row's colour plus an offset, so the offsets
+				// build up down the header. FromArgb throws if a running channel leaves 0 to 255,
+				// so very dark or very light header colours can throw.
+				color = Color.FromArgb((int) (color.R + numArray1[i]), (int) (color.G + numArray2[i]), (int) (color.B + numArray3[i]));
+				pe[i] = color;
+			}
+			//border color from dark to deep again
+			color = headerColor;
+			color = Color.FromArgb((int) (color.R - 26), (int) (color.G - 17), (int) (color.B - 27));
+			pf[0] = color;
+			color = Color.FromArgb((int) (color.R + 38), (int) (color.G + 30), (int) (color.B + 28));
+			pf[1] = color;
+			color = Color.FromArgb((int) (color.R + 11), (int) (color.G + 12), (int) (color.B + 13));
+			pf[2] = color;
+			color = Color.FromArgb((int) (color.R - 49), (int) (color.G - 44), (int) (color.B - 41));
+			pf[3] = color;
+			// num2 to num4 are computed from the last pf colour but are not read afterwards.
+			int num2 = -(color.R - backColor.R) / 3;
+			int num3 = -(color.G - backColor.G) / 3;
+			int num4 = -(color.B - backColor.B) / 3;
+			pf[4] = Color.FromArgb(backColor.R + 8, backColor.G - 2, backColor.B + 1);
+			pf[5] = Color.FromArgb(backColor.R - 3, backColor.G - 11, backColor.B + 1);
+			pf[6] = Color.FromArgb(backColor.R - 3, backColor.G - 11, backColor.B + 1);
+			pf[7] = Color.FromArgb(backColor.R + 6, backColor.G + 13, backColor.B + 12);
+			
+			// The 24 header rows are drawn at absolute y = j and do not move with bounds.Top.
+			for (int j = 0; j < pe.Length; j++)
+			{
+				Pen pen = DrawingElement.GetPen(pe[j]);
+				g.DrawLine(pen, bounds.Left, j, bounds.Width, j);
+			}
+			int height = bounds.Height;
+			for (int k = 0; k < pf.Length; k++)
+			{				
+				int num7 = 0;
+				if (k > 1)
+				{
+					num7 = 4;
+				}
+				if (k == 3)
+				{
+					num7 = 3;
+				}
+				Pen pen = DrawingElement.GetPen(pf[k]);
+				// The last pf colour uses its own fixed insets. The other entries draw nested
+				// frame lines inset by their index.
+				if (k != (pf.Length - 1))
+				{
+					if (k > 1)
+					{
+						g.DrawLine(pen, 4, 20 + k, (bounds.Width - num) - 1, 20 + k);
+					}
+					if (k < 3)
+					{
+						g.DrawLine(pen, (bounds.Width - 1) - k, 0, (bounds.Width - 1) - k, (bounds.Height - num7) - 1);
+					}
+					else
+					{
+						g.DrawLine(pen, (bounds.Width - 1) - k, 3, (bounds.Width - 1) - k, (bounds.Height - num7) - 1);
+					}
+					g.DrawLine(pen, num7 + 1, (bounds.Height - 1) - k, (bounds.Width - 1) - num7, (bounds.Height - 1) - k);
+					if (k > 3)
+					{
+						g.DrawLine(pen, k, 20 + num7, k, (bounds.Height - 1) - num7);
+					}
+					else if (k != 3)
+					{
+						g.DrawLine(pen, k, num7, k, (bounds.Height - 1) - num7);
+					}
+					else
+					{
+						g.DrawLine(pen, k, 2 + num7, k, (bounds.Height - 1) - num7);
+					}
+				}
+				else
+				{
+					g.DrawLine(pen, 8, 20 + k, (bounds.Width - num) - 1, 20 + k);
+					g.DrawLine(pen, (bounds.Width - 1) - k, 3, (bounds.Width - 1) - k, (bounds.Height - 8) - 1);
+					g.DrawLine(pen, 9, (bounds.Height - 1) - k, bounds.Width - 8, (bounds.Height - 1) - k);
+					g.DrawLine(pen, 7, 28, k, (bounds.Height - 1) - 8);
+				}
+			}
+			
+			//get back color
+			color = backColor;
+			// Each channel steps by one twenty-fifth of its distance to 255. After 22 steps it
+			// stays below white. Example: R = 5 steps by 10 and reaches 225.
+			int num8 = (0xff - color.R) / 25;
+			int num9 = (0xff - color.G) / 25;
+			int num10 = (0xff - color.B) / 25;
+			//paint header
+			for (int i = 0; i < 22; i++)
+			{
+				color = Color.FromArgb(color.R + num8, color.G + num9, color.B + num10);
+				Pen pen = DrawingElement.GetPen(color);
+				g.DrawLine(pen, (bounds.Width - num) + i, 24 - i, bounds.Width - 9, 24 - i);
+			}
+			for (int i = 0; i < 4; i++)
+			{
+				Pen pen = DrawingElement.GetPen(pf[i + 4]);
+				if (i == 3)
+				{
+					g.DrawLine(pen, (bounds.Width - num) + i, 24, ((bounds.Width - num) + i) + 0x12, 6);
+				}
+				else
+				{
+					g.DrawLine(pen, (bounds.Width - num) + i, 24, ((bounds.Width - num) + i) + 0x15, 3);
+				}
+				g.DrawLine(pen, ((bounds.Width - num) + 0x18) - i, 3 + i, bounds.Width - 8, 3 + i);
+			}
+		}
+
+
+		public static void PaintButton(Graphics graphics, IButtonItem item)
+		{
+			PaintButton(graphics, item, null);
+		}
+
+		/// <summary>
+		/// Background branches are checked in priority order: disabled, then the Metro style, then
+		/// plain (no background image), then image. After that the text and the optional stop cross
+		/// are drawn over the result.
+		/// </summary>
+		public static void PaintButton(Graphics graphics, IButtonItem item, Control parent)
+		{
+			// Is the button disabled
+			if (!item.Enabled)
+			{
+				LinearGradientBrush b = new LinearGradientBrush(item.Bounds, ControlPaintEx.Dark(item.BackColor), Color.White, 90f);
+				graphics.FillRectangle(b, item.Bounds);
+
+				Color color = Color.FromArgb(128, 128, 128);
+				Pen pen = new Pen(color);
+				graphics.DrawRectangle(pen, 0, 0, item.Bounds.Width - 1, item.Bounds.Height - 1);
+
+				// Draw light line
+				pen = new Pen(Color.White);
+				graphics.DrawLine(pen, 1, 1, 1, item.Bounds.Height - 2);
+				graphics.DrawLine(pen, 1, 1, item.Bounds.Width - 2, 1);
+
+				// Draw dark line
+				pen = new Pen(Color.FromArgb(210, 210, 210));
+				graphics.DrawLine(pen, 1, item.Bounds.Height - 2, item.Bounds.Width - 2, item.Bounds.Height - 2);
+				graphics.DrawLine(pen, item.Bounds.Width - 2, 1, item.Bounds.Width - 2, item.Bounds.Height - 2);
+				PaintTitleBar(graphics, item.Bounds);
+			}
+			else if (VisualStyleManager.VisualStyle == VisualStyle.Metro)
+			{
+				graphics.FillRectangle(DrawingElement.GetSolidBrush(item.BackColor), item.Bounds);
+				// With no parent the button's own back colour is used, so the near-colour test in
+				// DrawBorder always matches and the border takes the fore colour.
+				Color parentForeColor = parent == null ? item.BackColor : parent.BackColor;
+				DrawBorder(graphics, item.Bounds, 1, item.IsMouseDown, item.BackColor, item.ForeColor, parentForeColor);
+			}
+			else if (item.BackgroundImage == null)
+			{
+				float num3;
+				if (item.IsMouseDown)
+				{
+					num3 = 270f;
+				}
+				else
+				{
+					num3 = 90f;
+				}
+				if (item.Focused || item.IsMouseDown)
+				{
+					ControlPaintEx.DrawButtonSelected(graphics, item.Bounds, RoundStyle.All, item.BackColor);
+				}
+				else
+				{
+					Point point1 = new Point(0, 0);					
+					Point point2 = new Point(item.Bounds.Width, item.Bounds.Height);
+					Rectangle rectangle = item.Bounds;
+					rectangle.Height = (int) ((double) ((rectangle.Height * 5) / 10));					
+					LinearGradientBrush brush = new LinearGradientBrush(item.Bounds, ControlPaintEx.Light(item.BackColor), ControlPaintEx.Dark(item.BackColor), num3);					
+					int num4 = 2;
+
+					Rectangle rectangle3 = new Rectangle(item.Bounds.Location, item.Bounds.Size);
+					Rectangle rect = new Rectangle(item.Bounds.Location, new Size(rectangle3.Width - 1, rectangle3.Height - 1));
+					GraphicsPath graphicsPath = GraphicsPathHelper.CreatePath(rect, num4, RoundStyle.All, true);
+					try
+					{							
+						SmoothingMode smoothingMode = graphics.SmoothingMode;
+						graphics.SmoothingMode = SmoothingMode.HighQuality;
+						graphics.FillPath(brush, graphicsPath);
+						graphics.DrawPath(Pens.Black, graphicsPath);
+						graphics.SmoothingMode = smoothingMode;
+					}
+					finally
+					{							
+						if (graphicsPath != null)
+						{
+							((IDisposable) graphicsPath).Dispose();
+						}
+					}
+				}
+			}
+			else
+			{
+				Rectangle rectangle2 = new Rectangle(item.Bounds.Left + 2, item.Bounds.Top + 2, item.Bounds.Width - 4, item.Bounds.Height - 4);
+				ImageAttributes imageAttr = new ImageAttributes();
+
+				// The background image branch reads item.Parent, so it needs a parent to be set.
+				graphics.FillRectangle(new SolidBrush(item.Parent.BackColor), item.Bounds);
+				graphics.DrawImage(item.BackgroundImage, rectangle2, 0, 0, item.BackgroundImage.Width, item.BackgroundImage.Height, GraphicsUnit.Pixel, imageAttr);
+				imageAttr.Dispose();
+			
+				if (item.Focused || item.IsMouseDown)
+				{
+					ControlPaintEx.DrawButtonImageSelected(graphics, item.Bounds, RoundStyle.All);
+				}
+				else
+				{
+					PaintTitleBar(graphics, item.Bounds);
+				}
+			}
+
+			string text = item.Text;
+			// Puts a newline after the first space-separated word so that word sits on its own
+			// line. The remaining words are joined with no space between them.
+			if (item.IsFirstWordOnFirstLine)
+			{
+				char[] chArray1 = new char[1]
+					{
+						' '
+					};
+				string[] strArray1 = item.Text.Split(chArray1);
+				if (strArray1.Length > 1)
+				{
+					text = "";
+					for (int i = 0; i < strArray1.Length; i++)
+					{
+						text = text + strArray1[i];
+						if (i == 0)
+						{
+							text = text + "\n";
+						}
+					}
+				}
+			}
+			
+			StringFormat format = new StringFormat();
+			format.Alignment = StringAlignment.Center;
+			format.LineAlignment = StringAlignment.Center;
+			format.FormatFlags = 0;
+		
+	        // Disabled text is drawn twice: once in the fore colour and once inverted, shifted 1
+	        // px up and left, to give an embossed look.
+	        if (!item.Enabled)
+			{
+				Rectangle bounds = item.Bounds;
+				Point point4 = bounds.Location;
+				Rectangle layoutRectangle = new Rectangle(point4.X - 1, item.Bounds.Location.Y - 1, item.Bounds.Width, item.Bounds.Height);
+				graphics.DrawString(item.Text, item.Font, new SolidBrush(item.ForeColor), item.Bounds, format);
+				graphics.DrawString(item.Text, item.Font, new SolidBrush(ControlPaintEx.Invert(item.ForeColor)), layoutRectangle, format);				
+	        }
+			else
+			{
+				SolidBrush solidBrush = new SolidBrush(item.ForeColor);
+				Rectangle rect;
+				// When pressed, the text rectangle shifts 1 px right and down compared with the
+				// normal state, so the label appears to sink.
+				if (item.IsMouseDown)
+				{
+					Rectangle bounds = item.Bounds;
+					rect = new Rectangle(bounds.Left + 5, item.Bounds.Top + 5, item.Bounds.Width - 7, item.Bounds.Height - 7);
+				}
+				else
+				{
+					Rectangle bounds = item.Bounds;
+					rect = new Rectangle(bounds.Left + 4, item.Bounds.Top + 4, item.Bounds.Width - 7, item.Bounds.Height - 7);
+					solidBrush = new SolidBrush(item.ForeColor);
+				}
+				if (item.Focused)
+				{
+					solidBrush = new SolidBrush(Color.Black);
+				}
+				Pen pen = new Pen(solidBrush);
+			
+				graphics.DrawString(text, item.Font, solidBrush, rect, format);
+			}
+
+			if (item.Stoped)
+			{
+				Point beginPoint = new Point(2, 3);
+				Point endPoint = new Point(item.Bounds.Width - 3, item.Bounds.Height - 4);
+				Point crossBeginPoint = new Point(item.Bounds.Width - 3, 3);
+				Point crossEndPoint = new Point(2, item.Bounds.Height - 4);
+				// The stop cross is a semi-transparent red X drawn corner to corner, 5 px wide and
+				// inset so it stays inside the button.
+				Pen stopPen = new Pen(Color.FromArgb(175, 255, 0, 0), 5);
+				stopPen.Alignment = PenAlignment.Inset;
+				graphics.CompositingQuality = CompositingQuality.HighQuality;
+				graphics.DrawLine(stopPen, beginPoint, endPoint);
+				graphics.DrawLine(stopPen, crossBeginPoint, crossEndPoint);
+			}
+} 
+
+		private static void PaintTitleBar(Graphics graphics, Rectangle bounds)
+		{
+			int radius = 2;
+			int num = radius;
+			Rectangle rectangle1 = new Rectangle(bounds.Location, bounds.Size);
+			Rectangle rect = new Rectangle(bounds.Location, new Size(rectangle1.Width - 1, rectangle1.Height - 1));
+			using (GraphicsPath path = GraphicsPathHelper.CreatePath(rectangle1, radius, RoundStyle.All, true))
+			{
+				using (GraphicsPath path2 = GraphicsPathHelper.CreatePath(rect, num, RoundStyle.All, true))
+				{
+					using (Region region = new Region(path))
+					{							
+						SmoothingMode smoothingMode = graphics.SmoothingMode;
+						graphics.SmoothingMode = SmoothingMode.HighQuality;
+						Color black = Color.Black;
+						using (Pen pen = new Pen(black, 1f))
+						{
+							graphics.DrawPath(pen, path2);
+						}
+						graphics.SmoothingMode = smoothingMode;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// draw button selected state.
+		/// </summary>
+		/// <param name="g"></param>
+		/// <param name="bounds"></param>
+		/// <param name="corners"></param>
+		public static void DrawButtonSelected(Graphics g, Rectangle bounds, RoundStyle corners)
+		{
+			DrawButtonSelected(g, bounds, corners, Color.Gold);
+		}
+
+		public static void DrawButtonSelected(Graphics g, Rectangle bounds, RoundStyle corners, Color backColor)
+		{
+
+			// The Metro style replaces the whole effect with a flat fill.
+			if (VisualStyleManager.VisualStyle == VisualStyle.Metro)
+			{
+				g.FillRectangle(DrawingElement.GetSolidBrush(backColor), bounds);
+				return;
+			}
+			Rectangle rectangle1 = Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
+			Rectangle outLine = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
+			// The glossy band covers the top 36% of the height. Example: a 25 px high button gives
+			// a band ending 9 px below the top.
+			Rectangle rectangle3 = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32((double) (bounds.Height * 0.36)));
+            using (GraphicsPath path = GraphicsPathHelper.CreatePath(rectangle1, 2, RoundStyle.All, true))
+			{
+				using (SolidBrush brush = new SolidBrush(ColorTable.ButtonFocusFill))
+				{
+					g.FillPath(brush, path);
+				}
+				using (GraphicsPath path2 = new GraphicsPath())
+				{
+					// The ellipse is twice the button height with its center at the bottom edge.
+					// The fill is clipped to the rounded path's bounds, giving a glow rising from
+					// the bottom.
+					path2.AddEllipse(new Rectangle(bounds.Left, bounds.Top, bounds.Width, bounds.Height*2));
+					path2.CloseFigure();
+					using (PathGradientBrush brush2 = new PathGradientBrush(path2))
+					{
+						brush2.WrapMode = WrapMode.Clamp;
+						brush2.CenterPoint = new PointF((float) Convert.ToSingle((bounds.Left + (bounds.Width / 2))), (float) Convert.ToSingle(bounds.Bottom));
+						brush2.CenterColor = ColorTable.ButtonFocusCenter;
+						PathGradientBrush local2 = brush2;
+						Color[] colorArray1 = new Color[] { ColorTable.ButtonFocusSurround };
+						local2.SurroundColors = colorArray1;
+						// The current clip is saved and restored, so the caller's clip is
+						// unchanged when the method returns.
+						Region clip = g.Clip;
+						Region region2 = new Region(path);
+						region2.Intersect(clip);
+						g.SetClip(region2.GetBounds(g));
+						g.FillPath(brush2, path2);
+						g.Clip = clip;
+					}
+				}
+				using (Pen pen = new Pen(ColorTable.ButtonFocusBorder))
+				{
+					g.DrawPath(pen, path);
+				}
+				using (GraphicsPath path3 = GraphicsPathHelper.CreatePath(outLine, 2, corners, true))
+				{
+					using (Pen pen2 = new Pen(ColorTable.ButtonFocusInnerBorder))
+					{
+						g.DrawPath(pen2, path3);
+					}
+				}
+				using (GraphicsPath path4 = GraphicsPathHelper.CreatePath(rectangle3, 2, RoundStyle.Top, true))
+				{
+					using (LinearGradientBrush brush3 = new LinearGradientBrush(rectangle3, ColorTable.ButtonFocusGlossyTop, ColorTable.ButtonFocusGlossyBottom, 90f))
+					{
+						brush3.WrapMode = WrapMode.TileFlipXY;
+						g.FillPath(brush3, path4);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// draw buttonImage selected state.
+		/// </summary>
+		/// <param name="g"></param>
+		/// <param name="bounds"></param>
+		/// <param name="corners"></param>
+		public static void DrawButtonImageSelected(Graphics g, Rectangle bounds, RoundStyle corners)
+		{
+			if (VisualStyleManager.VisualStyle == VisualStyle.Metro)
+			{
+				return;
+			}
+			// The image variant uses the same focus colours at alpha 125, so the background image
+			// shows through.
+			int alphaValue = 125;
+			Rectangle rectangle1 = Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
+			Rectangle outLine = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
+			Rectangle rectangle3 = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32((double) (bounds.Height * 0.36)));
+			using (GraphicsPath path = GraphicsPathHelper.CreatePath(rectangle1, 2, corners, true))
+			{
+				using (SolidBrush brush = new SolidBrush(Color.FromArgb(alphaValue, ColorTable.ButtonFocusFill)))
+				{
+					g.FillPath(brush, path);
+				}
+				using (Pen pen = new Pen(ColorTable.ButtonFocusBorder))
+				{
+					g.DrawPath(pen, path);
+				}
+				using (GraphicsPath path2 = GraphicsPathHelper.CreatePath(outLine, 2, corners, true))
+				{
+					using (Pen pen2 = new Pen(ColorTable.ButtonFocusInnerBorder))
+					{
+						g.DrawPath(pen2, path2);
+					}
+				}
+				using (GraphicsPath path3 = GraphicsPathHelper.CreatePath(rectangle3, 2, RoundStyle.Top, true))
+				{
+					using (LinearGradientBrush brush2 = new LinearGradientBrush(rectangle3, Color.FromArgb(alphaValue, ColorTable.ButtonFocusGlossyTop), Color.FromArgb(alphaValue, ColorTable.ButtonFocusGlossyBottom), 90f))
+					{
+						brush2.WrapMode = WrapMode.TileFlipXY;
+						g.FillPath(brush2, path3);
+					}
+				}
+			}
+		}
+
+	    /// <summary>
+		/// Hightlight ,when mouse hover click it
+		/// </summary>
+		/// <param name="g"></param>
+		/// <param name="bounds"></param>
+		/// <param name="corners"></param>
+		/// <param name="backColor"></param>
+		public static void DrawButton(Graphics g,Rectangle bounds, RoundStyle corners, Color backColor)
+		{
+			if (VisualStyleManager.VisualStyle == VisualStyle.Metro)
+			{
+				g.FillRectangle(DrawingElement.GetSolidBrush(backColor), bounds);
+				return;
+			}
+			Rectangle rectangle1 = Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
+			Rectangle outLine = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
+			Rectangle rectangle3= Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32((double) (bounds.Height * 0.36)));
+			int radius = 2;
+
+			Rectangle rectangle11 = new Rectangle(Point.Empty, bounds.Size);
+			Rectangle rect = new Rectangle(Point.Empty, new Size(rectangle11.Width-1, rectangle11.Height-1));
+			
+			int num3 = ((bounds.Height * 5)/10);
+			Point point1 = new Point(0, 0);
+			Point point2 = new Point(rectangle11.Width, rectangle11.Height);
+			Rectangle rectangle = bounds;
+			rectangle.Height = (int) ((double) ((rectangle.Height * 5) / 10));
+			Color color1 = ControlPaintEx.Light(backColor);
+			Color color2 = ControlPaintEx.Dark(backColor);
+			using (Brush brush = new LinearGradientBrush(bounds, color1, color2, 90f))
+			{
+					using (GraphicsPath path2 = GraphicsPathHelper.CreatePath(rectangle11, radius, RoundStyle.All, true))
+					{
+						g.FillPath(brush, path2);
+					}
+			}
+		}
+
+		public static void DrawBorder(Graphics g, RoundStyle corners, bool isMouseDown, Control control)
+		{
+			Rectangle cliRect = control.ClientRectangle;
+			Rectangle rectangle1 = Rectangle.FromLTRB(cliRect.Left, cliRect.Top, cliRect.Right - 1, cliRect.Bottom - 1);
+			Rectangle outLine = Rectangle.FromLTRB(cliRect.Left + 1, cliRect.Top + 1, cliRect.Right - 2, cliRect.Bottom - 2);
+			Rectangle rectangle3 = Rectangle.FromLTRB(cliRect.Left + 1, cliRect.Top + 1, cliRect.Right - 2, cliRect.Top + Convert.ToInt32((double) (cliRect.Height * 0.36)));
+			int radius = 2;
+			int num1 = radius;
+
+			Rectangle rectangle11 = new Rectangle(Point.Empty, cliRect.Size);
+			Rectangle rect = new Rectangle(Point.Empty, new Size(rectangle11.Width-1, rectangle11.Height-1));
+			
+			// Border is black normally and uses the focus border colour while the mouse is down.
+			Color color = Color.Black;
+			if(isMouseDown)
+			{
+				color = ColorTable.ButtonFocusBorder;
+			}
+			using (GraphicsPath pathClient = GraphicsPathHelper.CreatePath(rectangle11, radius, RoundStyle.All, true))
+			{
+				using (GraphicsPath pathContent = GraphicsPathHelper.CreatePath(rect, num1, RoundStyle.All, true))
+				{
+					using(Region region = new Region(pathClient))
+					{							
+						SmoothingMode smoothingMode = g.SmoothingMode;
+						g.SmoothingMode = SmoothingMode.HighQuality;
+						using (Pen pen = new Pen(color, 1))
+						{
+							g.DrawPath(pen, pathClient);
+						}
+						g.SmoothingMode = smoothingMode;
+					}
+				}
+			}
+		}
+
+		public static void DrawText(Graphics g, string text, System.Drawing.Font font, Color foreColor, System.Drawing.StringAlignment textAlign, Rectangle rectangle)
+		{
+			if (!string.IsNullOrEmpty(text))
+			{
+				StringFormat format1 = new StringFormat();
+				format1.Alignment = textAlign;
+				if (textAlign == System.Drawing.StringAlignment.Center)
+				{
+					SizeF ef1 = g.MeasureString(text, font);
+					// Text that fits on one line, or that has no space to break at, is centered
+					// vertically by the formatter. Otherwise the block is offset by hand from an
+					// estimate of the wrapped line count.
+					if ((ef1.Width < rectangle.Width) || (text.IndexOf(' ') == -1))
+					{
+						format1.LineAlignment = StringAlignment.Center;
+					}
+					else
+					{
+						int num1 = (int) System.Math.Ceiling((double)((ef1.Width + 1f) / ((float) rectangle.Width)));
+						// Example: 3 lines of 15 px text in a 75 px tall rectangle give an offset
+						// of (75 - 45) / 2 = 15. The height shrinks by twice that offset.
+						int num2 = (int) ((rectangle.Height - ((float) (num1 * ef1.Height))) / 2f);
+						if (num2 < 0)
+						{
+							num2 = 0;
+						}
+						rectangle = new Rectangle(rectangle.X, rectangle.Y + num2, rectangle.Width - 1, (rectangle.Height - 1) - (2 * num2));
+					}
+				}
+				g.DrawString(text, font, DrawingElement.GetSolidBrush(foreColor), rectangle, format1);
+			}
+		}
+
+		/// <summary>
+		/// get invert color
+		/// </summary>
+		/// <param name="color"></param>
+		/// <returns></returns>
+		public static Color Invert(Color color)
+		{
+			// Each channel is reflected around 255. Alpha is dropped and the result is opaque.
+			// Example: (10, 200, 255) becomes (245, 55, 0).
+			int r = 255 - color.R;
+			int g = 255 - color.G;
+			int b = 255 - color.B;
+
+			return Color.FromArgb(r, g, b); 
+		}
+
+		/// <summary>
+		/// Dark and Light use a 0.5 step. DarkDark and LightLight use 1.0.
+		/// </summary>
+		public static Color Dark(Color baseColor)
+		{
+			HLSColor hlsColor = new HLSColor(baseColor);
+			float percOfDarkDark = 0.5f;
+			return hlsColor.Darker(percOfDarkDark);
+		}
+
+		public static Color Dark(Color baseColor, float percOfDarkDark)
+		{
+			HLSColor hlsColor = new HLSColor(baseColor);
+			return hlsColor.Darker(percOfDarkDark);
+		}
+
+		public static Color DarkDark(Color baseColor)
+		{
+			HLSColor hlsColor = new HLSColor(baseColor);
+			float percOfDarkDark = 1f;
+			return hlsColor.Darker(percOfDarkDark);
+		}
+
+		public static Color Light(Color baseColor)
+		{
+			HLSColor hlsColor = new HLSColor(baseColor);
+			float darkPercentage = 0.5f;
+			return hlsColor.Lighter(darkPercentage);
+		}
+
+		public static Color Light(Color baseColor, float percOfLightLight)
+		{
+			HLSColor hlsColor = new HLSColor(baseColor);
+			return hlsColor.Lighter(percOfLightLight);
+		}
+
+		public static Color LightLight(Color baseColor)
+		{
+			HLSColor hlsColor = new HLSColor(baseColor);
+			float percOfLightLight = 1f;
+			return hlsColor.Lighter(percOfLightLight);
+		}
+
+		public static void DrawBorder(Graphics graphics, Rectangle bounds, int borderWidth, Color borderColor)
+		{
+			// A width of 0 draws nothing.
+			if (borderWidth != 0)
+			{
+				using (Pen greenPen = new Pen(borderColor, (float) borderWidth))
+				{
+					// A wide pen is centered on its line, so the rectangle is inset by half the
+					// width to keep the stroke inside the bounds. Example: width 2 on a 100 px box
+					// draws a 98 px rectangle at offset 1.
+					int num1 = borderWidth / 2;
+					int num2 = 0;
+					graphics.DrawRectangle(greenPen, new Rectangle(bounds.Left + num1, bounds.Top + num1, (bounds.Width - borderWidth) - num2, (bounds.Height - borderWidth) - num2));
+				}
+			}
+		}
+			
+		/// <summary>
+		/// Start from a 30% lighter border. If the background is close to the parent's, use the
+		/// fore colour so the edge stays visible. Pressing darkens whichever colour was chosen.
+		/// </summary>
+		public static void DrawBorder(Graphics graphics, Rectangle bounds, int borderWidth, bool isMouseDown, Color backColor, Color foreColor, Color parentBackColor)
+		{
+			Color borderColor = ControlPaintEx.Light(backColor, 0.3f);
+
+			if (IsNearColor(backColor, parentBackColor))
+			{
+				borderColor = foreColor;
+			}
+			
+			if (isMouseDown)
+			{
+				borderColor = ControlPaintEx.Dark(borderColor, 0.3f);
+			}
+			DrawBorder(graphics, bounds, borderWidth, borderColor);
+		}
+
+		private static bool IsNearColor(Color color1, Color color2)
+		{
+			int abs1 = Math.Abs(color1.R - color2.R);
+			int abs2 = Math.Abs(color1.G - color2.G);
+			int abs3 = Math.Abs(color1.B - color2.B);
+			// Colours count as near only when every channel differs by 20 or less. Example: (100,
+			// 100, 100) and (120, 90, 110) are near.
+			bool flag1 = (((abs1 <= 20) && (abs2 <= 20)) && !(abs3 > 20));
+			return flag1;
+		}
+
+		/// <summary>
+		/// The sunken style draws two dark outer outlines and then lighter bottom and right edges.
+		/// The raised style draws black, then light, then a gray outline shifted to the top-left.
+		/// </summary>
+		public static void DrawBorder(Graphics graphics, Rectangle bounds, bool isSunken)
+		{
+			Pen pen1;
+
+			if (isSunken)
+			{
+				pen1 =DrawingElement.GetPen(Color.FromArgb(128, 128, 128));
+				graphics.DrawRectangle(pen1, bounds.Left, bounds.Top, bounds.Width - 1, bounds.Height - 1);
+
+				pen1 = DrawingElement.GetPen(Color.FromArgb(25, 25, 25));
+				graphics.DrawRectangle(pen1, bounds.Left + 1, bounds.Top + 1, bounds.Width - 3, bounds.Height - 3);
+
+				pen1 = DrawingElement.GetPen(Color.FromArgb(223, 223, 223));
+				graphics.DrawLine(pen1, bounds.Right - 1, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
+				graphics.DrawLine(pen1, bounds.Left, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
+
+				pen1 =DrawingElement.GetPen(Color.FromArgb(175, 175, 175));
+				graphics.DrawLine(pen1, bounds.Right - 2, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
+				graphics.DrawLine(pen1, bounds.Left + 1, bounds.Bottom - 2, bounds.Right - 2, bounds.Bottom - 2);
+			}
+			else
+			{
+				pen1 = DrawingElement.GetPen(Color.Black);
+				graphics.DrawRectangle(pen1, bounds.Left, bounds.Top, bounds.Width - 1, bounds.Height - 1);
+			
+				pen1 = DrawingElement.GetPen(Color.FromArgb(223, 223, 223));
+				graphics.DrawRectangle(pen1, bounds.Left + 1, bounds.Top + 1, bounds.Width - 3, bounds.Height - 3);
+
+				pen1 = DrawingElement.GetPen(Color.FromArgb(128, 128, 128));
+				graphics.DrawRectangle(pen1, bounds.Left, bounds.Top, bounds.Width - 2, bounds.Height - 2);
+			}
+		}
+
+		/// <summary>
+		/// draw collpase/expand square picture box.
+		/// </summary>
+		/// <param name="g"></param>
+		/// <param name="bounds"></param>
+		/// <param name="color"></param>
+		public static void DrawCollpase(Graphics g, Rectangle bounds, Color color, int borderSize, bool collpased)
+		{
+			using (Pen pen = new Pen(color, borderSize))
+			{
+				g.DrawRectangle(pen, bounds);
+				if (collpased)
+				{
+					// The vertical stroke that turns the minus into a plus appears only when
+					// collapsed. Both strokes are inset 2 px from the edges.
+					g.DrawLine(pen, bounds.Left + (bounds.Width / 2), bounds.Top + 2, bounds.Left + (bounds.Width / 2), (bounds.Top + bounds.Height) - 2);
+				}
+				g.DrawLine(pen, bounds.Left + 2, bounds.Top + (bounds.Height / 2), (bounds.Left + bounds.Width) - 2, bounds.Top + (bounds.Height / 2));
+			}
+		}
+
+		public static void DrawText1(Graphics g, string text, Font font,Color foreColor, StringFormat format, Rectangle rectangle)
+		{				
+			StringFormat format2 = format.Clone() as StringFormat;
+			SizeF ef1 = g.MeasureString(text, font);
+			int num4;
+			int num5;
+			string text2;
+			int num6;
+			int num7;
+
+			try
+			{
+				if (rectangle.Width >= 50)
+				{
+					if ((ef1.Width >= rectangle.Width) || text.IndexOf('\n') != -1)
+					{
+						num4 = (int) System.Math.Ceiling((double)((ef1.Width + 1f) / ((float) rectangle.Width)));
+						num5 = 0;
+						// The manual wrapping runs only for text with no space and no newline,
+						// because the formatter cannot break such a run by itself. A line break is
+						// inserted every num6 characters.
+						if ((text.IndexOf(' ') == -1) && (text.IndexOf('\n') == -1))
+						{
+							text2 = text.Substring(0, 1);
+							SizeF ef2 = g.MeasureString(text2, font);
+							// Characters per line come from the average glyph width of the whole
+							// string. Example: 100 px of text over 20 characters is 5 px each, so
+							// a 60 px rectangle holds 12 per line.
+							num6 = (int) (rectangle.Width / (ef1.Width / text.Length));
+							num7 = num6;
+							while (text.Length > num7)
+							{
+								text = text.Insert(num7, "\n");
+								// The extra 1 skips past the newline just inserted, so each later
+								// break lands num6 real characters after the previous one.
+								num7 += num6 + 1;
+							}
+						}
+						switch (format2.LineAlignment)
+						{
+							case System.Drawing.StringAlignment.Near:
+							{
+								break;
+							}
+							case System.Drawing.StringAlignment.Far:
+							{
+								num5 = (int) ((rectangle.Height - ((float) (num4 * ef1.Height))) / 1f);
+								if (num5 < 0)
+								{
+									num5 = 0;
+								}
+								rectangle = new Rectangle(rectangle.X, rectangle.Y + num5, rectangle.Width - 1, ((rectangle.Height - 1) - num5));
+								format2.LineAlignment = System.Drawing.StringAlignment.Near;				
+								break;
+							}
+							case System.Drawing.StringAlignment.Center:
+							{
+								num5 = (int) ((rectangle.Height - ((float) (num4 * ef1.Height))) / 2f);
+								if (num5 < 0)
+								{
+									num5 = 0;
+								}
+								rectangle = new Rectangle(rectangle.X, rectangle.Y + num5, rectangle.Width - 1, (rectangle.Height - 1) - (2 * num5));
+								format2.LineAlignment = System.Drawing.StringAlignment.Near;			
+								break;
+							}
+						}
+					}
+				}
+			}
+			catch (Exception)
+			{
+
+				throw;
+			}
+			using (Brush brush1 = new SolidBrush(foreColor))
+			{
+				g.DrawString(text, font, brush1, rectangle, format2);
+			}
+		}
+
+		public static void DrawText(Graphics g, string text, Font font,Color foreColor, StringFormat format, Rectangle rectangle)
+		{
+			// The caller's StringFormat is cloned, so changing LineAlignment here never alters the
+			// caller's instance.
+			StringFormat format1 = format.Clone() as StringFormat;
+			SizeF ef1 = g.MeasureString(text, font);
+			int num1, num4;
+			string text2;
+			SizeF ef2;
+			int num5, num6;
+			try
+			{
+				// Rectangles narrower than 50 px skip all wrapping and offset logic and are drawn
+				// as they are.
+				if (rectangle.Width >= 50)
+				{
+					if ((ef1.Width >= rectangle.Width) || text.IndexOf('\n') != -1)
+					{
+						// Estimated line count: measured width plus 1, divided by the rectangle
+						// width and rounded up. Example: 130 px of text in a 60 px rectangle gives
+						// 3 lines.
+						num1 = (int) System.Math.Ceiling((double)((ef1.Width + 1f) / ((float) rectangle.Width)));
+						num4 = 0;
+						if ((text.IndexOf(' ') == -1) && (text.IndexOf('\n') == -1))
+						{
+							text2 = text.Substring(0, 1);
+							ef2 = g.MeasureString(text2, font);
+							// Unlike DrawText1, characters per line here come from the width of
+							// the first character alone. Example: a 60 px rectangle and a 6 px
+							// first glyph give 10 per line.
+							num5 = Convert.ToInt32(rectangle.Width / ef2.Width);
+							num6 = num5;
+							// num1 counts lines. It restarts at 1 and grows with each inserted
+							// break, so the vertical offset below uses the real line count rather
+							// than the width estimate.
+							num1 = 1;
+							while (text.Length > num6)
+							{
+								text = text.Insert(num6, "\n");
+								num6 = num6 + num5 + 1;
+								num1++;
+							}
+						}
+						switch (format1.LineAlignment)
+						{
+							case System.Drawing.StringAlignment.Near:
+							{
+								break;
+							}
+							case System.Drawing.StringAlignment.Far:
+							{
+								// For Far alignment the whole free height goes above the text, so
+								// the block sits at the bottom.
+								num4 = (int) ((rectangle.Height - ((float) (num1 * ef1.Height))) / 1f);
+								if (num4 < 0)
+								{
+									num4 = 0;
+								}
+								rectangle = new Rectangle(rectangle.X, rectangle.Y + num4, rectangle.Width - 1, ((rectangle.Height - 1) - num4));
+																format1.LineAlignment = System.Drawing.StringAlignment.Near;
+								break;
+							}
+							case System.Drawing.StringAlignment.Center:
+							{
+								// Centers the block of num1 lines by hand, then switches to Near
+								// alignment so the formatter does not center it a second time. The
+								// offset is clamped at 0 when the text is taller than the
+								// rectangle.
+								num4 = (int) ((rectangle.Height - ((float) (num1 * ef1.Height))) / 2f);
+								if (num4 < 0)
+								{
+									num4 = 0;
+								}
+								rectangle = new Rectangle(rectangle.X, rectangle.Y + num4, rectangle.Width - 1, (rectangle.Height - 1) - (2 * num4));
+								format1.LineAlignment = System.Drawing.StringAlignment.Near;
+								break;
+							}
+						}
+					}
+				}
+			}
+			catch (Exception)
+			{
+
+				throw;
+			}
+
+			using (Brush brush1 = new SolidBrush(foreColor))
+			{
+				g.DrawString(text, font, brush1, rectangle, format1);
+			}
+		}
+
+		/// <summary>
+		/// 绘制文本
+		/// </summary>
+		public static void DrawText(Graphics g, string text,Font font, Color foreColor,Color backColor, StringFormat format, Rectangle rectangle,int rotateAngle)
+		{
+			// Only 90 and 270 swap width and height. Other angles render into an image of the
+			// original size before rotation. The % operator keeps the sign, so -90 stays -90 and
+			// takes the no-swap branch.
+			int realRotateAngle = rotateAngle%360;
+			if (realRotateAngle == 0)
+			{
+				DrawText(g, text, font, foreColor, format, rectangle);
+			}
+			else
+			{
+				int imgWidth = 0;
+				int imgHeight = 0;
+				if (realRotateAngle == 90 || realRotateAngle == 270)
+				{
+					imgWidth = rectangle.Height;
+					imgHeight = rectangle.Width;
+				}
+				else
+				{
+					imgWidth = rectangle.Width;
+					imgHeight = rectangle.Height;
+				}
+				using (Bitmap img = new Bitmap(imgWidth, imgHeight))
+				{
+					using (Graphics gImg = Graphics.FromImage(img))
+					{
+						// The text is drawn on an offscreen bitmap cleared to backColor, rotated,
+						// and then drawn unscaled at the rectangle's top-left corner.
+						gImg.Clear(backColor);
+						DrawText(gImg, text, font, foreColor, format, new Rectangle(0, 0, imgWidth, imgHeight));
+					}
+					using (Image image = Rotator.RotateImage(realRotateAngle, img))
+					{
+						g.DrawImage(image, rectangle.Left, rectangle.Top);
+					}
+				}
+			}
+		}
+
+		public static void DrawImage(Graphics g, Image image, Rectangle bounds)
+		{
+			Rectangle rect = new Rectangle(0, 0, image.Width, image.Height);
+			Rectangle destRect;
+			// The image is centered at its natural size only when the bounds are larger in both
+			// directions. Otherwise it is stretched to fill the bounds.
+			if(bounds.Width > image.Width && bounds.Height > image.Height)
+			{
+				destRect = new Rectangle(
+					bounds.Left + (bounds.Width - image.Width) / 2,
+					bounds.Top + (bounds.Height - image.Height) / 2,
+					image.Width, image.Height);
+			}
+			else
+			{
+				destRect = bounds;
+			}
+			g.DrawImage(image, destRect, rect, GraphicsUnit.Pixel);
+		}
+
+		/// <summary>
+		/// Converts a packed 32-bit value. A top byte of 0x01 or 0xFF gives Transparent. Otherwise
+		/// the low byte becomes the red argument, the next byte green and the third byte blue.
+		/// Example: 0x000000FF gives (255, 0, 0).
+		/// </summary>
+		public static Color DelphiColorToColor(uint delphiColor)
+		{
+			#region uint | byte   构成
+			// The shift binds tighter than the mask, so this reads bits 24 to 31.
+			uint clSystemMask = delphiColor >>24&0xFF;
+			if (clSystemMask == 0x01 || clSystemMask == 0xFF)
+				return Color.Transparent;
+			int b = (int)(delphiColor & 0xFF);
+			int g = (int)(delphiColor >> 8 & 0xFF);
+			int r = (int)(delphiColor >> 16 & 0xFF);
+			#endregion
+			// The arguments are passed in the order (low byte, middle byte, high byte), which
+			// makes the low byte the red channel.
+			return Color.FromArgb(b, g,r);
+		}
+
+		/// <summary>
+		/// Returns null for controls tagged "HIDDEN" or controls that cannot draw themselves. Child
+		/// controls are composited at their own offsets, and a null result skips that child.
+		/// </summary>
+		public static Bitmap ControlToBitmap(Control control)
+		{
+			if (control.Tag != null && control.Tag.ToString() == "HIDDEN")
+			{
+				return null;
+			}
+			if (control is IDrawToImage)
+			{
+				Bitmap bitmap = new Bitmap(control.Width, control.Height);
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+				{
+					((IDrawToImage) control).DrawControl(graphics);
+					foreach (Control subcontrol in control.Controls)
+					{
+						if (subcontrol is IDrawToImage)
+						{
+							// The child bitmap is disposed once it has been copied into the parent
+							// image.
+							using (Bitmap subControlBitmap = ControlToBitmap(subcontrol))
+							{
+								if (subControlBitmap != null)
+									graphics.DrawImage(subControlBitmap, subcontrol.Left, subcontrol.Top);
+							}
+						}
+					}
+				}
+				return bitmap;
+			}
+			return null;
+		}
+
+	
+		public static void DrawDesigningBorder(Graphics graphics, Rectangle bounds, Color backColor, Color foreColor)
+		{
+			Color borderColor = Color.Red;
+			// The colour arguments are ignored; the designing border is always a 2 px red frame.
+			DrawBorder(graphics, bounds, 2, borderColor);
+		}
+
+
+
+	}
+}
