@@ -34,4 +34,6 @@ namespace Solvelio.Windows.Controls {
             _columnMappingName = columnName;
         }
     }
+
+    public delegate void DataGridExCellEventHandler(object sender, DataGridExCellEventArgs e);
 }

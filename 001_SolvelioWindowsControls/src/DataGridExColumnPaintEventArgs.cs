@@ -20,4 +20,6 @@ namespace Solvelio.Windows.Controls
 
 		public bool Handled;
 	}
+
+	public delegate void DataGridExColumnPaintEventHandler(object sender, DataGridExColumnPaintEventArgs e);
 }

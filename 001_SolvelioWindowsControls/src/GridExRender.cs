@@ -138,9 +138,9 @@ namespace Solvelio.Windows.Controls
 			Rectangle rect = Rectangle.Empty;
 			foreach (DataGridExColumnStyle cs in this._dataGrid.ColumnStyles)
 			{
-				// Only normally positioned columns are drawn in this pass; other frozen styles are
+				// Only the columns of the first line get a header; columns on later lines are
 				// skipped here.
-				if (cs.ColumnPosition == DataGridExFrozenStyle.Normal)
+				if (cs._lineNum == 0)
 				{
 					rect = new Rectangle(x, this._dataGrid.BorderWidth, cs.Width, this._dataGrid.ColumnHeadersHeight);
 					this.RenderColumnHeader(g, rect, cs);
@@ -201,7 +201,7 @@ namespace Solvelio.Windows.Controls
 					DrawGridLine( g, rect, this._dataGrid.GridLineColor, this._dataGrid.CellBorderStyle );
 					foreach (DataGridExColumnStyle cs in this._dataGrid.ColumnStyles)
 					{
-						if (cs.Aggregate != DataGridExAggregateType.None)
+						if (cs.Aggregate != AggregateEnum.None)
 						{
 							rect = new Rectangle(cs._boundsInRow.X + left, 
 								cs._boundsInRow.Y + ypos, cs.Width, cs.Height);

@@ -436,4 +436,6 @@ namespace Solvelio.Windows.Controls {
 			set { _data = value; }
 		}
 	}
+
+	public delegate void KeyboardButtonClickEventHandler(object sender, KeyboardEventArgs e);
 }

@@ -7,6 +7,9 @@ namespace Solvelio.Windows.Drawing
     {
         Default = 1,
         Metro = 2,
-        Flat = 3
+        Flat = 3,
+        Win2000 = 4,
+        SolvelioX = 5,
+        UserControlScope = 6
     }
 }

@@ -41,4 +41,9 @@ namespace Solvelio.Windows.Controls.Printing
 			set { y = value; }
 		}
 	}
+
+	/// <summary>
+	/// Draws at e.Y and returns the height it used.
+	/// </summary>
+	public delegate int BillPaintEventHandler(object sender, BillPaintEventArgs e);
 }
