@@ -1,0 +1,40 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Solvelio.Windows.Controls;
+
+namespace Solvelio.Example
+{
+    /// <summary>
+    /// A FormEx window showing what is typed into its TextBox in a TitleLabel.
+    /// </summary>
+    internal static class Program
+    {
+        [STAThread]
+        private static void Main()
+        {
+            Application.EnableVisualStyles();
+
+            FormEx form = new FormEx();
+            form.Text = "Solvelio controls";
+            form.ClientSize = new Size(480, 320);
+            form.BackColor = Color.WhiteSmoke;
+            form.BorderWidth = 1;
+            form.BorderColor = Color.SteelBlue;
+
+            TextBox textBox = new TextBox();
+            textBox.Bounds = new Rectangle(20, 20, 440, 30);
+
+            TitleLabel label = new TitleLabel();
+            label.Bounds = new Rectangle(20, 60, 440, 40);
+            label.Title = "Typed:";
+            label.TitleWidth = 90;
+            label.BorderWidth = 1;
+            textBox.TextChanged += delegate { label.Text = textBox.Text; };
+
+            form.Controls.Add(textBox);
+            form.Controls.Add(label);
+            Application.Run(form);
+        }
+    }
+}
