@@ -13,18 +13,22 @@ namespace Solvelio.Windows.Drawing
 		{
 			int realAngle = ((angle % 360) + 360) % 360;
 			Bitmap result;
-			switch (realAngle)
+			if (realAngle % 90 == 0)
 			{
-				case 0:
-				case 90:
-				case 180:
-				case 270:
-					result = new Bitmap(img);
-					result.RotateFlip(realAngle == 90 ? RotateFlipType.Rotate90FlipNone
-						: realAngle == 180 ? RotateFlipType.Rotate180FlipNone
-						: realAngle == 270 ? RotateFlipType.Rotate270FlipNone
-						: RotateFlipType.RotateNoneFlipNone);
-					return result;
+				result = new Bitmap(img);
+				if (realAngle == 90)
+				{
+					result.RotateFlip(RotateFlipType.Rotate90FlipNone);
+				}
+				else if (realAngle == 180)
+				{
+					result.RotateFlip(RotateFlipType.Rotate180FlipNone);
+				}
+				else if (realAngle == 270)
+				{
+					result.RotateFlip(RotateFlipType.Rotate270FlipNone);
+				}
+				return result;
 			}
 			result = new Bitmap(img.Width, img.Height);
 			using (Graphics g = Graphics.FromImage(result))

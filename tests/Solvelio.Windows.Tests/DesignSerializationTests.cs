@@ -84,17 +84,29 @@ namespace Solvelio.Windows.Tests
         }
 
         [Fact]
-        public void ImageStringRoundTripKeepsTheImage()
+        public void FormExPropertiesRestoreTheImageAndColours()
         {
-            Assert.Equal(string.Empty, DesignSerializeHelper.ImageToString(null));
-            Assert.Null(DesignSerializeHelper.StringToImage(string.Empty));
+            Bitmap image = new Bitmap(7, 5);
+            image.SetPixel(3, 2, Color.Red);
+            FormEx source = new FormEx();
+            source.Image = image;
+            source.BorderWidth = 4;
+            source.HeaderColor = Color.FromArgb(1, 2, 3);
+            source.ShowDialogBorder = true;
 
-            Bitmap bitmap = new Bitmap(7, 5);
-            bitmap.SetPixel(3, 2, Color.Red);
-            Bitmap restored = (Bitmap)DesignSerializeHelper.StringToImage(DesignSerializeHelper.ImageToString(bitmap));
+            FormEx target = new FormEx();
+            target.SetProperties(source.GetProperties());
 
+            Bitmap restored = (Bitmap)target.Image;
             Assert.Equal(new Size(7, 5), restored.Size);
             Assert.Equal(Color.Red.ToArgb(), restored.GetPixel(3, 2).ToArgb());
+            Assert.Equal(4, target.BorderWidth);
+            Assert.Equal(source.HeaderColor.ToArgb(), target.HeaderColor.ToArgb());
+            Assert.True(target.ShowDialogBorder);
+
+            source.Image = null;
+            target.SetProperties(source.GetProperties());
+            Assert.Null(target.Image);
         }
     }
 }
