@@ -9,11 +9,7 @@ namespace Solvelio.Windows.Drawing
 {
 	public class ControlPaintEx
 	{
-		/// <summary>
-		/// This must be assigned before any non-Metro focus or border drawing runs, because those
-		/// methods read it directly.
-		/// </summary>
-		public static RenderColorTable ColorTable;
+		public static RenderColorTable ColorTable = new RenderColorTable();
 
 		private static Image checkedImage = Solvelio.Windows.Drawing.Properties.Resources.checkbox;
 		private static Image checkedImageUnenabled = null;
@@ -876,6 +872,10 @@ namespace Solvelio.Windows.Drawing
 
 		public static void DrawText1(Graphics g, string text, Font font,Color foreColor, StringFormat format, Rectangle rectangle)
 		{				
+			if (string.IsNullOrEmpty(text))
+			{
+				return;
+			}
 			StringFormat format2 = format.Clone() as StringFormat;
 			SizeF ef1 = g.MeasureString(text, font);
 			int num4;
@@ -957,6 +957,10 @@ namespace Solvelio.Windows.Drawing
 
 		public static void DrawText(Graphics g, string text, Font font,Color foreColor, StringFormat format, Rectangle rectangle)
 		{
+			if (string.IsNullOrEmpty(text))
+			{
+				return;
+			}
 			// The caller's StringFormat is cloned, so changing LineAlignment here never alters the
 			// caller's instance.
 			StringFormat format1 = format.Clone() as StringFormat;

@@ -1,4 +1,8 @@
 using System.Threading.Tasks;
+using Xunit;
+
+// The controls share static state (the visual style, the LED background) and one UI thread.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Solvelio.Windows.Tests
 {

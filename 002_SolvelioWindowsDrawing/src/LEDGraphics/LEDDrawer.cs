@@ -134,14 +134,14 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
                 if (outrange && bmp is System.Drawing.Bitmap)
                 {
                     // For a Bitmap target, the drawn text is erased (one character height, in
-                    // white) and redrawn left-aligned, so the start of the string shows instead of
+                    // the background colour) and redrawn left-aligned, so the start of the string shows instead of
                     // its end. BitmapData targets keep the right-aligned result with the left part
                     // cut.
                     var rectClr = rect;
                     rectClr.Height = Size.Height;
                     using (var g = System.Drawing.Graphics.FromImage(bmp as System.Drawing.Bitmap))
                     {
-                        using (var FGbrush = new SolidBrush(Color.White))
+                        using (var FGbrush = new SolidBrush(LEDFont.BlackBackgroundWhiteText ? Color.Black : Color.White))
                         {
                             g.FillRectangle(FGbrush, rectClr);
                         }

@@ -80,8 +80,8 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
             BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height),
                 ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 
-            // Clearing to white first means only what is drawn in this pass shows. Ink is black,
-            // as written by SetPixel.
+            // Clearing first means only what is drawn in this pass shows. The background is white
+            // with black ink, or black with white ink when LEDFont.BlackBackgroundWhiteText is set.
             Clear(bmpData);
 
             //绘制每个区域的数据
@@ -105,7 +105,7 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
         }
 
         /// <summary>
-        /// Writes 0xFF to all three channels of each pixel. Rows are padded to a multiple of 4
+        /// Writes 0xFF (0x00 for a black background) to all three channels of each pixel. Rows are padded to a multiple of 4
         /// bytes, so the pointer skips Stride - Width*3 bytes per row. For example, 133 pixels take
         /// 399 bytes in a 400-byte stride, so 1 byte is skipped.
         /// </summary>
@@ -118,7 +118,7 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
                 {
                     for (int b = 0; b < 3; b++) 
                     {
-                        *ptr = 0xFF;
+                        *ptr = LEDFont.BlackBackgroundWhiteText ? (byte)0x00 : (byte)0xFF;
                         ptr++;
                     }
                 }
