@@ -1,6 +1,7 @@
 namespace Solvelio.Windows.Controls
 {
 	using System;
+	using System.Collections.Generic;
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
@@ -37,6 +38,124 @@ namespace Solvelio.Windows.Controls
 			: base(args.Button, 1, args.X, args.Y, 0)
 		{
 			this.hitItem = item;
+		}
+	}
+
+	/// <summary>
+	/// A BorderPanel that lays its items out in equal cells, Columns to a row, inside its border
+	/// and Padding, and raises ItemClick when an item is pressed.
+	/// </summary>
+	public class ButtonGrid : BorderPanel
+	{
+		/// <summary>
+		/// A button of the grid, painted by ControlElement.
+		/// </summary>
+		public class ButtonGridItem : ControlElement
+		{
+		}
+
+		private List<ButtonGridItem> items = new List<ButtonGridItem>();
+		private int columns = 3;
+		private int itemSpace = 2;
+
+		public List<ButtonGridItem> Items
+		{
+			get { return this.items; }
+		}
+
+		[Category("Layout")]
+		public int Columns
+		{
+			get { return this.columns; }
+			set { this.columns = value; this.CalcButtonAutoSize(true); }
+		}
+
+		[Category("Layout")]
+		public int ItemSpace
+		{
+			get { return this.itemSpace; }
+			set { this.itemSpace = value; this.CalcButtonAutoSize(true); }
+		}
+
+		/// <summary>
+		/// Raised when the mouse goes down on an enabled, visible item.
+		/// </summary>
+		public event ButtonGridEventHandler ItemClick;
+
+		/// <summary>
+		/// Gives every item an equal cell, filled row by row; call it after changing Items.
+		/// </summary>
+		public void CalcButtonAutoSize(bool invalidate)
+		{
+			Rectangle area = this.ClientRectangle;
+			area.Inflate(-this.BorderWidth, -this.BorderWidth);
+			area = new Rectangle(area.Left + this.Padding.Left, area.Top + this.Padding.Top,
+				area.Width - this.Padding.Horizontal, area.Height - this.Padding.Vertical);
+			int rows = (this.items.Count + this.columns - 1) / this.columns;
+			if (rows > 0)
+			{
+				int width = (area.Width - (this.columns - 1) * this.itemSpace) / this.columns;
+				int height = (area.Height - (rows - 1) * this.itemSpace) / rows;
+				for (int i = 0; i < this.items.Count; i++)
+				{
+					this.items[i].Bounds = new Rectangle(area.Left + (i % this.columns) * (width + this.itemSpace),
+						area.Top + (i / this.columns) * (height + this.itemSpace), width, height);
+				}
+			}
+			if (invalidate)
+			{
+				this.Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// Redraws the border, title and image into the back buffer after a resize.
+		/// </summary>
+		public void CacheControlBackground()
+		{
+			this.DrawControl();
+			this.Invalidate();
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			this.CalcButtonAutoSize(false);
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			foreach (ButtonGridItem item in this.items)
+			{
+				item.Paint(e.Graphics);
+			}
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			ButtonGridItem hit = this.items.Find(item => item.Visible && item.Enabled && item.Bounds.Contains(e.Location));
+			if (hit == null)
+			{
+				return;
+			}
+			hit.IsMouseDown = true;
+			this.Invalidate(hit.Bounds);
+			if (this.ItemClick != null)
+			{
+				this.ItemClick(this, new ButtonGridEventArgs(e, hit));
+			}
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			foreach (ButtonGridItem item in this.items)
+			{
+				item.IsMouseDown = false;
+			}
+			this.Invalidate();
 		}
 	}
 
@@ -139,9 +258,10 @@ namespace Solvelio.Windows.Controls
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			base.OnPaint (e);
-
+			// The face goes first, so that Paint handlers draw on top of it.
 			DrawControl( e.Graphics );
+
+			base.OnPaint (e);
 
 			// Only use for designing.
 			if ( Designing )

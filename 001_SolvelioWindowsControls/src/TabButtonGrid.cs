@@ -208,7 +208,11 @@ namespace Solvelio.Windows.Controls
         public TabItemCollections Tabs
         {
             get { return _tabs; }
-            set { _tabs = value; }
+            set
+            {
+                _tabs = value;
+                PerformTabLayout();
+            }
         }
 
         /// <summary>
@@ -221,6 +225,7 @@ namespace Solvelio.Windows.Controls
             {
                 _child = value;
                 _child.Parent = this;
+                PerformTabLayout();
             }
         }
 
@@ -343,15 +348,15 @@ namespace Solvelio.Windows.Controls
                         break;
                     }
                     currentLocation = Locations[locationIndex];
+                    // The far end of the side, less its margin: a tab whose end (with the button)
+                    // passes it moves on to the next side.
                     if (currentLocation == TabLocation.Top || currentLocation == TabLocation.Bottom)
                     {
-                        // The room along the side excludes both margins. For a 400-wide side with
-                        // margins 4 and 4, 392 pixels are left for tabs plus the button.
-                        spaceOfNearSideUsed = availRectangle.Width - NearSideMargin - FarSideMargin;
+                        spaceOfNearSideUsed = availRectangle.Right - FarSideMargin;
                     }
                     else
                     {
-                        spaceOfNearSideUsed = availRectangle.Height - NearSideMargin - FarSideMargin;
+                        spaceOfNearSideUsed = availRectangle.Bottom - FarSideMargin;
                     }
 
                     switch (currentLocation)
@@ -369,9 +374,6 @@ namespace Solvelio.Windows.Controls
                             nearSideLocation = availRectangle.Top;
                             break;
                     }
-                    // nearSideLocation is an absolute coordinate, the rectangle edge plus the
-                    // margin, while spaceOfNearSideUsed is a length. The comparison above mixes
-                    // the two, so a side's capacity depends on where its rectangle starts.
                     nearSideLocation += NearSideMargin;
                     _usedLocations.Add(currentLocation);
                 }
@@ -486,8 +488,7 @@ namespace Solvelio.Windows.Controls
                 itemGrid.CalcButtonAutoSize(false);
                 itemGrid.BorderWidth = 0;
                 itemGrid.Parent = this;
-                // This handler is attached again on every layout pass, and layout runs on each
-                // resize, so the number of subscriptions grows with every call.
+                itemGrid.MouseDown -= new MouseEventHandler(_itemGrid_MouseDown);
                 itemGrid.MouseDown += new MouseEventHandler(_itemGrid_MouseDown);
             }
             else
@@ -503,7 +504,8 @@ namespace Solvelio.Windows.Controls
         /// <param name="e"></param>
         private void _itemGrid_MouseDown(object sender, MouseEventArgs e)
         {
-            Point pt = new Point(e.X, e.Y);
+            Control grid = (Control)sender;
+            Point pt = new Point(grid.Left + e.X, grid.Top + e.Y);
             // Clicks on the child ButtonGrid are tested against each tab's bounds, extended by
             // TabHeight toward the content area. This lets a press just inside the grid, next to a
             // tab, select that tab.
@@ -545,8 +547,6 @@ namespace Solvelio.Windows.Controls
         /// <returns></returns>
         public SizeF MeasureTabItemString(TabItem tab)
         {
-            // Precondition: _gxGraphics exists, and it is created only in OnResize. If measuring
-            // is called before the first resize, the field is still null and the call throws.
             SizeF size = _gxGraphics.MeasureString(tab.Text, tab.Font);
             // 4 pixels of padding are added so the caption does not touch the tab border.
             size.Width += 4;
@@ -562,17 +562,9 @@ namespace Solvelio.Windows.Controls
         /// <param name="e"></param>
         protected override void OnResize(EventArgs e)
         {
-            if (Child != null)
-            {
-                // Layout happens only when a Child is set. Without one, tabs keep whatever bounds
-                // they already have.
-                CalcTabLocation();
-                if(Child is ButtonGrid)
-                    (Child as ButtonGrid).CacheControlBackground();
-            }
-
-            // The off-screen buffer is rebuilt to match the new client size. If the width or
-            // height is 0, the Bitmap constructor throws.
+            // The off-screen buffer is rebuilt to match the new client size first, because the
+            // layout measures the tab texts with it. If the width or height is 0, the Bitmap
+            // constructor throws.
             if (_gxGraphics != null)
             {
                 _gxGraphics.Dispose();
@@ -581,6 +573,21 @@ namespace Solvelio.Windows.Controls
                 _gxBitmap.Dispose();
             _gxBitmap = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
             _gxGraphics = Graphics.FromImage(_gxBitmap);
+            PerformTabLayout();
+        }
+
+        /// <summary>
+        /// Lays the tabs and the child out once a Child is set and the buffer exists. Without a
+        /// Child, tabs keep whatever bounds they already have.
+        /// </summary>
+        private void PerformTabLayout()
+        {
+            if (Child != null && _gxGraphics != null)
+            {
+                CalcTabLocation();
+                if(Child is ButtonGrid)
+                    (Child as ButtonGrid).CacheControlBackground();
+            }
             Invalidate();
         }
         /// <summary>

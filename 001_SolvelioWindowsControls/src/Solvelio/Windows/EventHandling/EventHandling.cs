@@ -1,5 +1,9 @@
-// The namespace of the library's event handler delegates that ButtonGrid.cs and CollapsePanel.cs
-// import; ButtonGrid's item event handler joins it with ButtonGrid (part E).
+using Solvelio.Windows.Controls;
+
 namespace Solvelio.Windows.EventHandling
 {
+	/// <summary>
+	/// Handles a press on an item of a ButtonGrid; e.HitItem is the item pressed.
+	/// </summary>
+	public delegate void ButtonGridEventHandler(object sender, ButtonGridEventArgs e);
 }
