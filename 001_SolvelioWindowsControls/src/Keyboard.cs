@@ -102,6 +102,7 @@ namespace Solvelio.Windows.Controls
             }
             set
             {
+                _wordsFont = value;
             }
         }
 
@@ -509,8 +510,9 @@ namespace Solvelio.Windows.Controls
             String tagStr = holdedKeyboard._mouseDownedButton.Tag as String;
 
             // A key whose Tag holds a comma carries alternates. The Tag is built as "Text;Tag", so
-            // the part after the first semicolon is the comma-separated list of alternates.
-            Boolean foldModel = tagStr != null && tagStr.Contains(",");
+            // the part after the first semicolon is the comma-separated list of alternates; the
+            // comma key's own text does not count.
+            Boolean foldModel = tagStr != null && tagStr.Split(';')[1].Contains(",");
             if (holdedKeyboard._mouseDownedButton.Name != "Backspace" && !foldModel)
             {
                 return;
@@ -930,7 +932,6 @@ namespace Solvelio.Windows.Controls
                     this.Height = height;
                 }
                 this.Scale(width, height, paddingLeft);
-                currentKeyboardSize = new Size(Math.Max(width, this.Width), Math.Max(height, height));
             }
             resizing = false;
 
@@ -997,12 +998,12 @@ namespace Solvelio.Windows.Controls
             this._wordsPriorElement.Bounds = ScaleBounds(_defaultWordsPriorBounds, _scaleFactor, paddingLeft);
 
             // The back buffer is recreated at the control's size after each scale, so that
-            // painting matches the new bounds.
+            // painting matches the new bounds; a control not sized yet gets a 1 px buffer.
             if (_gxBitmap != null)
                 _gxBitmap.Dispose();
             if (_gxGraphics != null)
                 _gxGraphics.Dispose();
-            _gxBitmap = new Bitmap(this.Width, this.Height);
+            _gxBitmap = new Bitmap(Math.Max(this.Width, 1), Math.Max(this.Height, 1));
             _gxGraphics = Graphics.FromImage(_gxBitmap);
 
         }
@@ -1248,7 +1249,7 @@ namespace Solvelio.Windows.Controls
                 numericDotButton.Text = FormEx.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             }
 
-            switch (currentMethod)
+            switch (_iputMode == KeyboradIputModes.Number ? "number" : currentMethod)
             {
                 case CHINESE_SIMPLIFIED:
                     _enableWordsArea = true;
@@ -1476,6 +1477,11 @@ namespace Solvelio.Windows.Controls
             {
                 index = 0;
             }
+            // The setter refuses zh-chs while EnableCHS is off, so it is passed over.
+            if (!EnableCHS && String.Compare(InputMethods[index], CHINESE_SIMPLIFIED, true) == 0)
+            {
+                index = (index + 1) % InputMethods.Count;
+            }
             if (index >= 0)
             {
                 newMethod = InputMethods[index];
@@ -1527,7 +1533,7 @@ namespace Solvelio.Windows.Controls
         {
             // In number mode the letter keys are not re-cased. The candidate list is still
             // cleared.
-            if (InputMethod != "number")
+            if (_iputMode != KeyboradIputModes.Number)
             {
                 Boolean udp = (_capslock && !_shift) || (!_capslock && _shift);
                 foreach (ControlElement element in _chas)

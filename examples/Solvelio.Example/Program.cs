@@ -6,7 +6,8 @@ using Solvelio.Windows.Controls;
 namespace Solvelio.Example
 {
     /// <summary>
-    /// A FormEx window showing what is typed into its TextBox in a TitleLabel.
+    /// A FormEx window showing what is typed into its TextBox, with the mouse or the on-screen
+    /// Keyboard, in a TitleLabel.
     /// </summary>
     internal static class Program
     {
@@ -17,7 +18,7 @@ namespace Solvelio.Example
 
             FormEx form = new FormEx();
             form.Text = "Solvelio controls";
-            form.ClientSize = new Size(480, 320);
+            form.ClientSize = new Size(820, 400);
             form.BackColor = Color.WhiteSmoke;
             form.BorderWidth = 1;
             form.BorderColor = Color.SteelBlue;
@@ -32,8 +33,14 @@ namespace Solvelio.Example
             label.BorderWidth = 1;
             textBox.TextChanged += delegate { label.Text = textBox.Text; };
 
+            Keyboard keyboard = new Keyboard();
+            keyboard.Bounds = new Rectangle(10, 120, 800, 270);
+            keyboard.LoadDesign();
+            keyboard.TargetControl = textBox;
+
             form.Controls.Add(textBox);
             form.Controls.Add(label);
+            form.Controls.Add(keyboard);
             Application.Run(form);
         }
     }
