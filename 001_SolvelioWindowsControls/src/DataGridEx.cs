@@ -234,6 +234,10 @@ namespace Solvelio.Windows.Controls
             set
             {
                 _columns = value;
+                _columns._owner = this;
+                _columns.ColumnAddedOrRemoved -= new EventHandler(_columns_ColumnAddedOrRemoved);
+                _columns.ColumnAddedOrRemoved += new EventHandler(_columns_ColumnAddedOrRemoved);
+                _columns_ColumnAddedOrRemoved(this, EventArgs.Empty);
             }
         }
 
@@ -816,10 +820,9 @@ namespace Solvelio.Windows.Controls
         {
             int allColumnWidth = _totalColumnWidth;
             int rowsWidth = GetRowsWidth();
-            // No horizontal scroll bar is needed when the column width, less the row header width,
-            // fits in the row area. When hiding the bar, the vertical bar takes back the height it
-            // gave up.
-            if (allColumnWidth - GetRowHeaderWidth() <= rowsWidth)
+            // No horizontal scroll bar is needed when the column width fits in the row area. When
+            // hiding the bar, the vertical bar takes back the height it gave up.
+            if (allColumnWidth <= rowsWidth)
             {
                 if (VertScrollBarVisible && _sbHorz.Visible)
                 {
@@ -842,7 +845,7 @@ namespace Solvelio.Windows.Controls
             }
             // The range includes the vertical bar width, so the last column can be scrolled clear
             // of that bar.
-            _sbHorz.Maximum = allColumnWidth - GetRowHeaderWidth() + _sbVert.Width ;
+            _sbHorz.Maximum = allColumnWidth + _sbVert.Width ;
         }
 
         public void CalcVScrollBar()
@@ -948,7 +951,8 @@ namespace Solvelio.Windows.Controls
             }
             CurrentRowIndex = idx;
             // Set after CurrentRowIndex, so the viewport start is forced to the new current row
-            // regardless of what the setter scrolled to.
+            // regardless of what the setter scrolled to; the scroll bar follows it.
+            SetVerticalScrollValue(idx);
             _rowVisibleFirst = idx;
         }
 
@@ -967,7 +971,16 @@ namespace Solvelio.Windows.Controls
                 return;
             }
             CurrentRowIndex = idx;
+            SetVerticalScrollValue(idx);
             _rowVisibleFirst = idx;
+        }
+
+        private void SetVerticalScrollValue(int value)
+        {
+            if (VertScrollBarVisible)
+            {
+                _sbVert.Value = Math.Min(value, _sbVert.Maximum);
+            }
         }
 
         #region 处理数据源相关
@@ -986,9 +999,9 @@ namespace Solvelio.Windows.Controls
 
         public override void Refresh()
         {
-            // DataTable sources raise list change notifications, so only other sources are checked
-            // here for a row count mismatch.
-            if (!(this.DataSource is DataTable) && _cm != null && _cm.List.Count != _rows.Count)
+            // DataTable sources raise list change notifications, so only other sources, or any
+            // source under IsManualRefresh, are checked here for a row count mismatch.
+            if ((IsManualRefresh || !(this.DataSource is DataTable)) && _cm != null && _cm.List.Count != _rows.Count)
             {
                 RecreateRows();
             }
@@ -1062,7 +1075,7 @@ namespace Solvelio.Windows.Controls
             }
             _rows = new DataGridExRowCollection();
             int groupedRowIndex = 0;
-            if (_groupedColumns == null || _groupedColumns.Count == 0)
+            if (_groupedColumns == null || _groupedColumns.Count == 0 || GroupMode != DataGridExGroupModes.Normal)
             {
                 // 无所谓GroupMode,先按Normal来处理
                 for (int i = 0; i < _cm.Count; i++)
@@ -1730,7 +1743,7 @@ namespace Solvelio.Windows.Controls
 
                     if (hitTest.Type == HitTestType.Cell && CellClickedHandler != null)
                     {
-                        string mappingName = GetColumnMappingName(e.X);
+                        string mappingName = GetColumnMappingName(e.X, e.Y);
                         DataGridExCellEventArgs eventArgs = new DataGridExCellEventArgs(hitTest.Row, mappingName);
                         CellClickedHandler(this, eventArgs);
                     }
@@ -1740,7 +1753,7 @@ namespace Solvelio.Windows.Controls
                 case HitTestType.ColumnHeader:
                     if (ColumnHeaderClickedHandler != null)
                     {
-                        string mappingName = GetColumnMappingName(e.X);
+                        string mappingName = GetColumnMappingName(e.X, e.Y);
                         if (mappingName != null)
                         {
                             DataGridExCellEventArgs eventArgs = new DataGridExCellEventArgs(-1, mappingName);
@@ -1842,24 +1855,25 @@ namespace Solvelio.Windows.Controls
             return row;
         }
 
-        private string GetColumnMappingName(int x)
+        private string GetColumnMappingName(int x, int y)
         {
             int rowHeader = GetRowHeaderWidth() + BorderWidth;
-            // Converts the click to content coordinates using the horizontal scroll value. The
-            // columns are treated as one single line, so the walk ignores line layout.
+            // Converts the click to content coordinates using the horizontal scroll value, and to
+            // a height within the row, where each line of a multi-line row has its columns. The
+            // header shows the first line.
             int position = x - rowHeader + _sbHorz.Value;
+            int lineY = y < GetColumnHeaderHeight() ? 0 : (y - GetColumnHeaderHeight() - BorderWidth) % _rowHeight;
 
             // 每行通过宽度得到相应的属性名,数据是与当前行无关的
-            int lastBound = 0;
             foreach (DataGridExColumnStyle column in ColumnStyles)
             {
-                // Each column covers a half-open range (lastBound, lastBound + Width]. A position
-                // on the exact left edge matches the previous column, or nothing at 0.
-                if (position > lastBound && position <= column.Width + lastBound)
+                // Each column covers a half-open range (Left, Right]. A position on the exact
+                // left edge matches the previous column, or nothing at 0.
+                Rectangle bounds = column._boundsInRow;
+                if (position > bounds.Left && position <= bounds.Right && lineY >= bounds.Top && lineY < bounds.Bottom)
                 {
                     return column.MappingName;
                 }
-                lastBound += column.Width;
             }
             return null;
         }

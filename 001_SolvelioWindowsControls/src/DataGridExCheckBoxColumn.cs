@@ -42,6 +42,7 @@ namespace Solvelio.Windows.Controls
         /// <param name="mapping">绑定的列。</param>
         /// <param name="headerText">显示的标题。</param>
         public DataGridExCheckBoxColumn(string mapping, string headerText)
+            : base(mapping, headerText)
         {
 
         }

@@ -203,6 +203,10 @@ namespace Solvelio.Windows.Controls
         /// </summary>
         private void RefreshDataGrid()
         {
+            if (dataGridEx != null)
+            {
+                dataGridEx.Invalidate();
+            }
         }
 
 
@@ -315,9 +319,9 @@ namespace Solvelio.Windows.Controls
         public virtual Color GetBackColorToPaint(int rowNum)
         {
             // Selection wins over alternation, so a selected odd row shows SelectionBackColor and
-            // not AlternatingBackColor.
+            // not AlternatingBackColor, unless the grid does not highlight the selection.
             Color backColor = Color.Empty;
-            if (this.Owner.IsRowSelected(rowNum))
+            if (this.Owner.HighlightSelected && this.Owner.IsRowSelected(rowNum))
             {
                 backColor = this.Owner.SelectionBackColor;
             }
@@ -342,7 +346,7 @@ namespace Solvelio.Windows.Controls
             // Alternation changes only the background; foreground is either the selection colour
             // or ForeColor.
             Color foreColor = Color.Empty;
-            if (this.Owner.IsRowSelected(rowNum))
+            if (this.Owner.HighlightSelected && this.Owner.IsRowSelected(rowNum))
             {
                 foreColor = this.Owner.SelectionForeColor;
             }
@@ -406,7 +410,7 @@ namespace Solvelio.Windows.Controls
             // Font, NullValue and Tag are compared with !=, which for these reference types
             // compares references; two equal but separate boxed values or fonts count as
             // different.
-            bool flag = dataGridViewCellStyle.Alignment != Alignment || dataGridViewCellStyle.Font != Font || dataGridViewCellStyle.Format != Format || dataGridViewCellStyle.NullValue != NullValue || dataGridViewCellStyle.Padding != Padding || dataGridViewCellStyle.Tag != Tag;
+            bool flag = dataGridViewCellStyle.MappingName != MappingName || dataGridViewCellStyle.Alignment != Alignment || dataGridViewCellStyle.Font != Font || dataGridViewCellStyle.Format != Format || dataGridViewCellStyle.NullValue != NullValue || dataGridViewCellStyle.Padding != Padding || dataGridViewCellStyle.Tag != Tag;
             bool flag2 = dataGridViewCellStyle.BackColor != BackColor || dataGridViewCellStyle.ForeColor != ForeColor;
             return !flag && !flag2;
         }

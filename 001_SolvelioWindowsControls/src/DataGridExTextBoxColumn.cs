@@ -18,10 +18,8 @@ namespace Solvelio.Windows.Controls
         {
         }
 
-        /// <summary>
-        /// The mapping and header text arguments are not stored or passed to the base constructor.
-        /// </summary>
         public DataGridExTextBoxColumn(string mapping, string headerText)
+            : base(mapping, headerText)
         {
         }
 

@@ -318,6 +318,7 @@ namespace Solvelio.Windows.Controls
 				case DataGridExCellBorderStyle.Horizontal:
 					g.DrawLine(pen, rect.Left, rect.Bottom, rect.Right, rect.Bottom);
 					break;
+				case DataGridExCellBorderStyle.Single:
 				case DataGridExCellBorderStyle.Both:
 					g.DrawLine(pen, rect.Left, rect.Bottom, rect.Right, rect.Bottom);
 					g.DrawLine(pen, rect.Right, rect.Top, rect.Right, rect.Bottom);
