@@ -54,7 +54,7 @@ namespace Solvelio.Windows.Controls
         /// </summary>
         public static bool IsShowOverlayForm
         {
-            get { return false; }
+            get { return showOverlayForm; }
             set
             {
                 FormEx.showOverlayForm = value;

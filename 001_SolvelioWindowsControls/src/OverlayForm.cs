@@ -60,6 +60,8 @@ namespace Solvelio.Windows.Controls
             if (Platform.IsPocketPC && this.Menu != null)
                 bounds.Height -= SystemInformation.MenuHeight;
 
+            // The overlay covers the screen area it captures.
+            this.Bounds = bounds;
             PrepareBackground();
 
             if (Platform.IsPocketPC)
