@@ -136,6 +136,7 @@ namespace Solvelio.Windows.Controls.Printing
 				_mappings[major].SrcFieldName = srcFieldName;
 				_mappings[major].HeaderText = headerText;
 				_mappings[major].WidthPortion = widthProtion;
+				ResetMappings();
 				return;
 			}
 
@@ -146,6 +147,7 @@ namespace Solvelio.Windows.Controls.Printing
 			column.WidthPortion = widthProtion;
 			
 			_mappings.Add(major, column);
+			ResetMappings();
 		}
 
 		private void BindDataSource(object dataSource){
@@ -203,6 +205,9 @@ namespace Solvelio.Windows.Controls.Printing
 				// height is 0 because the hook decides it.
 				y += SummaryPaint(this, new BillPaintEventArgs(graphics, 
 					new Rectangle(Padding.Left, y, this.ClientWidth, 0), y));
+			}else{
+				// Without a hook the body's own Texts are the summary.
+				y = PaintSummary(graphics, y);
 			}
 
 			//draw rowheader

@@ -63,7 +63,11 @@ namespace Solvelio.Windows.Controls.Printing
 		public string FontName
 		{
 			get { return _fontName; }
-			set { _fontName = value; }
+			set
+			{
+				_fontName = value;
+				SetComponentsStyle();
+			}
 		}
 
 		/// <summary>文档边距.不可以使用负值.</summary>
@@ -85,13 +89,21 @@ namespace Solvelio.Windows.Controls.Printing
 		public Color ForeColor
 		{
 			get { return _foreColor; }
-			set { _foreColor = value; }
+			set
+			{
+				_foreColor = value;
+				SetComponentsStyle();
+			}
 		}
 
 		public Color BackColor
 		{
 			get { return _backColor; }
-			set { _backColor = value; }
+			set
+			{
+				_backColor = value;
+				SetComponentsStyle();
+			}
 		}
 
 		public int Width
@@ -182,6 +194,21 @@ namespace Solvelio.Windows.Controls.Printing
 			// the document.
 			_body.Width = Width - Padding.Left - Padding.Right;
 			_footer.Width = Width - Padding.Left - Padding.Right;
+		}
+
+		// The document's font and colours reach the header, body and footer when set; a part may
+		// change its own afterwards.
+		private void SetComponentsStyle()
+		{
+			foreach (BillHeaderFooter part in new BillHeaderFooter[] { _header, _footer })
+			{
+				part.FontName = FontName;
+				part.ForeColor = ForeColor;
+				part.BackColor = BackColor;
+			}
+			_body.Font = new Font(FontName, _body.Font.Size, _body.Font.Style);
+			_body.ForeColor = ForeColor;
+			_body.BackColor = BackColor;
 		}
 
 		// 生成文件报告(失败时,会抛出异常).

@@ -15,7 +15,7 @@ namespace Solvelio.Windows.Controls.Printing
 		private Color _foreColor = Color.Black;
 		private Padding _padding = new Padding(0);
 		private string _fontName = BillDocument.DEFAULT_FONTNAME;
-		private BillTextCollection texts;
+		private BillTextCollection texts = new BillTextCollection();
 		private Image image;
 		protected Bitmap gxBitmap;
 		protected Graphics gxGraphics;
@@ -265,19 +265,21 @@ namespace Solvelio.Windows.Controls.Printing
 			switch (position)
 			{
 				case ImagePosition.Left:
-					rect = new Rectangle(0, y, width, height);
+					rect = new Rectangle(Padding.Left, y, width, height);
 					break;
 				case ImagePosition.Right:
-					rect = new Rectangle(clientWidth - width, y, width, height);
+					rect = new Rectangle(Padding.Left + clientWidth - width, y, width, height);
 					break;
 				case ImagePosition.MiddleCenter:
-					rect = new Rectangle((clientWidth - width)/2, y, width, height);
+					rect = new Rectangle(Padding.Left + (clientWidth - width)/2, y, width, height);
 					break;
 				case ImagePosition.FillStretch:
-                    rect = new Rectangle(0, 0, clientWidth, clientWidth / width * height);
+					// Stretched to the client width, keeping the aspect ratio.
+					height = clientWidth * Image.Height / Image.Width;
+					rect = new Rectangle(Padding.Left, y, clientWidth, height);
 					break;
 				default:
-					rect = new Rectangle((clientWidth - width)/2, y, width, height);
+					rect = new Rectangle(Padding.Left + (clientWidth - width)/2, y, width, height);
 					break;
 			}
 			imageHeight = height;
