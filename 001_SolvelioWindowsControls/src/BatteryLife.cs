@@ -181,6 +181,13 @@ namespace Solvelio.Windows.Controls
 
 		public bool UpdateBatteryLife()
 		{
+			if (this.system_power_status_ex == null)
+			{
+				// The platform does not report its power status, so it is taken as unknown.
+				this.batteryChargeStatusCache = BatteryChargeStatus.Unknown;
+				this.Invalidate();
+				return false;
+			}
 			float batteryLifePercent = this.system_power_status_ex.BatteryLifePercent;
 			// On version 6.2 the value is read as a 0–1 fraction, scaled and capped at 100 (0.47
 			// gives 47). Elsewhere it is taken as a percentage as-is. Convert.ToByte rounds and
@@ -444,7 +451,22 @@ namespace Solvelio.Windows.Controls
 
 		private static bool onDesktop;
 
-		private PowerStatus system_power_status_ex = SystemInformation.PowerStatus;
+		private PowerStatus system_power_status_ex = ReadPowerStatus();
+
+		/// <summary>
+		/// Null where the platform cannot report it (Mono throws NotImplementedException).
+		/// </summary>
+		private static PowerStatus ReadPowerStatus()
+		{
+			try
+			{
+				return SystemInformation.PowerStatus;
+			}
+			catch (NotImplementedException)
+			{
+				return null;
+			}
+		}
 
 		private byte batteryLifePercentCache;
 

@@ -49,6 +49,10 @@ namespace Solvelio.Windows.Controls
 			get { return this.titleLabel.Collapsed; }
 			set 
 			{
+				if ( this.titleLabel.Collapsed == value )
+				{
+					return;
+				}
 				this.titleLabel.Collapsed = value;
 
 				if ( this.titleLabel.Collapsed )
@@ -59,7 +63,6 @@ namespace Solvelio.Windows.Controls
 				}
 				else
 				{
-					// Expanding without a prior collapse restores the field's initial value of 0.
 					this.Height = _height;
 				}
 			}

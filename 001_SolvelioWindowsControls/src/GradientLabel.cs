@@ -40,6 +40,7 @@ namespace Solvelio.Windows.Controls
 
 		public GradientLabel() : base()
 		{
+			this.TextChanged += new EventHandler(UserTextBox_TextChanged);
 		} 
 		#endregion
 
@@ -52,6 +53,15 @@ namespace Solvelio.Windows.Controls
 		{
 			_needRedraw = true;
 			base.OnResize (e);
+		}
+
+		/// <summary>
+		/// The gradient is made from BackColor, so a new colour redraws it too.
+		/// </summary>
+		protected override void OnBackColorChanged(EventArgs e)
+		{
+			_needRedraw = true;
+			base.OnBackColorChanged(e);
 		}
 
 		protected override void OnPaintBackground(PaintEventArgs e)
@@ -79,8 +89,7 @@ namespace Solvelio.Windows.Controls
 				{
 					gxBitmap.Dispose();
 				}
-				// 16-bit RGB565 keeps the buffer small and has no alpha channel.
-				gxBitmap = new Bitmap(Width, Height, PixelFormat.Format16bppRgb565);
+				gxBitmap = new Bitmap(Width, Height);
 				gxGraphics = Graphics.FromImage(gxBitmap);
 			}
 			Graphics g = this.gxGraphics;

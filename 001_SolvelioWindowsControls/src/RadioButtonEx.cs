@@ -116,7 +116,7 @@ namespace Solvelio.Windows.Controls
                 {
                     gxGraphics.Dispose();
                 }
-                gxBitmap = new Bitmap(Width, Height, PixelFormat.Format16bppRgb565);
+                gxBitmap = new Bitmap(Width, Height);
                 gxGraphics = Graphics.FromImage(gxBitmap);
             }
 

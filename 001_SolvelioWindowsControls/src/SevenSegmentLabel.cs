@@ -792,9 +792,7 @@ namespace Solvelio.Windows.Controls
 			//3>
 			rect2 = new Rectangle(0, 0, rect1.Left, Height);
 			graphics.FillRectangle(DrawingElement.GetSolidBrush(BackColor), rect2);
-			// This strip starts at rect1.Left and is Width - rect1.Right wide, so it doesn't line
-			// up with the gap right of the text.
-			rect2 = new Rectangle(rect1.Left, 0, Width - rect1.Right, Height);
+			rect2 = new Rectangle(rect1.Right, 0, Width - rect1.Right, Height);
 			graphics.FillRectangle(DrawingElement.GetSolidBrush(BackColor), rect2);
 
 			//4>

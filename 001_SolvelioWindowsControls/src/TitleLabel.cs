@@ -312,7 +312,7 @@ namespace Solvelio.Windows.Controls
 						// at the right, plus one pixel, and the title gets the rest. For example,
 						// r.Width 200 with text 60.5 gives the value box Width 61 at X 139 and the
 						// title box Width 139.
-						r2 = new Rectangle(r.Width - (int)textsize.Width, 0, (int)textsize.Width + 1, r.Height);
+						r2 = new Rectangle(r.Right - (int)textsize.Width, r.Top, (int)textsize.Width + 1, r.Height);
 						r1 = new Rectangle(r.Left, r.Top, r.Width - r2.Width, r.Height);
 					}
 					else
