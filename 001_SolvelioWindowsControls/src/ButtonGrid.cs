@@ -56,7 +56,7 @@ namespace Solvelio.Windows.Controls
 
 		private List<ButtonGridItem> items = new List<ButtonGridItem>();
 		private int columns = 3;
-		private int itemSpace = 2;
+		private readonly int itemSpace = 2;
 
 		public List<ButtonGridItem> Items
 		{
@@ -68,13 +68,6 @@ namespace Solvelio.Windows.Controls
 		{
 			get { return this.columns; }
 			set { this.columns = value; this.CalcButtonAutoSize(true); }
-		}
-
-		[Category("Layout")]
-		public int ItemSpace
-		{
-			get { return this.itemSpace; }
-			set { this.itemSpace = value; this.CalcButtonAutoSize(true); }
 		}
 
 		/// <summary>
