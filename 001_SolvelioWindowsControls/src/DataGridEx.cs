@@ -727,6 +727,7 @@ namespace Solvelio.Windows.Controls
             ResetColumnMappings();
             CalcRowInfo();
             CalcHScrollBar();
+            CalcVScrollBar();
         }
 
         // 把所有的Column对象放在对应的Line对象所属的集合中
@@ -870,14 +871,18 @@ namespace Solvelio.Windows.Controls
 
             #region 如果没有达到规定的Rows数量,不需要Scroll
             // Everything fits, so the vertical bar is hidden. The horizontal bar widens back into
-            // the space the vertical bar gave up.
+            // the space the vertical bar gave up, and is worked out again for that width.
             if (rowCount < rowsHeight)
             {
-                if (VertScrollBarVisible && _sbHorz.Visible)
+                if (VertScrollBarVisible)
                 {
-                    _sbHorz.Width = _sbHorz.Width + _sbVert.Width;
+                    if (_sbHorz.Visible)
+                    {
+                        _sbHorz.Width = _sbHorz.Width + _sbVert.Width;
+                    }
+                    VertScrollBarVisible = false;
+                    CalcHScrollBar();
                 }
-                VertScrollBarVisible = false;
                 return;
             }
 
@@ -889,6 +894,8 @@ namespace Solvelio.Windows.Controls
                 }
                 _sbVert.Height = Height - 2 * _borderWidth;
                 VertScrollBarVisible = true;
+                // The rows lose the bar's width, so the columns may no longer fit.
+                CalcHScrollBar();
             }
             #endregion
 
@@ -950,10 +957,9 @@ namespace Solvelio.Windows.Controls
                 idx = 0;
             }
             CurrentRowIndex = idx;
-            // Set after CurrentRowIndex, so the viewport start is forced to the new current row
-            // regardless of what the setter scrolled to; the scroll bar follows it.
+            // Set after CurrentRowIndex, so the viewport starts at the new current row regardless
+            // of what the setter scrolled to, as far as the scroll bar's Maximum allows.
             SetVerticalScrollValue(idx);
-            _rowVisibleFirst = idx;
         }
 
         public virtual void PageDown()
@@ -972,7 +978,6 @@ namespace Solvelio.Windows.Controls
             }
             CurrentRowIndex = idx;
             SetVerticalScrollValue(idx);
-            _rowVisibleFirst = idx;
         }
 
         private void SetVerticalScrollValue(int value)
@@ -980,6 +985,8 @@ namespace Solvelio.Windows.Controls
             if (VertScrollBarVisible)
             {
                 _sbVert.Value = Math.Min(value, _sbVert.Maximum);
+                // The view starts at the value the bar took, even when it did not change.
+                _rowVisibleFirst = _sbVert.Value;
             }
         }
 
@@ -1779,6 +1786,7 @@ namespace Solvelio.Windows.Controls
                 if (x > rowHeaderWidth)
                 {
                     type = HitTestType.ColumnHeader;
+                    col = GetColumnIndex(x, y);
                 }
                 return new HitTestInfo(row, col, type);
 
@@ -1826,6 +1834,7 @@ namespace Solvelio.Windows.Controls
                         if (row != -1)
                         {
                             type = HitTestType.Cell;
+                            col = GetColumnIndex(x, y);
                         }
                     }
                 }
@@ -1857,6 +1866,13 @@ namespace Solvelio.Windows.Controls
 
         private string GetColumnMappingName(int x, int y)
         {
+            int col = GetColumnIndex(x, y);
+            return col == -1 ? null : ColumnStyles[col].MappingName;
+        }
+
+        // The index in ColumnStyles of the column under the point, or -1.
+        private int GetColumnIndex(int x, int y)
+        {
             int rowHeader = GetRowHeaderWidth() + BorderWidth;
             // Converts the click to content coordinates using the horizontal scroll value, and to
             // a height within the row, where each line of a multi-line row has its columns. The
@@ -1865,17 +1881,17 @@ namespace Solvelio.Windows.Controls
             int lineY = y < GetColumnHeaderHeight() ? 0 : (y - GetColumnHeaderHeight() - BorderWidth) % _rowHeight;
 
             // 每行通过宽度得到相应的属性名,数据是与当前行无关的
-            foreach (DataGridExColumnStyle column in ColumnStyles)
+            for (int i = 0; i < ColumnStyles.Count; i++)
             {
                 // Each column covers a half-open range (Left, Right]. A position on the exact
                 // left edge matches the previous column, or nothing at 0.
-                Rectangle bounds = column._boundsInRow;
+                Rectangle bounds = ColumnStyles[i]._boundsInRow;
                 if (position > bounds.Left && position <= bounds.Right && lineY >= bounds.Top && lineY < bounds.Bottom)
                 {
-                    return column.MappingName;
+                    return i;
                 }
             }
-            return null;
+            return -1;
         }
         #endregion
 

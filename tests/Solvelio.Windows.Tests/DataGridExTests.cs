@@ -89,6 +89,9 @@ namespace Solvelio.Windows.Tests
             Click(grid, 36 + 150, 10);
             Assert.Equal("Price", header.ColumnMappingName);
             Assert.Equal(-1, header.RowIndex);
+            DataGridEx.HitTestInfo hit = grid.HitTest(36 + 50, top + 40 + 25);
+            Assert.Equal(new[] { 1, 2 }, new[] { hit.Row, hit.Column });
+            Assert.Equal(1, grid.HitTest(36 + 150, 10).Column);
 
             // Columns that look alike are told apart by their mapping.
             grid.ColumnStyles.Remove(grid.ColumnStyles["Price"]);
@@ -116,7 +119,7 @@ namespace Solvelio.Windows.Tests
 
             Assert.Equal(grid.SelectionBackColor, name.GetBackColorToPaint(3));
             grid.HighlightSelected = false;
-            Assert.Equal(name.BackColor, name.GetBackColorToPaint(2));
+            Assert.Equal(name.AlternatingBackColor, name.GetBackColorToPaint(3));
             Assert.Equal(name.ForeColor, name.GetForeColorToPaint(3));
         }
 
@@ -204,6 +207,28 @@ namespace Solvelio.Windows.Tests
             Assert.Equal(grid.CurrentRowIndex, grid.VScrollBar.Value);
             grid.PageUp();
             Assert.Equal(0, grid.VScrollBar.Value);
+
+            // 8 whole rows to a page: the fourth PageDown asks for row 32, past the bar's Maximum.
+            DataGridEx paged = Grid(Goods(38), 300, new DataGridExTextBoxColumn("Name", "Name"));
+            for (int i = 0; i < 4; i++)
+                paged.PageDown();
+            Assert.Equal(32, paged.CurrentRowIndex);
+            Assert.Equal(paged.VScrollBar.Maximum, paged.VScrollBar.Value);
+            Assert.Equal(paged.VScrollBar.Value, paged.HitTest(60, 1 + paged.ColumnHeadersHeight + 5).Row);
+
+            // 288 px of columns fit 298 px of rows, but not what the vertical bar leaves.
+            DataGridEx narrow = new DataGridEx { Size = new Size(300, 200), RowHeadersVisible = false };
+            narrow.ColumnStyles.Add(new DataGridExTextBoxColumn("Name", "Name") { Width = 144 });
+            narrow.ColumnStyles.Add(new DataGridExTextBoxColumn("Price", "Price") { Width = 144 });
+            narrow.DataSource = Goods(20);
+            Assert.True(narrow.VScrollBar.Visible);
+            Assert.True(narrow.HScrollBar.Visible);
+
+            // Columns assigned after binding.
+            DataGridEx late = new DataGridEx { Size = new Size(300, 200) };
+            late.DataSource = Goods(40);
+            late.ColumnStyles.Add(new DataGridExTextBoxColumn("Name", "Name"));
+            Assert.True(late.VScrollBar.Visible);
 
             DataGridEx manual = new DataGridEx { Size = new Size(300, 200), IsManualRefresh = true };
             manual.ColumnStyles.Add(new DataGridExTextBoxColumn("Name", "Name"));
