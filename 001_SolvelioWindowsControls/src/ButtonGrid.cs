@@ -292,12 +292,11 @@ namespace Solvelio.Windows.Controls
 		}
 
 		/// <summary>
-		/// Draws only into the back buffer; nothing reaches the screen because the target equals
-		/// the buffer graphics.
+		/// Draws only into the back buffer; nothing reaches the screen because no target is given.
 		/// </summary>
 		public void DrawControl()
 		{
-			this.DrawControl(this.DrawingBoardGraphics);
+			this.DrawControl(null);
 		}
 
 		public void DrawControl(Graphics graphics)

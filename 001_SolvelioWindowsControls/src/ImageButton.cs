@@ -119,6 +119,26 @@ namespace Solvelio.Windows.Controls
 			base.OnMouseUp(e);
 		}
 
+		// A quick second press arrives as a double click; it is still a press, so it clicks too.
+		protected override void OnDoubleClick(System.EventArgs e)
+		{
+			this.OnClick(e);
+			base.OnDoubleClick(e);
+		}
+
+		// PaintButton draws the focused face.
+		protected override void OnGotFocus(System.EventArgs e)
+		{
+			this.Invalidate();
+			base.OnGotFocus(e);
+		}
+
+		protected override void OnLostFocus(System.EventArgs e)
+		{
+			this.Invalidate();
+			base.OnLostFocus(e);
+		}
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			VisualStyle style = VisualStyleManager.VisualStyle;

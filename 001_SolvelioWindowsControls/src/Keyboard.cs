@@ -667,7 +667,7 @@ namespace Solvelio.Windows.Controls
                 _layouts.Add(key, serializeModel);
             }
 
-            // The words strip is 32 px high only for simplified Chinese and 0 otherwise. The
+            // The words strip is 32 px high only for simplified Chinese outside number mode. The
             // layout's keys are shifted down by this height plus the padding.
             int wordAreaheight = GetWordsAreaHeight();
 
@@ -836,7 +836,7 @@ namespace Solvelio.Windows.Controls
         private int GetWordsAreaHeight()
         {
             //输入法
-            if (EnableCHS && InputMethod == CHINESE_SIMPLIFIED)
+            if (EnableCHS && InputMethod == CHINESE_SIMPLIFIED && _iputMode != KeyboradIputModes.Number)
             {
                 return 32;
             }

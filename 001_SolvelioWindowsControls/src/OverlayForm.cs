@@ -83,8 +83,8 @@ namespace Solvelio.Windows.Controls
             if (Platform.IsPocketPC && this.Menu != null)
                 bounds.Height -= SystemInformation.MenuHeight;
 
-            // Sizes the form to the whole primary screen only after the background capture, so the
-            // capture shows what lay behind the form.
+            // PreInit already sized the form to these bounds before the background capture; they
+            // are applied once more through the platform call.
             Platform.SetBounds(this.Handle, bounds);
 
             if (Platform.IsPocketPC)

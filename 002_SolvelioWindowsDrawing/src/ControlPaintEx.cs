@@ -100,7 +100,8 @@ namespace Solvelio.Windows.Drawing
 		{
 			// Create pen.
 			Pen pen = DrawingElement.GetPen(DarkDark(backColor));			
-			g.DrawRectangle(pen, bounds);
+			// DrawRectangle's right and bottom lines fall one pixel past the width and height.
+			g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
 		}
 
 		public static int RGBSum(Color color)

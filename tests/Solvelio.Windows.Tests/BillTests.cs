@@ -87,6 +87,16 @@ namespace Solvelio.Windows.Tests
             padded.Update();
             Assert.False(DrawingTests.IsInk(((Bitmap)padded.Content).GetPixel(10, 10)));
             Assert.True(DrawingTests.IsInk(((Bitmap)padded.Content).GetPixel(25, 10)));
+
+            // A side image below a top padding, and a logo with no texts at all.
+            BillHeaderFooter side = new BillHeaderFooter { Image = Logo(100, 40), ImagePosition = ImagePosition.Right, Padding = new System.Windows.Forms.Padding(0, 10, 0, 5) };
+            side.Update();
+            Assert.Equal(10 + 40 + 5, side.Content.Height);
+            Assert.True(DrawingTests.IsInk(((Bitmap)side.Content).GetPixel(380, 49)));
+            BillHeaderFooter bare = new BillHeaderFooter { Image = Logo(100, 40), Texts = null };
+            bare.Update();
+            Assert.Equal(40, bare.Content.Height);
+            Assert.True(HasInk(bare.Content, 0, 40));
         }
 
         [Fact]

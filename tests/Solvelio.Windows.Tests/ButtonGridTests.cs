@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Solvelio.Windows.Controls;
 using Xunit;
@@ -77,6 +79,12 @@ namespace Solvelio.Windows.Tests
             Assert.Same(tabGrid.Tabs[8], tabGrid.SelectedTab);
             Assert.True(tabGrid.NextPageButton.Visible);
             Assert.Equal(TabLocation.Top, tabGrid.Tabs[8].TabLocation);
+
+            // Resizing rebuilds the grid's buffer, inside the TabButtonGrid and alone.
+            tabGrid.Size = new Size(460, 420);
+            child.Size = new Size(200, 150);
+            child.CacheControlBackground();
+            Assert.Equal(child.Size, child.DrawingBoardImage.Size);
         }
 
         [Fact]
@@ -115,6 +123,13 @@ namespace Solvelio.Windows.Tests
             Assert.Equal("-12.", keyboard.Value);
             Ui.Click(keyboard.btnClear);
             Assert.Equal("", keyboard.Value);
+
+            // A quick second press arrives as a double click, and still types.
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Message).MakeByRefType() }, null);
+            foreach (int msg in new[] { 0x201, 0x202, 0x203, 0x202 })
+                wndProc.Invoke(keyboard.btn1, new object[] { Message.Create(keyboard.btn1.Handle, msg, (IntPtr)(msg == 0x202 ? 0 : 1), (IntPtr)0x00050005) });
+            Assert.Equal("11", keyboard.Value);
+            Ui.Click(keyboard.btnClear);
 
             keyboard.KeyboardButtonClick += (sender, e) => e.Handled = true;
             Ui.Click(keyboard.btn7);

@@ -97,10 +97,15 @@ namespace Solvelio.Windows.Tests
                 ControlPaintEx.DrawText1(g, null, font, Color.Black, format, new Rectangle(0, 0, 100, 40));
             }))
             using (Bitmap rotated = Draw(40, 100, g => ControlPaintEx.DrawText(g, "WWWW", font, Color.Black, Color.White, format, new Rectangle(0, 0, 40, 100), 90)))
+            using (Bitmap back = Draw(40, 100, g => ControlPaintEx.DrawText(g, "WWWW", font, Color.Black, Color.White, format, new Rectangle(0, 0, 40, 100), 270)))
             {
                 Assert.Equal(0, CountPixels(empty, new Rectangle(0, 0, 100, 40), IsInk));
-                // Turned a quarter, the text runs down the first columns instead of along the top.
-                Assert.True(CountPixels(rotated, new Rectangle(0, 50, 40, 50), IsInk) > 0);
+                // Turned clockwise the text starts at the top and runs down; turned back it
+                // starts at the bottom and runs up.
+                Assert.True(CountPixels(rotated, new Rectangle(0, 0, 40, 20), IsInk) > 0);
+                Assert.Equal(0, CountPixels(rotated, new Rectangle(0, 80, 40, 20), IsInk));
+                Assert.True(CountPixels(back, new Rectangle(0, 80, 40, 20), IsInk) > 0);
+                Assert.Equal(0, CountPixels(back, new Rectangle(0, 0, 40, 20), IsInk));
             }
             using (Image image = Draw(30, 10, g => g.Clear(Color.Black)))
             using (Bitmap centred = Draw(100, 40, g => ControlPaintEx.DrawImage(g, image, new Rectangle(0, 0, 100, 40))))

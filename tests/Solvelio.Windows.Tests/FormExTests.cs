@@ -27,6 +27,8 @@ namespace Solvelio.Windows.Tests
                 using (Bitmap face = ControlPaintEx.ControlToBitmap(form))
                 {
                     Assert.NotEqual(Color.Navy.ToArgb(), face.GetPixel(0, form.Height / 2).ToArgb());
+                    Assert.NotEqual(Color.Navy.ToArgb(), face.GetPixel(form.Width - 1, form.Height / 2).ToArgb());
+                    Assert.NotEqual(Color.Navy.ToArgb(), face.GetPixel(form.Width / 2, form.Height - 1).ToArgb());
                     Assert.Equal(Color.Navy.ToArgb(), face.GetPixel(form.Width / 2, form.Height / 2).ToArgb());
                     Assert.True(DrawingTests.CountPixels(face, new Rectangle(10, 5, 60, 15), c => c.GetBrightness() > 0.8f) > 0);
                 }

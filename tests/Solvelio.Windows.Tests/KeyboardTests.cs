@@ -114,6 +114,13 @@ namespace Solvelio.Windows.Tests
             Press(keyboard, "Number");
             Assert.Contains(keyboard.Buttons, k => k.Name == "Character" && k.Text == "5");
             Assert.DoesNotContain(keyboard.Buttons, k => k.Text == "q");
+            // Pinyin's words strip is not reserved above the number keys.
+            int top = keyboard.Buttons.Min(k => k.Bounds.Top);
+            keyboard.InputMethod = Keyboard.CHINESE_SIMPLIFIED;
+            keyboard.ChangeInputStyle(KeyboradIputModes.Number);
+            Assert.Equal(top, keyboard.Buttons.Min(k => k.Bounds.Top));
+            keyboard.InputMethod = Keyboard.ENGLISH;
+            Press(keyboard, "Number");
             Press(keyboard, "Number");
             Assert.Contains(keyboard.Buttons, k => k.Text == "q");
 

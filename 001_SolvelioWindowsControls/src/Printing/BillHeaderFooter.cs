@@ -167,38 +167,38 @@ namespace Solvelio.Windows.Controls.Printing
 			// Text and image width is the full Width minus the left and right padding.
 			int clientWidth = this.Width - Padding.Left - Padding.Right;
 			int y = Padding.Top;
+			int imageBottom = 0;
+			// A bottom image is drawn after the texts; other positions are drawn before them,
+			// and only a Top image moves the texts down.
+			if (image != null && this.ImagePosition != ImagePosition.Bottom)
+			{
+				imageBottom = y + DrawImage(graphics, this.ImagePosition, y, clientWidth);
+				if (this.ImagePosition == ImagePosition.Top)
+				{
+					y = imageBottom;
+				}
+			}
+
 			if (this.texts != null)
 			{
-				int imageBottom = 0;
-				// A bottom image is drawn after the texts; other positions are drawn before them,
-				// and only a Top image moves the texts down.
-				if (image != null && this.ImagePosition != ImagePosition.Bottom)
-				{
-					imageBottom = DrawImage(graphics, this.ImagePosition, y, clientWidth);
-					if (this.ImagePosition == ImagePosition.Top)
-					{
-						y += imageBottom;
-					}
-				}
-
 				foreach (BillText txt in texts)
 				{
 					y += DrawText(graphics, y, clientWidth, txt);
 				}
-				if (image != null)
+			}
+			if (image != null)
+			{
+				if (this.ImagePosition == ImagePosition.Bottom)
 				{
-					if (this.ImagePosition == ImagePosition.Bottom)
+					y += DrawImage(graphics, this.ImagePosition, y, clientWidth);
+				}
+				else if (this.ImagePosition != ImagePosition.Top)
+				{
+					// For side images the content must be at least as tall as the image, even
+					// when the texts are shorter.
+					if (y < imageBottom)
 					{
-						y += DrawImage(graphics, this.ImagePosition, y, clientWidth);
-					}
-					else if (this.ImagePosition != ImagePosition.Top)
-					{
-						// For side images the content must be at least as tall as the image, even
-						// when the texts are shorter.
-						if (y < imageBottom)
-						{
-							y = imageBottom;
-						}
+						y = imageBottom;
 					}
 				}
 			}
