@@ -160,8 +160,8 @@ namespace Solvelio.Windows.Controls
 		}
 
 		/// <summary>
-		/// The offscreen buffer must match the client size, and the old bitmap and graphics are
-		/// released before being replaced.
+		/// The offscreen buffer must match the client size (at least 1 px), and the old bitmap and
+		/// graphics are released before being replaced.
 		/// </summary>
 		protected override void OnResize(EventArgs e)
 		{
@@ -173,7 +173,7 @@ namespace Solvelio.Windows.Controls
 			{
 				this.graphics.Dispose();
 			}
-			this.bitmap = new Bitmap(base.ClientRectangle.Width, base.ClientRectangle.Height);
+			this.bitmap = new Bitmap(Math.Max(base.ClientRectangle.Width, 1), Math.Max(base.ClientRectangle.Height, 1));
 			this.graphics = Graphics.FromImage(this.bitmap);
 			this.Invalidate();
 			base.OnResize(e);
@@ -189,9 +189,7 @@ namespace Solvelio.Windows.Controls
 				return false;
 			}
 			float batteryLifePercent = this.system_power_status_ex.BatteryLifePercent;
-			// On version 6.2 the value is read as a 0–1 fraction, scaled and capped at 100 (0.47
-			// gives 47). Elsewhere it is taken as a percentage as-is. Convert.ToByte rounds and
-			// throws outside 0–255.
+			// The value is a 0–1 fraction, scaled and capped at 100 (0.47 gives 47).
 			if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor == 2)
 			{
 				float percent = batteryLifePercent * 100f;
@@ -200,7 +198,7 @@ namespace Solvelio.Windows.Controls
 			}
 			else
 			{
-				this.batteryLifePercentCache = Convert.ToByte(batteryLifePercent);
+				this.batteryLifePercentCache = Convert.ToByte(Math.Min(batteryLifePercent * 100f, 100f));
 			}
 			this.batteryChargeStatusCache = this.system_power_status_ex.BatteryChargeStatus;
 			this.Invalidate();

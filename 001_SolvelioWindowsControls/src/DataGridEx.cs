@@ -109,7 +109,7 @@ namespace Solvelio.Windows.Controls
                 else
                 {
                     _groupedRows = value;
-                    ManuallyInsertGroupedRows();
+                    RecreateRows();
                     CalcVScrollBar();
                 }
             }
@@ -1032,6 +1032,7 @@ namespace Solvelio.Windows.Controls
         {
             if (dataSource != _dataSource)
             {
+                _UnHookListChangeHandler();
                 _dataSource = dataSource;
 
                 if (dataSource == null)
@@ -1244,7 +1245,8 @@ namespace Solvelio.Windows.Controls
                 RecreateRows();
                 CalcVScrollBar();
 
-                int currentIndex = e.NewIndex;
+                // A delete of the last item reports an index one past the new end.
+                int currentIndex = Math.Min(e.NewIndex, _cm.Count - 1);
                 // Computed after CalcVScrollBar, because that call can show or hide scroll bars
                 // and change the row area height.
                 int visibleCount = GetRowsHeight() / _rowHeight;
@@ -1478,7 +1480,7 @@ namespace Solvelio.Windows.Controls
 
         public void DrawControl()
         {
-            DrawControl(DrawingBoardGraphics);
+            DrawControl(null);
         }
 
         public int GetColumnHeaderHeight()

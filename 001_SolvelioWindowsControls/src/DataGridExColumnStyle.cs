@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Text;
 using System.ComponentModel;
 using System.Drawing;
@@ -378,8 +378,7 @@ namespace Solvelio.Windows.Controls
                 throw new ArgumentNullException("dataGridViewCellStyle");
             }
 
-            // Alignment is not copied, so the copy keeps NotSet and its default StringFormat, and
-            // Equals will report a difference when the source had another alignment.
+            this.Alignment = dataGridViewCellStyle.Alignment;
             this.BackColor = dataGridViewCellStyle.BackColor;
             this.ForeColor = dataGridViewCellStyle.ForeColor;
             this.Font = dataGridViewCellStyle.Font;

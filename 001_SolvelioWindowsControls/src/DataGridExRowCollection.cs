@@ -89,13 +89,13 @@ namespace Solvelio.Windows.Controls
             {
                 list = _rows;
             }
-            insertIndex = GetInsertIndex(index, list, true);
+            insertIndex = GetInsertIndex(index, list, row.IsGrouped);
             list.Insert(insertIndex, row);
         }
 
         /// <summary>
-        /// Finds the position of the first row of the same kind with the given Index, otherwise one
-        /// past the last smaller Index; negative results become 0.
+        /// Finds the position of the first row of the same kind with the given Index or a larger
+        /// one, otherwise one past the last smaller Index.
         /// </summary>
         public static int GetInsertIndex(int index, List<DataGridExRow> list, bool isGroup)
         {
@@ -111,9 +111,8 @@ namespace Solvelio.Windows.Controls
                     }
                     else if (index < list[i].Index)
                     {
-                        // Not a break: a later row of the same kind with a smaller Index
-                        // overwrites this value.
-                        insertIndex = i - 1;
+                        insertIndex = i;
+                        break;
                     }
                     else
                     {

@@ -615,9 +615,10 @@ namespace Solvelio.Windows.Controls
         /// <param name="e">绘图参数</param>
         protected override void OnPaint(PaintEventArgs e)
         {
-            while (isPainting)
+            // A paint re-entered on the UI thread is left to the one already drawing.
+            if (isPainting)
             {
-                Thread.Sleep(10);
+                return;
             }
             isPainting = true;
             try

@@ -15,6 +15,7 @@ namespace Solvelio.Windows.Controls
 	public class GradientLabel : System.Windows.Forms.Control
 	{
 		private Color _bordercolor = Color.FromArgb(115, 130, 173);
+		private bool _bordercolorSet = false;
 		Bitmap gxBitmap;
 		Graphics gxGraphics;
 		private bool _needRedraw = false;
@@ -24,7 +25,12 @@ namespace Solvelio.Windows.Controls
 		public Color BorderColor
 		{
 			get { return _bordercolor; }
-			set { _bordercolor = value; }
+			set
+			{
+				_bordercolor = value;
+				_bordercolorSet = true;
+				_needRedraw = true;
+			}
 		}
 
 		#region TextAlign
@@ -118,9 +124,11 @@ namespace Solvelio.Windows.Controls
 	            LinearGradientBrush brush = new LinearGradientBrush(rect, this.GetTopColor(), this.GetBotColor(), 90.0f);
 				g.FillRectangle(brush, this.ClientRectangle);
 
-				// Overwrites the BorderColor property with a colour derived from BackColor, so a
-				// value set by the caller is lost here.
-				this._bordercolor = GetColor(-76, -80, -61);
+				// Unless the caller set BorderColor, the border is a colour derived from BackColor.
+				if (!_bordercolorSet)
+				{
+					this._bordercolor = GetColor(-76, -80, -61);
+				}
 				for (int i = 0; i < 2; i++)
 				{
 					if (i == 0)

@@ -742,7 +742,7 @@ namespace Solvelio.Windows.Controls
                 {
                     numericDotButton = control;
                 }
-                switch (model.TypeName.ToLower())
+                switch (model.TypeName.ToLowerInvariant())
                 {
                     case "number":
                         _numberIME = control;
@@ -1144,7 +1144,7 @@ namespace Solvelio.Windows.Controls
 
         private void PaintElement(Graphics graphics, ControlElement element)
         {
-            switch (element.Name.ToLower())
+            switch (element.Name.ToLowerInvariant())
             {
                 case "backspace":
                     PaintIconElement(graphics, element, Resources.backspace);
@@ -1544,7 +1544,7 @@ namespace Solvelio.Windows.Controls
                     }
                     else
                     {
-                        String key = element.Tag.ToString().Split(';')[0];
+                        String key = element.Tag.ToString().Substring(0, element.Text.Length);
                         element.Text = key;
                     }
                 }
@@ -1580,13 +1580,7 @@ namespace Solvelio.Windows.Controls
             }
             else if (CurrentDict != null && RawInput.Length != 0)
             {
-                // If the dictionary returns no words, _words keeps its previous contents. Stale
-                // candidates can then appear for input that does not match anything.
-                var matchedWords = CurrentDict.GetWords(RawInput);
-                if (matchedWords.Length != 0)
-                {
-                    _words = matchedWords;
-                }
+                _words = CurrentDict.GetWords(RawInput);
             }
             else
             {

@@ -727,7 +727,7 @@ namespace Solvelio.Windows.Controls
 		/// </summary>
 		public void DrawControl()
 		{
-			DrawControl(DrawingBoardGraphics);
+			DrawControl(null);
 		}
 
 		/// <summary>

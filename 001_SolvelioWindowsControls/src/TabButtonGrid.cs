@@ -563,15 +563,14 @@ namespace Solvelio.Windows.Controls
         protected override void OnResize(EventArgs e)
         {
             // The off-screen buffer is rebuilt to match the new client size first, because the
-            // layout measures the tab texts with it. If the width or height is 0, the Bitmap
-            // constructor throws.
+            // layout measures the tab texts with it; a zero-sized control gets a 1 px buffer.
             if (_gxGraphics != null)
             {
                 _gxGraphics.Dispose();
             }
             if (_gxBitmap != null)
                 _gxBitmap.Dispose();
-            _gxBitmap = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
+            _gxBitmap = new Bitmap(Math.Max(ClientRectangle.Width, 1), Math.Max(ClientRectangle.Height, 1));
             _gxGraphics = Graphics.FromImage(_gxBitmap);
             PerformTabLayout();
         }

@@ -252,7 +252,7 @@ namespace Solvelio.Windows.Controls
 
 		public void DrawControl()
 		{
-			DrawControl(DrawingBoardGraphics);
+			DrawControl(null);
 		}
 
 		public void DrawControl(Graphics g)

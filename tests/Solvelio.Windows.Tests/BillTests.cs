@@ -127,6 +127,28 @@ namespace Solvelio.Windows.Tests
         }
 
         [Fact]
+        public void BodyPaintsPricesUnderCommaAndTurkishCultures()
+        {
+            System.Globalization.CultureInfo saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                foreach (string name in new[] { "de-DE", "tr-TR" })
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+                    Assert.Equal(2.50m, BillBody.FormatNumber(2.5m));
+                    BillBody body = new BillBody();
+                    Bind(body);
+                    body.Update();
+                    Assert.True(HasInk(body.Content, 0, body.Content.Height), name);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
         public void DocumentColoursReachTheDrawnText()
         {
             BillDocument document = new BillDocument();

@@ -85,6 +85,7 @@ namespace Solvelio.Windows.Tests
             child.Size = new Size(200, 150);
             child.CacheControlBackground();
             Assert.Equal(child.Size, child.DrawingBoardImage.Size);
+            tabGrid.Size = Size.Empty;
         }
 
         [Fact]

@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Solvelio.Windows.Controls;
 using Solvelio.Windows.Drawing;
@@ -71,6 +73,9 @@ namespace Solvelio.Windows.Tests
                 label.BackColor = Color.FromArgb(0, 0, 200);
                 using (Bitmap blue = Ui.Snapshot(label))
                     Assert.True(blue.GetPixel(80, 20).B > blue.GetPixel(80, 20).R);
+                label.BorderColor = Color.Lime;
+                using (Bitmap framed = Ui.Snapshot(label))
+                    Assert.Equal(Color.Lime.ToArgb(), framed.GetPixel(0, 20).ToArgb());
             }
             finally
             {
@@ -86,6 +91,14 @@ namespace Solvelio.Windows.Tests
             Assert.Equal(BatteryChargeStatus.Unknown, battery.BatteryChargeStatus);
             using (Bitmap face = Ui.Snapshot(battery))
                 Assert.True(DrawingTests.CountPixels(face, new Rectangle(0, 0, 40, 24), c => c.ToArgb() != Color.White.ToArgb()) > 0);
+
+            // Where the platform reports it, the charge comes as a 0-1 fraction.
+            PowerStatus status = (PowerStatus)Activator.CreateInstance(typeof(PowerStatus), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null,
+                new object[] { BatteryChargeStatus.High, 0, 0.47f, 0, PowerLineStatus.Offline }, null);
+            typeof(BatteryLife).GetField("system_power_status_ex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battery, status);
+            Assert.True(battery.UpdateBatteryLife());
+            Assert.Equal(47, battery.BatteryLifePercent);
+            battery.Size = new Size(0, 24);
         }
 
         [Fact]
@@ -101,6 +114,11 @@ namespace Solvelio.Windows.Tests
                     int third = alignment == StringAlignment.Near ? 0 : alignment == StringAlignment.Center ? 1 : 2;
                     Assert.True(HasInk(face, new Rectangle(3 + 98 * third, 3, 96, 44)), alignment + " third");
                 }
+                // Drawing into the buffer alone, before and after a resize.
+                label.DrawControl();
+                label.Size = new Size(200, 50);
+                label.DrawControl();
+                Assert.Equal(label.Size, label.DrawingBoardImage.Size);
             }
         }
 
@@ -119,6 +137,9 @@ namespace Solvelio.Windows.Tests
                 Assert.True(HasInk(face, new Rectangle(186, 2, 12, 26)));
                 Assert.True(HasInk(face, new Rectangle(130, 2, 48, 26)));
             }
+            label.Size = new Size(150, 30);
+            label.DrawControl();
+            Assert.Equal(label.Size, label.DrawingBoardImage.Size);
         }
 
         [Fact]

@@ -33,6 +33,13 @@ namespace Solvelio.Windows.Tests
             return grid;
         }
 
+        private class CopiedStyle : DataGridExColumnStyle
+        {
+            public CopiedStyle(DataGridExColumnStyle style) : base(style) { }
+
+            public override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum) { }
+        }
+
         private static void Click(DataGridEx grid, int x, int y)
         {
             Ui.MouseDown(grid, new Point(x, y));
@@ -63,6 +70,15 @@ namespace Solvelio.Windows.Tests
 
             table.Rows.Add("Late", "B", 9m, true);
             Assert.Equal(13, grid.Rows.Count);
+
+            // A list bound before no longer reaches the grid.
+            grid.DataSource = Goods(4);
+            grid.CurrentRowIndex = 2;
+            table.Clear();
+            Assert.Equal(2, grid.CurrentRowIndex);
+            grid.Size = new Size(280, 200);
+            grid.DrawControl();
+            Assert.Equal(grid.Size, grid.DrawingBoardImage.Size);
         }
 
         [Fact]
@@ -97,6 +113,8 @@ namespace Solvelio.Windows.Tests
             grid.ColumnStyles.Remove(grid.ColumnStyles["Price"]);
             Assert.NotNull(grid.ColumnStyles["Name"]);
             Assert.Null(grid.ColumnStyles["Price"]);
+            DataGridExColumnStyle style = new DataGridExTextBoxColumn { Alignment = DataGridExContentAlignment.MiddleRight };
+            Assert.Equal(style, new CopiedStyle(style));
         }
 
         [Fact]
@@ -166,8 +184,19 @@ namespace Solvelio.Windows.Tests
             subtotal.Add("Price", 7.5m);
             manual.Add(subtotal);
             grid.GroupedRows = manual;
+            grid.GroupedRows = manual;
             Assert.Equal(6, grid.Rows.Count);
             Assert.Equal(5, grid.Rows.Count(r => !r.IsGrouped));
+
+            // Rows given before the data is bound.
+            DataGridEx early = new DataGridEx { Size = new Size(300, 200), GroupMode = DataGridExGroupModes.ManuallyInsert };
+            early.GroupedRows = manual;
+            early.DataSource = Goods(5);
+            Assert.Equal(6, early.Rows.Count);
+
+            // A row whose Index falls between two others goes before the larger one.
+            List<DataGridExRow> sparse = new List<DataGridExRow> { new DataGridExRow { Index = 0 }, new DataGridExRow { Index = 2 }, new DataGridExRow { Index = 4 } };
+            Assert.Equal(1, DataGridExRowCollection.GetInsertIndex(1, sparse, false));
         }
 
         [Fact]
@@ -237,6 +266,10 @@ namespace Solvelio.Windows.Tests
             Assert.Equal(30, manual.Rows.Count);
             manual.Refresh();
             Assert.Equal(31, manual.Rows.Count);
+            manual.CurrentRowIndex = 30;
+            table.Rows.RemoveAt(30);
+            manual.ManualRefresh(new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.ItemDeleted, 30));
+            Assert.Equal(29, manual.CurrentRowIndex);
         }
     }
 }

@@ -39,6 +39,45 @@ namespace Solvelio.Windows.Tests
             }
         }
 
+        private class ReenteringForm : FormEx
+        {
+            public int Backgrounds;
+
+            protected override void DrawBackground(Graphics graphics)
+            {
+                // A background that pumps messages can paint the form again from inside its paint.
+                if (Backgrounds++ == 0)
+                    OnPaint(new PaintEventArgs(graphics, ClientRectangle));
+                base.DrawBackground(graphics);
+            }
+        }
+
+        [Fact]
+        public void APaintReenteredFromItsOwnPaintReturns()
+        {
+            ReenteringForm form = null;
+            System.Exception failure = null;
+            // On its own thread, so that a paint waiting for itself fails the test instead of hanging it.
+            System.Threading.Thread painter = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    form = new ReenteringForm { Size = new Size(200, 100) };
+                    using (Bitmap bitmap = new Bitmap(200, 100))
+                    using (Graphics g = Graphics.FromImage(bitmap))
+                        Ui.Raise(form, "OnPaint", new PaintEventArgs(g, form.ClientRectangle));
+                }
+                catch (System.Exception ex)
+                {
+                    failure = ex;
+                }
+            }) { IsBackground = true };
+            painter.Start();
+            Assert.True(painter.Join(5000));
+            Assert.Null(failure);
+            Assert.Equal(1, form.Backgrounds);
+        }
+
         [Fact]
         public void ASmallFormShowsADarkerCopyOfTheScreenBehindIt()
         {

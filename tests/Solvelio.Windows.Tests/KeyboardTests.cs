@@ -67,6 +67,16 @@ namespace Solvelio.Windows.Tests
             keyboard.ButtonClick += (sender, e) => e.Handled = e.Command == "Character";
             Press(keyboard, "z", "Backspace");
             Assert.Equal("qWe a", box.Text);
+
+            // A semicolon key keeps its label when Shift is released.
+            string layout = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "semicolon_test.xml");
+            System.IO.File.WriteAllText(layout, "<SerializeModel><Width>200</Width><Height>70</Height><Controls>"
+                + "<SerializeModel><Left>4</Left><Top>4</Top><Width>60</Width><Height>60</Height><Text>;</Text><TypeName>Character</TypeName></SerializeModel>"
+                + "<SerializeModel><Left>68</Left><Top>4</Top><Width>124</Width><Height>60</Height><Text>Shift</Text><TypeName>Shift</TypeName></SerializeModel>"
+                + "</Controls></SerializeModel>");
+            keyboard.LoadDesignFile(layout);
+            Press(keyboard, "Shift", "Shift");
+            Assert.Equal(";", keyboard.Buttons.First(k => k.Name == "Character").Text);
         }
 
         [Fact]
@@ -101,6 +111,9 @@ namespace Solvelio.Windows.Tests
             Assert.Equal("ni", keyboard.RawInput);
             Assert.Equal("", box.Text);
             Assert.Equal("你", keyboard.WordItems[0].Text);
+            Press(keyboard, "v");
+            Assert.Empty(keyboard.WordItems);
+            Press(keyboard, "Backspace");
 
             Down(keyboard, keyboard.WordItems[0].Bounds);
             Assert.Equal("你", box.Text);

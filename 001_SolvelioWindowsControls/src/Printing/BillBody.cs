@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Globalization;
 using Solvelio.Windows.Controls.Printing;
 using Solvelio.Windows.Drawing;
 
@@ -131,7 +132,7 @@ namespace Solvelio.Windows.Controls.Printing
 		public void SetMapping(string fieldName, string srcFieldName, string headerText, int widthProtion){
 			// Keys are stored in upper case, so "Name" and "NAME" refer to the same column;
 			// calling again with an existing key updates the column in place.
-			string major = fieldName.ToUpper();
+			string major = fieldName.ToUpperInvariant();
 			if(_mappings.ContainsKey(major)){
 				_mappings[major].SrcFieldName = srcFieldName;
 				_mappings[major].HeaderText = headerText;
@@ -455,12 +456,12 @@ namespace Solvelio.Windows.Controls.Printing
 			// Appending zeros makes the parsed value carry at least two decimal places, so
 			// ToString of the result shows 2 digits, such as 5 becoming 5.00; the rounding then
 			// cuts longer fractions with halves going away from zero.
-			if(dDec.ToString().IndexOf('.') >= 0) 
-				text = dDec.ToString() + "00"; 
+			if(dDec.ToString(CultureInfo.InvariantCulture).IndexOf('.') >= 0) 
+				text = dDec.ToString(CultureInfo.InvariantCulture) + "00"; 
 			else
-				text = dDec.ToString() + ".00";
+				text = dDec.ToString(CultureInfo.InvariantCulture) + ".00";
 
-			return Math.Round(decimal.Parse(text), 2, MidpointRounding.AwayFromZero);		
+			return Math.Round(decimal.Parse(text, CultureInfo.InvariantCulture), 2, MidpointRounding.AwayFromZero);		
  		} 
 
 		protected override void Dispose( bool disposing )

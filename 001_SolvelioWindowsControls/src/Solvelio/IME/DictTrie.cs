@@ -40,7 +40,7 @@ namespace Solvelio.IME
         public string[] GetWords(string raw)
         {
             Node node = _root;
-            foreach (char c in raw.Replace(" ", String.Empty).ToLower())
+            foreach (char c in raw.Replace(" ", String.Empty).ToLowerInvariant())
             {
                 if (!node.Children.TryGetValue(c, out node))
                 {
