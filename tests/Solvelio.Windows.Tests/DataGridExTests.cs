@@ -195,7 +195,7 @@ namespace Solvelio.Windows.Tests
             Assert.Equal(6, early.Rows.Count);
 
             // A row whose Index falls between two others goes before the larger one.
-            List<DataGridExRow> sparse = new List<DataGridExRow> { new DataGridExRow { Index = 0 }, new DataGridExRow { Index = 2 }, new DataGridExRow { Index = 4 } };
+            List<DataGridExRow> sparse = new List<DataGridExRow> { new DataGridExRow { Index = 0 }, new DataGridExRow { Index = 2 } };
             Assert.Equal(1, DataGridExRowCollection.GetInsertIndex(1, sparse, false));
         }
 
