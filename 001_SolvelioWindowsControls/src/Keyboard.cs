@@ -660,7 +660,7 @@ namespace Solvelio.Windows.Controls
             }
             else
             {
-                using (Stream stream = File.Open(fileName, FileMode.Open))
+                using (Stream stream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     serializeModel = SerializeModel.Deserialize(stream);
                 }

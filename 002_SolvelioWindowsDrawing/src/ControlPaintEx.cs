@@ -33,12 +33,11 @@ namespace Solvelio.Windows.Drawing
 				for (int j = 0; j < image.Height; j++)
 				{
 					Color pixel = image.GetPixel(i, j);
-					// Grayscale value is the plain average of R, G and B. Example: (90, 120, 150)
-					// becomes (120, 120, 120). Alpha is dropped because FromArgb with three
-					// arguments makes the pixel opaque.
+					// Grayscale value is the plain average of R, G and B, with the pixel's alpha
+					// kept. Example: (90, 120, 150) becomes (120, 120, 120).
 					int num1 = (pixel.R + pixel.G) + pixel.B;
 					num1 = num1 / 3;
-					map.SetPixel(i, j, Color.FromArgb(num1, num1, num1));
+					map.SetPixel(i, j, Color.FromArgb(pixel.A, num1, num1, num1));
 				}
 			}
 			return map;
@@ -69,8 +68,10 @@ namespace Solvelio.Windows.Drawing
 				if (image1 != null)
 				{
 					Rectangle rectangle = new Rectangle(0, 0, image1.Width, image1.Height);
-					ImageAttributes attributes = new ImageAttributes();
-					g.DrawImage(image1, rect, 0, 0, rectangle.Width, rectangle.Height, GraphicsUnit.Pixel, attributes);
+					using (ImageAttributes attributes = new ImageAttributes())
+					{
+						g.DrawImage(image1, rect, 0, 0, rectangle.Width, rectangle.Height, GraphicsUnit.Pixel, attributes);
+					}
 				}
 				else
 				{
@@ -135,6 +136,14 @@ namespace Solvelio.Windows.Drawing
 			g.DrawString(text, font, DrawingElement.GetSolidBrush(foreColor), x, y);
 		}
 
+		/// <summary>
+		/// A colour from channels that are each held within 0 to 255.
+		/// </summary>
+		private static Color ClampColor(int r, int g, int b)
+		{
+			return Color.FromArgb(Math.Min(255, Math.Max(0, r)), Math.Min(255, Math.Max(0, g)), Math.Min(255, Math.Max(0, b)));
+		}
+
 		// Draws a dialog border with expire style
 		public static void DrawDialogBorderExpire(Graphics g, Color headerColor, Color backColor, Rectangle bounds)
 		{
@@ -152,29 +161,28 @@ namespace Solvelio.Windows.Drawing
 			for (int i = 0; i < numArray1.Length; i++)
 			{
 				// Each row's colour is the previous row's colour plus an offset, so the offsets
-				// build up down the header. FromArgb throws if a running channel leaves 0 to 255,
-				// so very dark or very light header colours can throw.
-				color = Color.FromArgb((int) (color.R + numArray1[i]), (int) (color.G + numArray2[i]), (int) (color.B + numArray3[i]));
+				// build up down the header; each channel stays within 0 to 255.
+				color = ClampColor((int) (color.R + numArray1[i]), (int) (color.G + numArray2[i]), (int) (color.B + numArray3[i]));
 				pe[i] = color;
 			}
 			//border color from dark to deep again
 			color = headerColor;
-			color = Color.FromArgb((int) (color.R - 26), (int) (color.G - 17), (int) (color.B - 27));
+			color = ClampColor((int) (color.R - 26), (int) (color.G - 17), (int) (color.B - 27));
 			pf[0] = color;
-			color = Color.FromArgb((int) (color.R + 38), (int) (color.G + 30), (int) (color.B + 28));
+			color = ClampColor((int) (color.R + 38), (int) (color.G + 30), (int) (color.B + 28));
 			pf[1] = color;
-			color = Color.FromArgb((int) (color.R + 11), (int) (color.G + 12), (int) (color.B + 13));
+			color = ClampColor((int) (color.R + 11), (int) (color.G + 12), (int) (color.B + 13));
 			pf[2] = color;
-			color = Color.FromArgb((int) (color.R - 49), (int) (color.G - 44), (int) (color.B - 41));
+			color = ClampColor((int) (color.R - 49), (int) (color.G - 44), (int) (color.B - 41));
 			pf[3] = color;
 			// num2 to num4 are computed from the last pf colour but are not read afterwards.
 			int num2 = -(color.R - backColor.R) / 3;
 			int num3 = -(color.G - backColor.G) / 3;
 			int num4 = -(color.B - backColor.B) / 3;
-			pf[4] = Color.FromArgb(backColor.R + 8, backColor.G - 2, backColor.B + 1);
-			pf[5] = Color.FromArgb(backColor.R - 3, backColor.G - 11, backColor.B + 1);
-			pf[6] = Color.FromArgb(backColor.R - 3, backColor.G - 11, backColor.B + 1);
-			pf[7] = Color.FromArgb(backColor.R + 6, backColor.G + 13, backColor.B + 12);
+			pf[4] = ClampColor(backColor.R + 8, backColor.G - 2, backColor.B + 1);
+			pf[5] = ClampColor(backColor.R - 3, backColor.G - 11, backColor.B + 1);
+			pf[6] = ClampColor(backColor.R - 3, backColor.G - 11, backColor.B + 1);
+			pf[7] = ClampColor(backColor.R + 6, backColor.G + 13, backColor.B + 12);
 			
 			// The 24 header rows are drawn at absolute y = j and do not move with bounds.Top.
 			for (int j = 0; j < pe.Length; j++)
@@ -281,20 +289,24 @@ namespace Solvelio.Windows.Drawing
 			{
 				LinearGradientBrush b = new LinearGradientBrush(item.Bounds, ControlPaintEx.Dark(item.BackColor), Color.White, 90f);
 				graphics.FillRectangle(b, item.Bounds);
+				b.Dispose();
 
 				Color color = Color.FromArgb(128, 128, 128);
 				Pen pen = new Pen(color);
 				graphics.DrawRectangle(pen, 0, 0, item.Bounds.Width - 1, item.Bounds.Height - 1);
+				pen.Dispose();
 
 				// Draw light line
 				pen = new Pen(Color.White);
 				graphics.DrawLine(pen, 1, 1, 1, item.Bounds.Height - 2);
 				graphics.DrawLine(pen, 1, 1, item.Bounds.Width - 2, 1);
+				pen.Dispose();
 
 				// Draw dark line
 				pen = new Pen(Color.FromArgb(210, 210, 210));
 				graphics.DrawLine(pen, 1, item.Bounds.Height - 2, item.Bounds.Width - 2, item.Bounds.Height - 2);
 				graphics.DrawLine(pen, item.Bounds.Width - 2, 1, item.Bounds.Width - 2, item.Bounds.Height - 2);
+				pen.Dispose();
 				PaintTitleBar(graphics, item.Bounds);
 			}
 			else if (VisualStyleManager.VisualStyle == VisualStyle.Metro)
@@ -371,7 +383,7 @@ namespace Solvelio.Windows.Drawing
 
 			string text = item.Text;
 			// Puts a newline after the first space-separated word so that word sits on its own
-			// line. The remaining words are joined with no space between them.
+			// line. The remaining words keep their spaces.
 			if (item.IsFirstWordOnFirstLine)
 			{
 				char[] chArray1 = new char[1]
@@ -384,7 +396,7 @@ namespace Solvelio.Windows.Drawing
 					text = "";
 					for (int i = 0; i < strArray1.Length; i++)
 					{
-						text = text + strArray1[i];
+						text = text + (i > 1 ? " " : "") + strArray1[i];
 						if (i == 0)
 						{
 							text = text + "\n";
@@ -529,6 +541,8 @@ namespace Solvelio.Windows.Drawing
 						g.SetClip(region2.GetBounds(g));
 						g.FillPath(brush2, path2);
 						g.Clip = clip;
+						region2.Dispose();
+						clip.Dispose();
 					}
 				}
 				using (Pen pen = new Pen(ColorTable.ButtonFocusBorder))
@@ -618,7 +632,7 @@ namespace Solvelio.Windows.Drawing
 			Rectangle rectangle3= Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32((double) (bounds.Height * 0.36)));
 			int radius = 2;
 
-			Rectangle rectangle11 = new Rectangle(Point.Empty, bounds.Size);
+			Rectangle rectangle11 = new Rectangle(bounds.Location, bounds.Size);
 			Rectangle rect = new Rectangle(Point.Empty, new Size(rectangle11.Width-1, rectangle11.Height-1));
 			
 			int num3 = ((bounds.Height * 5)/10);
@@ -703,6 +717,7 @@ namespace Solvelio.Windows.Drawing
 					}
 				}
 				g.DrawString(text, font, DrawingElement.GetSolidBrush(foreColor), rectangle, format1);
+				format1.Dispose();
 			}
 		}
 
@@ -1059,9 +1074,9 @@ namespace Solvelio.Windows.Drawing
 		public static void DrawText(Graphics g, string text,Font font, Color foreColor,Color backColor, StringFormat format, Rectangle rectangle,int rotateAngle)
 		{
 			// Only 90 and 270 swap width and height. Other angles render into an image of the
-			// original size before rotation. The % operator keeps the sign, so -90 stays -90 and
-			// takes the no-swap branch.
-			int realRotateAngle = rotateAngle%360;
+			// original size before rotation. A negative angle is taken as its positive turn, so
+			// -90 is 270.
+			int realRotateAngle = ((rotateAngle % 360) + 360) % 360;
 			if (realRotateAngle == 0)
 			{
 				DrawText(g, text, font, foreColor, format, rectangle);

@@ -84,6 +84,10 @@ namespace Solvelio.Windows.Tests
                 Assert.NotEqual(Color.White.ToArgb(), dialog.GetPixel(0, 30).ToArgb());
                 Assert.True(CountPixels(dialog, new Rectangle(10, 10, 60, 20), IsInk) > 0);
             }
+            // The expire frame on black, and a disabled check image that keeps its transparency.
+            Draw(120, 60, g => ControlPaintEx.DrawDialogBorderExpire(g, Color.Black, Color.Black, new Rectangle(0, 0, 120, 60))).Dispose();
+            using (Bitmap clear = new Bitmap(4, 4))
+                Assert.Equal(0, ControlPaintEx.GetUnenableImage(clear).GetPixel(1, 1).A);
         }
 
         [Fact]
@@ -222,6 +226,22 @@ namespace Solvelio.Windows.Tests
             }
             Assert.Equal("Ａ　１", LEDDrawer.ToSBC("A 1"));
             Assert.Equal("A 1", LEDDrawer.ToDBC("Ａ　１"));
+
+            // A font file that is open elsewhere still loads, and text partly off the top left is clipped.
+            string path = System.IO.Path.Combine(Application.StartupPath, "Font", "NR6X12.fnt");
+            using (System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+            using (Bitmap bitmap = Draw(30, 12, g => { }))
+            {
+                new LEDFont(path).DrawString(bitmap, "AB", -3, -2);
+                Assert.True(CountPixels(bitmap, new Rectangle(0, 0, 30, 12), IsInk) > 5);
+            }
+            using (Bitmap bitmap = Draw(4, 2, g => { }))
+            {
+                BitmapData data = bitmap.LockBits(new Rectangle(0, 0, 4, 2), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+                LEDFont.SetPixel(data, -1, 1);
+                bitmap.UnlockBits(data);
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(3, 0).ToArgb());
+            }
         }
 
         [Fact]

@@ -129,7 +129,7 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
         {
             string fileName = this.fileName;
             byte[] result = null;
-            using (BinaryReader reader = new BinaryReader(File.Open(fileName, FileMode.Open)))
+            using (BinaryReader reader = new BinaryReader(File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read)))
             {
                 try
                 {
@@ -209,10 +209,10 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
 
         public static void SetPixel( Bitmap bmp, int x, int y )
         {
-            // Only the upper edges are clipped; a negative coordinate is passed on unchecked.
-            if (x >= bmp.Width)
+            // Pixels outside the bitmap on any side are clipped.
+            if (x < 0 || x >= bmp.Width)
                 return;
-            if (y >= bmp.Height)
+            if (y < 0 || y >= bmp.Height)
                 return;
             bmp.SetPixel(x,y, BlackBackgroundWhiteText ? Color.White : Color.Black);
         }
@@ -223,8 +223,8 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
         /// </summary>
         public unsafe static void SetPixel(BitmapData bmpData, int x, int y)
         {
-            if (x >= bmpData.Width) return;
-            if (y >= bmpData.Height) return;
+            if (x < 0 || x >= bmpData.Width) return;
+            if (y < 0 || y >= bmpData.Height) return;
             
             byte* cp8 = (byte*)bmpData.Scan0;
             cp8 += bmpData.Stride * y + x * COLOR_LENGTH;
@@ -285,7 +285,7 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
                     // minus 2*(h-1); e.g. base 11, height 4 gives a vertex of 5.
                     vertexWidth = bounds.Height - 2 * (height - 1);
                     y = bounds.Top + height - 1;
-                    x = direction == TriangleDirections.Left ? bounds.Left : bounds.Right;
+                    x = direction == TriangleDirections.Left ? bounds.Left : bounds.Right - 1;
                     break;
                 case TriangleDirections.Bottom:
                 case TriangleDirections.Top:
