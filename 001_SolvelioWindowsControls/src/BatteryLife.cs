@@ -123,6 +123,7 @@ namespace Solvelio.Windows.Controls
 			this.graphics.FillRectangle(solidBrush, 0, 0, this.Width, this.Height);
 			solidBrush.Dispose();
 			this.graphics.DrawString(text, this.Font, this.brushPercentage, layoutRectangle, stringFormat);
+			stringFormat.Dispose();
 			Brush brush = null;
 			// Charging draws a full white bar with an icon. At or below LowValue (20, inclusive)
 			// the bar is red. Otherwise it uses StatusBarColor.
@@ -142,6 +143,10 @@ namespace Solvelio.Windows.Controls
 			// The fill is inset border+1 = 2 px on every side and scaled by b/100. A 40 px bar
 			// gives a 36 px inner width, so 75% fills 27 px.
 			this.graphics.FillRectangle(brush, rectangle.X + ((int)this._borderSize + 1), rectangle.Y + ((int)this._borderSize + 1), Convert.ToInt32((float)(rectangle.Width - ((int)this._borderSize + 1) * 2) * ((float)b / 100f)), rectangle.Height - ((int)this._borderSize + 1) * 2);
+			if (brush != this.brushStatusBarColor)
+			{
+				brush.Dispose();
+			}
 			this.graphics.DrawRectangle(this.penBorderColor, rectangle.X, rectangle.Y, rectangle.Width - 1, rectangle.Height - 1);
 			// Drawing at X-1 makes the nub share the bar's right border pixel.
 			this.graphics.DrawRectangle(this.penBorderColor, rectangle2.X - 1, rectangle2.Y, rectangle2.Width - 1, rectangle2.Height - 1);

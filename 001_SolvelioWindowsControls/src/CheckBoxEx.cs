@@ -47,9 +47,8 @@ namespace Solvelio.Windows.Controls
             }
             set
             {
-                // Setting the view mode does not invalidate, so the new look appears only on the
-                // next repaint.
                 viewMode = value;
+                Invalidate();
             }
         }
 
@@ -193,11 +192,12 @@ namespace Solvelio.Windows.Controls
             }
             set
             {
-                // Brush and pen are rebuilt only on a real change; the old ones are not disposed
-                // here.
+                // Brush and pen are rebuilt only on a real change, and the old ones released.
                 if (foreColor != value)
                 {
                     foreColor = value;
+                    textBrush.Dispose();
+                    forePen.Dispose();
                     textBrush = new SolidBrush(foreColor);
                     forePen = new Pen(foreColor);
                     Invalidate();
@@ -392,6 +392,7 @@ namespace Solvelio.Windows.Controls
                 ControlPaintEx.DrawCheckBox(gxOff, DrawingElement.GetPen(sliderColor), rectCheck, Checked, Enabled);
             }
 
+            textBrush.Dispose();
             if (Enabled == true)
             {
                 textBrush = new SolidBrush(ForeColor);

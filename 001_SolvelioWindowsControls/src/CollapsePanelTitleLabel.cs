@@ -71,6 +71,7 @@ namespace Solvelio.Windows.Controls
 			int y = rectangle.Bottom - num - 6;
 			Rectangle rectangle2 = new Rectangle(x, y, num, num);
 			ControlPaintEx.DrawCollpase(graphics, rectangle2, this.ForeColor, 1, this.Collapsed);
+			stringFormat.Dispose();
 		}
 
 		private bool _collapsed;

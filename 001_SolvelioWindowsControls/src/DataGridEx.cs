@@ -892,7 +892,7 @@ namespace Solvelio.Windows.Controls
                 {
                     _sbHorz.Width = _sbHorz.Width - _sbVert.Width;
                 }
-                _sbVert.Height = Height - 2 * _borderWidth;
+                _sbVert.Height = Height - 2 * _borderWidth - (_sbHorz.Visible ? _sbHorz.Height : 0);
                 VertScrollBarVisible = true;
                 // The rows lose the bar's width, so the columns may no longer fit.
                 CalcHScrollBar();

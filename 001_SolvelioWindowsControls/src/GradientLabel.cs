@@ -123,6 +123,7 @@ namespace Solvelio.Windows.Controls
 				Rectangle rect =  new Rectangle(3, 2, this.Width - 4, this.Height - 3);
 	            LinearGradientBrush brush = new LinearGradientBrush(rect, this.GetTopColor(), this.GetBotColor(), 90.0f);
 				g.FillRectangle(brush, this.ClientRectangle);
+				brush.Dispose();
 
 				// Unless the caller set BorderColor, the border is a colour derived from BackColor.
 				if (!_bordercolorSet)
@@ -167,6 +168,7 @@ namespace Solvelio.Windows.Controls
 			// background.
 			Rectangle rect = new Rectangle(4, 4, Width - 8, Height - 8);
             Solvelio.Windows.Drawing.ControlPaintEx.DrawText(e.Graphics, Text, Font, this.ForeColor, format, rect);
+			format.Dispose();
 		}
 
 		/// <summary>
@@ -204,6 +206,7 @@ namespace Solvelio.Windows.Controls
 					Pen pen = DrawingElement.GetPen(color);
 					gx.DrawLine(pen, 3, y, width - 3, y);
 				}
+				gx.Dispose();
 
 			}
 			return image;

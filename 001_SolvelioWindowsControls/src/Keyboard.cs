@@ -898,10 +898,11 @@ namespace Solvelio.Windows.Controls
 
             resizing = true;
             {
-                // Nothing is laid out until a design has been loaded. This early return also skips
-                // resetting resizing and the ResumeLayout call.
+                // Nothing is laid out until a design has been loaded.
                 if (_defaultSize.Width == 0 || _defaultSize.Height == 0)
                 {
+                    resizing = false;
+                    this.ResumeLayout(false);
                     return;
                 }
 

@@ -209,5 +209,15 @@ namespace Solvelio.Windows.Controls
             base.OnEnabledChanged(e);
             Invalidate();
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && gxBitmap != null)
+            {
+                gxGraphics.Dispose();
+                gxBitmap.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

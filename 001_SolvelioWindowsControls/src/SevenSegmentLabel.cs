@@ -842,6 +842,8 @@ namespace Solvelio.Windows.Controls
 			// Removes the trailing element gap and adds the right padding, so the used width
 			// includes it.
 			offset.Offset(-ElementWidth + Padding.Right, 0);
+			brushLight.Dispose();
+			brushDark.Dispose();
 		}
 
 		private void DrawSevenSegmentChar(Graphics graphics, int useValue, Brush brushLight, Brush brushDark, ref Point offset)
@@ -916,7 +918,7 @@ namespace Solvelio.Windows.Controls
 
 			ht.Add(new Property("UseThemeStyle", UseThemeStyle));
 
-			ht.Add(new Property("CharSize", CharSize));
+			ht.Add(new Property("CharSize", charSize));
 
 			ht.Add(new Property("ElementWidth", ElementWidth));
 
@@ -953,9 +955,8 @@ namespace Solvelio.Windows.Controls
 
 			UseThemeStyle = (bool)properties.GetValue("UseThemeStyle", UseThemeStyle);
 
-			// Reading CharSize returns the derived size when unset, so a save and load pins that
-			// size.
-			CharSize = (Size)properties.GetValue("CharSize", CharSize);
+			// An unset size is stored empty, so the loaded label derives it from its height again.
+			CharSize = (Size)properties.GetValue("CharSize", charSize);
 
 			ElementWidth = (int)properties.GetValue("ElementWidth", ElementWidth);
 

@@ -356,6 +356,8 @@ namespace Solvelio.Windows.Controls
 			}
 
             ControlPaintEx.DrawBorder(graphics, ClientRectangle, BorderWidth, BorderColor);
+			sf1.Dispose();
+			sf2.Dispose();
 
 			// draw image to g
 			if (g == null || g == graphics)

@@ -238,6 +238,7 @@ namespace Solvelio.Windows.Controls.Printing
 			
 			// The visible image is cut to the height actually used, copying only the top y pixels
 			// of the scratch bitmap.
+			if(_content != null){_content.Dispose();}
 			_content = new Bitmap(Width, y);
 			Graphics g = Graphics.FromImage(_content);
 			try{
@@ -405,6 +406,7 @@ namespace Solvelio.Windows.Controls.Printing
 				
 				graphics.DrawString(desc.Title, font, DrawingElement.GetSolidBrush(this.ForeColor), rect, _leftCenterStringFormat);
 				graphics.DrawString(desc.Text, font, DrawingElement.GetSolidBrush(this.ForeColor), rect, _rightCenterStringFormat);
+				font.Dispose();
 				
 				y = y + rect.Height;
 			}

@@ -240,6 +240,10 @@ namespace Solvelio.Windows.Controls.Printing
 			// The image is always Width wide, and its height is the sum of the three parts plus
 			// vertical padding. For example, 100 + 300 + 80 + 0 + 0 gives a 384 by 480 bitmap.
 			// MaxHeight is not applied here.
+			if (_content != null)
+			{
+				_content.Dispose();
+			}
 			_content = new Bitmap(Width, height);
 			Graphics g = Graphics.FromImage(_content);
 			try
@@ -283,6 +287,12 @@ namespace Solvelio.Windows.Controls.Printing
 				{
 					components.Dispose();
 				}
+				if (_content != null)
+				{
+					_content.Dispose();
+				}
+				_header.Dispose();
+				_footer.Dispose();
 			}
 			base.Dispose(disposing);
 		}

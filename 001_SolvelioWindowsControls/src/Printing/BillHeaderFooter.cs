@@ -138,6 +138,11 @@ namespace Solvelio.Windows.Controls.Printing
 		/// </summary>
 		public void Update()
 		{
+			// While painting is suspended, a part that has content keeps it.
+			if (_suspendPaint && _content != null)
+			{
+				return;
+			}
 			if (gxGraphics != null)
 			{
 				gxGraphics.Dispose();
@@ -207,6 +212,10 @@ namespace Solvelio.Windows.Controls.Printing
 			if (y == 0)
 				y++;
 
+			if (_content != null)
+			{
+				_content.Dispose();
+			}
 			_content = new Bitmap(this.Width, y);
 			Graphics g = Graphics.FromImage(_content);
 			g.DrawImage(gxBitmap, 0, 0);
@@ -246,6 +255,8 @@ namespace Solvelio.Windows.Controls.Printing
 
 			Rectangle textRect = new Rectangle(Padding.Left, y, clientWidth, textHeight);
             graphics.DrawString(text.Text, font, Solvelio.Windows.Drawing.DrawingElement.GetSolidBrush(this.ForeColor), textRect, format);
+			font.Dispose();
+			format.Dispose();
 			return textHeight;
 		}
 
