@@ -159,6 +159,7 @@ namespace Solvelio.Windows.Controls
 				// White in the icon is keyed out, so only its non-white pixels land on the bar.
 				imageAttributes.SetColorKey(Color.White, Color.White);
 				this.graphics.DrawImage(charging, destRect, 0, 0, rectangle3.Width, rectangle3.Height, GraphicsUnit.Pixel, imageAttributes);
+				imageAttributes.Dispose();
 			}
 			e.Graphics.DrawImage(this.bitmap, 0, 0);
 			base.OnPaint(e);

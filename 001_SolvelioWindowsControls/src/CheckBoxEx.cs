@@ -108,9 +108,7 @@ namespace Solvelio.Windows.Controls
                                 var bounds = Screen.PrimaryScreen.Bounds;
                                 if (bounds.Height <= 600)
                                 {
-                                    // The small-screen defaults return here and skip the height
-                                    // clamp below.
-                                    return DEFAULT_CHECKBOX_SIZE_800X600;
+                                    boxSize = DEFAULT_CHECKBOX_SIZE_800X600;
                                 }
                                 else
                                 {
@@ -123,7 +121,7 @@ namespace Solvelio.Windows.Controls
                                 var bounds = Screen.PrimaryScreen.Bounds;
                                 if (bounds.Height <= 600)
                                 {
-                                    return DEFAULT_SLIDERBOX_SIZE_800X600;
+                                    boxSize = DEFAULT_SLIDERBOX_SIZE_800X600;
                                 }
                                 else
                                 {
@@ -423,6 +421,7 @@ namespace Solvelio.Windows.Controls
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            base.OnMouseDown(e);
             if (!Enabled)
             {
                 return;

@@ -906,9 +906,9 @@ namespace Solvelio.Windows.Controls
  
         public virtual int CalcVerticalMaxValue()
         {
-        	// Example: 50 rows with 8 whole rows visible gives 43. The extra 1 offsets
-        	// LargeChange, which Rebuild sets to 1.
-        	return _rows.Count - GetLastVisibelRows() + 1;
+        	// Example: 50 rows with 8 whole rows visible gives 42, so the last row shows at the
+        	// bottom; LargeChange is 1, so Maximum itself is reachable.
+        	return _rows.Count - GetLastVisibelRows();
         }
         
         public virtual int GetLastVisibelRows()

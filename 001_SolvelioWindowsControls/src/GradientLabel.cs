@@ -77,7 +77,6 @@ namespace Solvelio.Windows.Controls
 			if ((gxBitmap != null && !_needRedraw))
 			{
 				e.Graphics.DrawImage(gxBitmap, 0, 0);
-				base.OnPaint(e);
 				return;
 			}
 
@@ -169,6 +168,7 @@ namespace Solvelio.Windows.Controls
 			Rectangle rect = new Rectangle(4, 4, Width - 8, Height - 8);
             Solvelio.Windows.Drawing.ControlPaintEx.DrawText(e.Graphics, Text, Font, this.ForeColor, format, rect);
 			format.Dispose();
+			base.OnPaint(e);
 		}
 
 		/// <summary>

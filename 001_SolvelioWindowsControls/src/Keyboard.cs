@@ -988,7 +988,9 @@ namespace Solvelio.Windows.Controls
                     {
                         fontSize = 32;
                     }
-                    element.Font = new Font(element.Font.Name, fontSize, element.Font.Style);
+                    Font font = element.Font;
+                    element.Font = new Font(font.Name, fontSize, font.Style);
+                    font.Dispose();
                 }
             }
 
@@ -1786,6 +1788,7 @@ namespace Solvelio.Windows.Controls
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            base.OnMouseDown(e);
             Point point = new Point(e.X, e.Y);
             // Touching the raw-input box commits the pinyin letters as typed.
             if (this._rawInputElement.Bounds.Contains(point))

@@ -88,7 +88,14 @@ namespace Solvelio.Windows.Controls
         public ImageButton NextPageButton
         {
             get { return _nextPageButton; }
-            set { _nextPageButton = value; }
+            set
+            {
+                _nextPageButton.Click -= new EventHandler(_nextPageButton_Click);
+                _nextPageButton.Parent = null;
+                _nextPageButton = value;
+                _nextPageButton.Parent = this;
+                _nextPageButton.Click += new EventHandler(_nextPageButton_Click);
+            }
         }
 
         /// <summary>
@@ -865,9 +872,10 @@ namespace Solvelio.Windows.Controls
 
         public static void Dispose()
         {
-            // Only tmrTime is disposed here. tmrHold keeps existing.
             tmrTime.Enabled = false;
             tmrTime.Dispose();
+            tmrHold.Enabled = false;
+            tmrHold.Dispose();
         }
 
         private static void tmrHold_Tick(object sender, EventArgs e)
