@@ -1,4 +1,4 @@
-﻿using System;
+using System;
 using System.Text;
 using System.ComponentModel;
 using System.Drawing;
