@@ -21,19 +21,19 @@ namespace Solvelio.Windows.Controls
     {
         #region 事件
 
-        private EventHandler s;
+        private EventHandler sizeChangedEx;
 
         public event EventHandler SizeChangedEx
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                s = (EventHandler)Delegate.Combine(s, value);
+                sizeChangedEx = (EventHandler)Delegate.Combine(sizeChangedEx, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                s = (EventHandler)Delegate.Remove(s, value);
+                sizeChangedEx = (EventHandler)Delegate.Remove(sizeChangedEx, value);
             }
         }
 
@@ -546,9 +546,9 @@ namespace Solvelio.Windows.Controls
         {
             // Letters are upper case when exactly one of Caps Lock and Shift is on (an exclusive
             // or). Both on gives lower case again.
-            Boolean udp = (_capslock && !_shift) || (!_capslock && _shift);
+            Boolean upperCase = (_capslock && !_shift) || (!_capslock && _shift);
 
-            if (udp)
+            if (upperCase)
             {
                 tag = tag.ToUpper();
             }
@@ -583,7 +583,7 @@ namespace Solvelio.Windows.Controls
 
         #endregion
 
-        #region ??
+        #region 布局
 
         public const String ENGLISH = "en";
         public const String CHINESE_SIMPLIFIED = "zh-chs";
@@ -598,9 +598,7 @@ namespace Solvelio.Windows.Controls
 
         public static string GetCurrentDirectory()
         {
-            String fileName = System.Windows.Forms.Application.StartupPath;
-
-            return fileName;
+            return System.Windows.Forms.Application.StartupPath;
         }
 
         public void LoadDesign()
@@ -859,9 +857,9 @@ namespace Solvelio.Windows.Controls
                 ResizeLayout();
                 Invalidate();
             }
-            if (s != null)
+            if (sizeChangedEx != null)
             {
-                s((object)this, EventArgs.Empty);
+                sizeChangedEx(this, EventArgs.Empty);
             }
         }
 
@@ -952,21 +950,21 @@ namespace Solvelio.Windows.Controls
             }
 
             //1 根据当前宽计算高度
-            decimal deFactor = (decimal)(currentHeight) * 1.00m / currentWidth;
-            decimal deDefFactor = (decimal)(_defaultSize.Height) * 1.00m / _defaultSize.Width;
+            decimal deFactor = currentHeight * 1.00m / currentWidth;
+            decimal deDefFactor = _defaultSize.Height * 1.00m / _defaultSize.Width;
             bool heightIsScale = deFactor < deDefFactor;//判断正自适应的是高还是宽,true代表高
 
             // For example, a default width of 800 scaled to 1200 gives a factor of 1.5, so a
             // default height of 300 becomes scaleOriHeight = 450.
-            decimal _scaleFactor = ((decimal)currentWidth) * 1.00m / _defaultSize.Width;
-            Int32 scaleOriHeight = Convert.ToInt32(((decimal)(_defaultSize.Height)) * _scaleFactor);
+            decimal scaleFactor = currentWidth * 1.00m / _defaultSize.Width;
+            Int32 scaleOriHeight = Convert.ToInt32(_defaultSize.Height * scaleFactor);
             // With AutoHeight on, the width always drives the factor and the control grows or
             // shrinks to the scaled height instead.
             if (heightIsScale && !AutoHeight)
             {
-                _scaleFactor = ((decimal)currentHeight) * 1.00m / ((decimal)(_defaultSize.Height));
+                scaleFactor = currentHeight * 1.00m / _defaultSize.Height;
                 // 设置键盘位置
-                paddingLeft = (this.Width - Convert.ToInt32(((decimal)(_defaultSize.Width)) * _scaleFactor)) / 2;
+                paddingLeft = (this.Width - Convert.ToInt32(_defaultSize.Width * scaleFactor)) / 2;
             }
             else if (AutoHeight)
             {
@@ -977,7 +975,7 @@ namespace Solvelio.Windows.Controls
             {
                 ControlElement element = this.Buttons[i];
 
-                element.Bounds = this.ScaleBounds(_defaultBoundses[i], _scaleFactor, paddingLeft);
+                element.Bounds = this.ScaleBounds(_defaultBoundses[i], scaleFactor, paddingLeft);
 
                 // Keys wider than 80 px after scaling get larger fixed fonts: 32 pt for a single
                 // character, 18 pt otherwise.
@@ -994,11 +992,11 @@ namespace Solvelio.Windows.Controls
                 }
             }
 
-            this._wordsArea = ScaleBounds(_defaultWordAreaBounds, _scaleFactor, paddingLeft);
+            this._wordsArea = ScaleBounds(_defaultWordAreaBounds, scaleFactor, paddingLeft);
 
-            this._rawInputElement.Bounds = ScaleBounds(_defaultRawInputBounds, _scaleFactor, paddingLeft);
-            this._wordsNextElement.Bounds = ScaleBounds(_defaultWordsNextBounds, _scaleFactor, paddingLeft);
-            this._wordsPriorElement.Bounds = ScaleBounds(_defaultWordsPriorBounds, _scaleFactor, paddingLeft);
+            this._rawInputElement.Bounds = ScaleBounds(_defaultRawInputBounds, scaleFactor, paddingLeft);
+            this._wordsNextElement.Bounds = ScaleBounds(_defaultWordsNextBounds, scaleFactor, paddingLeft);
+            this._wordsPriorElement.Bounds = ScaleBounds(_defaultWordsPriorBounds, scaleFactor, paddingLeft);
 
             // The back buffer is recreated at the control's size after each scale, so that
             // painting matches the new bounds; a control not sized yet gets a 1 px buffer.
@@ -1019,17 +1017,17 @@ namespace Solvelio.Windows.Controls
             }
 
             //1 根据当前宽计算高度
-            decimal deFactor = (decimal)(currentHeight) * 1.00m / currentWidth;
-            decimal deDefFactor = (decimal)(_defaultSize.Height) * 1.00m / _defaultSize.Width;
-            bool scaleHeft = deFactor < deDefFactor;
+            decimal deFactor = currentHeight * 1.00m / currentWidth;
+            decimal deDefFactor = _defaultSize.Height * 1.00m / _defaultSize.Width;
+            bool heightIsScale = deFactor < deDefFactor;
 
-            decimal scaleFactor = ((decimal)currentWidth) * 1.00m / _defaultSize.Width;
-            Int32 scaleOriHeight = Convert.ToInt32(((decimal)(_defaultSize.Height)) * scaleFactor);
-            if (scaleHeft && !AutoHeight)
+            decimal scaleFactor = currentWidth * 1.00m / _defaultSize.Width;
+            Int32 scaleOriHeight = Convert.ToInt32(_defaultSize.Height * scaleFactor);
+            if (heightIsScale && !AutoHeight)
             {
-                scaleFactor = ((decimal)currentHeight) * 1.00m / ((decimal)(_defaultSize.Height));
+                scaleFactor = currentHeight * 1.00m / _defaultSize.Height;
                 // 设置键盘位置
-                paddingLeft = (this.Width - Convert.ToInt32(((decimal)(_defaultSize.Width)) * scaleFactor)) / 2;
+                paddingLeft = (this.Width - Convert.ToInt32(_defaultSize.Width * scaleFactor)) / 2;
             }
             else if (AutoHeight)
             {
@@ -1069,13 +1067,13 @@ namespace Solvelio.Windows.Controls
         /// The factor applies to every coordinate, and the left margin is added after scaling. Each
         /// value is rounded on its own, so neighbouring keys can be off by a pixel.
         /// </summary>
-        private Rectangle ScaleBounds(Rectangle bounds, decimal divisor, Int32 paddingLeft)
+        private Rectangle ScaleBounds(Rectangle bounds, decimal factor, Int32 paddingLeft)
         {
-            int y = Convert.ToInt32((((decimal)bounds.Top) * divisor));
+            int y = Convert.ToInt32(bounds.Top * factor);
 
-            int x = Convert.ToInt32(((decimal)bounds.Left) * divisor) + paddingLeft;
-            int width = Convert.ToInt32((((decimal)bounds.Width) * divisor));
-            int height = Convert.ToInt32((((decimal)bounds.Height) * divisor));
+            int x = Convert.ToInt32(bounds.Left * factor) + paddingLeft;
+            int width = Convert.ToInt32(bounds.Width * factor);
+            int height = Convert.ToInt32(bounds.Height * factor);
             return new Rectangle(x, y, width, height);
         }
 
@@ -1538,10 +1536,10 @@ namespace Solvelio.Windows.Controls
             // cleared.
             if (_iputMode != KeyboradIputModes.Number)
             {
-                Boolean udp = (_capslock && !_shift) || (!_capslock && _shift);
+                Boolean upperCase = (_capslock && !_shift) || (!_capslock && _shift);
                 foreach (ControlElement element in _chas)
                 {
-                    if (udp)
+                    if (upperCase)
                     {
                         element.Text = element.Text.ToUpper();
                     }
