@@ -855,9 +855,7 @@ namespace Solvelio.Windows.Controls
             {
                 return;
             }
-            // Despite the variable name, this is the total height of all rows in pixels, not a row
-            // count.
-            int rowCount = GetTotalRowsHeight();
+            int totalRowsHeight = GetTotalRowsHeight();
             int rowsHeight = Height - 2 * _borderWidth;
             if (ColumnHeadersVisible)
             {
@@ -872,7 +870,7 @@ namespace Solvelio.Windows.Controls
             #region 如果没有达到规定的Rows数量,不需要Scroll
             // Everything fits, so the vertical bar is hidden. The horizontal bar widens back into
             // the space the vertical bar gave up, and is worked out again for that width.
-            if (rowCount < rowsHeight)
+            if (totalRowsHeight < rowsHeight)
             {
                 if (VertScrollBarVisible)
                 {
@@ -1186,10 +1184,7 @@ namespace Solvelio.Windows.Controls
                 return true;
             }
            
-            // The flag is named the opposite of what it holds. It starts true and becomes false
-            // when any grouped column differs, so the method returns true when the row starts a
-            // new group.
-            bool isDifferent = true;
+            bool isSameGroup = true;
             object tempA, tempB;
             foreach (DataGridExGroupColumn groupColumn in _groupedColumns)
             {
@@ -1198,11 +1193,11 @@ namespace Solvelio.Windows.Controls
                 // Object.Equals on boxed values, so a null value in a grouped column throws here.
                 if (!tempA.Equals(tempB))
                 {
-                    isDifferent = false;
+                    isSameGroup = false;
                     break;
                 }
             }
-            return !isDifferent;
+            return !isSameGroup;
         }
 
         /// <summary>
@@ -1222,7 +1217,7 @@ namespace Solvelio.Windows.Controls
                 return true;
             }
            
-            bool isDifferent = true;
+            bool isSameGroup = true;
             object tempA, tempB;
             foreach (DataGridExGroupColumn groupColumn in _groupedColumns)
             {
@@ -1230,11 +1225,11 @@ namespace Solvelio.Windows.Controls
                 tempB = groupColumn.Propdesc.GetValue(_cm.List[nextIndex]);
                 if (!tempA.Equals(tempB))
                 {
-                    isDifferent = false;
+                    isSameGroup = false;
                     break;
                 }
             }
-            return !isDifferent;
+            return !isSameGroup;
         }
 
         public virtual void ManualRefresh(ListChangedEventArgs e)
@@ -1423,11 +1418,11 @@ namespace Solvelio.Windows.Controls
             {
                 // One wheel notch is 120 units, so each notch scrolls one row. Upward delta lowers
                 // the value. Steps that would leave the range are dropped, not clamped.
-                int i = e.Delta / 120;
-                int num = _sbVert.Value-i;
-                if (num >= _sbVert.Minimum && num <= _sbVert.Maximum)
+                int steps = e.Delta / 120;
+                int value = _sbVert.Value-steps;
+                if (value >= _sbVert.Minimum && value <= _sbVert.Maximum)
                 {
-                    _sbVert.Value = num;
+                    _sbVert.Value = value;
                 }
             }
         }
@@ -1677,22 +1672,22 @@ namespace Solvelio.Windows.Controls
             {
                 scrollValue = 1;
             }
-            int newValule = left ? -scrollValue : scrollValue;
-            newValule += _sbHorz.Value;
+            int newValue = left ? -scrollValue : scrollValue;
+            newValue += _sbHorz.Value;
 
             // The value is capped at half the range plus one, not at Maximum.
             int maxValue = _sbHorz.Maximum / 2 + 1;
-            if (_sbHorz.Minimum > newValule)
+            if (_sbHorz.Minimum > newValue)
             {
-                newValule = _sbHorz.Minimum;
+                newValue = _sbHorz.Minimum;
             }
 
-            if (maxValue < newValule)
+            if (maxValue < newValue)
             {
-                newValule = maxValue;
+                newValue = maxValue;
             }
 
-            _sbHorz.Value = newValule;
+            _sbHorz.Value = newValue;
         }
 
         protected virtual int GetNextRowIndex()
@@ -1989,7 +1984,7 @@ namespace Solvelio.Windows.Controls
         #region DataGridExDesignEx
 
         ///<summary>Private Member or  ReadOnly</summary>
-        private string type;
+        private string typeGroup;
         ///<summary>Private Member or  ReadOnly</summary>
         private string typeId;
         ///<summary>Private Member or  ReadOnly</summary>
@@ -1999,7 +1994,7 @@ namespace Solvelio.Windows.Controls
 
         ///<summary>Property or ReadOnly</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public string TypeGroup { get { return type; } set { type = value; } }
+        public string TypeGroup { get { return typeGroup; } set { typeGroup = value; } }
 
         ///<summary>Property or ReadOnly</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

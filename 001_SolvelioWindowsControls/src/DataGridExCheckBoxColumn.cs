@@ -143,9 +143,9 @@ namespace Solvelio.Windows.Controls
                 height = bounds.Height;
             }
 
-            int radius = Math.Min(width, height);
-            height = radius;
-            width = radius;
+            int side = Math.Min(width, height);
+            height = side;
+            width = side;
 
             x = x + (bounds.Width - width) / 2;
             y = y + (bounds.Height - height) / 2;

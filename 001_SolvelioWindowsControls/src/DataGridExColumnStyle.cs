@@ -364,28 +364,28 @@ namespace Solvelio.Windows.Controls
         //     的新实例。
         //
         // 参数:
-        //   dataGridViewCellStyle:
+        //   columnStyle:
         //     DataGridExColumnStyle，用于设置新的 DataGridExColumnStyle
         //     的样式。
         //
         // 异常:
         //   System.ArgumentNullException:
-        //     dataGridViewCellStyle 为 null。
-        public DataGridExColumnStyle(DataGridExColumnStyle dataGridViewCellStyle)
+        //     columnStyle 为 null。
+        public DataGridExColumnStyle(DataGridExColumnStyle columnStyle)
         {
-            if (dataGridViewCellStyle == null)
+            if (columnStyle == null)
             {
-                throw new ArgumentNullException("dataGridViewCellStyle");
+                throw new ArgumentNullException("columnStyle");
             }
 
-            this.Alignment = dataGridViewCellStyle.Alignment;
-            this.BackColor = dataGridViewCellStyle.BackColor;
-            this.ForeColor = dataGridViewCellStyle.ForeColor;
-            this.Font = dataGridViewCellStyle.Font;
-            this.NullValue = dataGridViewCellStyle.NullValue;
-            this.Format = dataGridViewCellStyle.Format;
-            this.Tag = dataGridViewCellStyle.Tag;
-            this.Padding = dataGridViewCellStyle.Padding;
+            this.Alignment = columnStyle.Alignment;
+            this.BackColor = columnStyle.BackColor;
+            this.ForeColor = columnStyle.ForeColor;
+            this.Font = columnStyle.Font;
+            this.NullValue = columnStyle.NullValue;
+            this.Format = columnStyle.Format;
+            this.Tag = columnStyle.Tag;
+            this.Padding = columnStyle.Padding;
         }
 
         //
@@ -400,8 +400,8 @@ namespace Solvelio.Windows.Controls
         //     如果 o 是 DataGridExColumnStyle，并且它的属性与当前对象匹配，则为 true；否则为 false。
         public override bool Equals(object o)
         {
-            DataGridExColumnStyle dataGridViewCellStyle = o as DataGridExColumnStyle;
-            if (dataGridViewCellStyle == null)
+            DataGridExColumnStyle columnStyle = o as DataGridExColumnStyle;
+            if (columnStyle == null)
             {
                 return false;
             }
@@ -409,9 +409,9 @@ namespace Solvelio.Windows.Controls
             // Font, NullValue and Tag are compared with !=, which for these reference types
             // compares references; two equal but separate boxed values or fonts count as
             // different.
-            bool flag = dataGridViewCellStyle.MappingName != MappingName || dataGridViewCellStyle.Alignment != Alignment || dataGridViewCellStyle.Font != Font || dataGridViewCellStyle.Format != Format || dataGridViewCellStyle.NullValue != NullValue || dataGridViewCellStyle.Padding != Padding || dataGridViewCellStyle.Tag != Tag;
-            bool flag2 = dataGridViewCellStyle.BackColor != BackColor || dataGridViewCellStyle.ForeColor != ForeColor;
-            return !flag && !flag2;
+            bool differs = columnStyle.MappingName != MappingName || columnStyle.Alignment != Alignment || columnStyle.Font != Font || columnStyle.Format != Format || columnStyle.NullValue != NullValue || columnStyle.Padding != Padding || columnStyle.Tag != Tag;
+            bool colorsDiffer = columnStyle.BackColor != BackColor || columnStyle.ForeColor != ForeColor;
+            return !differs && !colorsDiffer;
         }
 
         //
@@ -424,7 +424,7 @@ namespace Solvelio.Windows.Controls
         {
             // A null reference field hashes as 1 so that it still contributes a fixed value to the
             // combined hash.
-            int[] array = new int[8]
+            int[] hashCodes = new int[8]
             {
             (int)Alignment,
             Padding.GetHashCode(),
@@ -436,7 +436,7 @@ namespace Solvelio.Windows.Controls
             (Tag != null) ? Tag.GetHashCode() : 1
             };
 
-            return GetCombinedHashCodes(array);
+            return GetCombinedHashCodes(hashCodes);
         }
 
         //
@@ -454,13 +454,13 @@ namespace Solvelio.Windows.Controls
             // Starts from a fixed seed and, for each value, XORs it in and then multiplies;
             // unchecked wrapping on overflow is expected, so the order of the values changes the
             // result.
-            int num = -757577119;
+            int hash = -757577119;
             for (int i = 0; i < args.Length; i++)
             {
-                num = (args[i] ^ num) * -1640531535;
+                hash = (args[i] ^ hash) * -1640531535;
             }
 
-            return num;
+            return hash;
         }
 
         //
@@ -475,82 +475,82 @@ namespace Solvelio.Windows.Controls
 
             StringBuilder stringBuilder = new StringBuilder(128);
             stringBuilder.Append("DataGridExColumnStyle {");
-            // flag is true until the first optional field is written, and it decides whether a
-            // comma goes in front of later fields; MappingName is not counted, so BackColor never
-            // gets a leading comma.
-            bool flag = true;
+            // isFirstField is true until the first optional field is written, and it decides
+            // whether a comma goes in front of later fields; MappingName is not counted, so
+            // BackColor never gets a leading comma.
+            bool isFirstField = true;
             stringBuilder.Append(" MappingName=" + ((MappingName == null) ? "NULL" : MappingName));
             if (BackColor != Color.Empty)
             {
                 stringBuilder.Append(" BackColor=" + BackColor.ToString());
-                flag = false;
+                isFirstField = false;
             }
 
             if (ForeColor != Color.Empty)
             {
-                if (!flag)
+                if (!isFirstField)
                 {
                     stringBuilder.Append(",");
                 }
 
                 stringBuilder.Append(" ForeColor=" + ForeColor.ToString());
-                flag = false;
+                isFirstField = false;
             }
 
             if (Font != null)
             {
-                if (!flag)
+                if (!isFirstField)
                 {
                     stringBuilder.Append(",");
                 }
 
                 stringBuilder.Append(" Font=" + Font.ToString());
-                flag = false;
+                isFirstField = false;
             }
 
             if (!string.IsNullOrEmpty(Format))
             {
-                if (!flag)
+                if (!isFirstField)
                 {
                     stringBuilder.Append(",");
                 }
 
                 stringBuilder.Append(" Format=" + Format);
-                flag = false;
+                isFirstField = false;
             }
 
             // 0 is NotSet, which matches the DefaultValue(0) attribute on Alignment.
             if (Alignment != 0)
             {
-                if (!flag)
+                if (!isFirstField)
                 {
                     stringBuilder.Append(",");
                 }
 
                 stringBuilder.Append(" Alignment=" + Alignment.ToString());
-                flag = false;
+                isFirstField = false;
             }
 
             if (Padding != Padding.Empty)
             {
-                if (!flag)
+                if (!isFirstField)
                 {
                     stringBuilder.Append(",");
                 }
 
                 stringBuilder.Append(" Padding=" + Padding.ToString());
-                flag = false;
+                isFirstField = false;
             }
 
             if (Tag != null)
             {
-                if (!flag)
+                if (!isFirstField)
                 {
                     stringBuilder.Append(",");
                 }
 
                 stringBuilder.Append(" Tag=" + Tag.ToString());
-                flag = false;
+                isFirstField = false;
             }
 
             stringBuilder.Append(" }");
@@ -576,8 +576,7 @@ namespace Solvelio.Windows.Controls
             {
                 // An enum value outside the listed cases leaves the previous StringFormat in place
                 // but still stores the new alignment.
-                DataGridExContentAlignment alignment = value;
-                switch (alignment)
+                switch (value)
                 {
                     case DataGridExContentAlignment.NotSet:
                         _stringFormat = _notSetStringFormat;

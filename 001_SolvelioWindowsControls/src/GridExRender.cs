@@ -188,13 +188,13 @@ namespace Solvelio.Windows.Controls
 					break;
 				Rectangle rect;
 
-				DataGridExRow _row = this._dataGrid.Rows[index];
+				DataGridExRow gridRow = this._dataGrid.Rows[index];
 				int row;
 				string text;
 
 				// A grouped row draws only the columns with an aggregate, in place of the normal
 				// cell values.
-				if ( _row.IsGrouped )
+				if ( gridRow.IsGrouped )
 				{
 					rect = new Rectangle( left, ypos, this._dataGrid._totalColumnWidth, 
 						this._dataGrid._rowHeight );
@@ -205,7 +205,7 @@ namespace Solvelio.Windows.Controls
 						{
 							rect = new Rectangle(cs._boundsInRow.X + left, 
 								cs._boundsInRow.Y + ypos, cs.Width, cs.Height);
-							cs.PaintGroupedRow(g, rect, _row as DataGridExGroupedRow);
+							cs.PaintGroupedRow(g, rect, gridRow as DataGridExGroupedRow);
 							DrawGridLine( g, rect, this._dataGrid.GridLineColor, this._dataGrid.CellBorderStyle );
 						}
 					}
@@ -214,7 +214,7 @@ namespace Solvelio.Windows.Controls
 				{
 					// Selection, cell values and the row number all use the row's own index, not
 					// its position in the visible list.
-					row = _row.Index;
+					row = gridRow.Index;
 
 					if( this._dataGrid.IsRowSelected( row ) )
 					{
