@@ -398,7 +398,7 @@ namespace Solvelio.Windows.Controls
 
 		#region Implementation of IDesignType
 
-		private string type;
+		private string typeGroup;
 
 		private string typeId;
 
@@ -410,8 +410,8 @@ namespace Solvelio.Windows.Controls
 		[Browsable(false)]
 		public string TypeGroup
 		{
-			get { return this.type; }
-			set { this.type = value; }
+			get { return this.typeGroup; }
+			set { this.typeGroup = value; }
 		}
 
 		/// <summary>
@@ -501,8 +501,8 @@ namespace Solvelio.Windows.Controls
 			this.UseThemeStyle = (bool)properties.GetValue("UseThemeStyle", this.UseThemeStyle);
 			// A missing image entry is read as an empty string and passed on as such, so the
 			// stored image is replaced too.
-			string imageFile = (string)properties.GetValue("Image", string.Empty);
-			this.Image = DesignSerializeHelper.StringToImage(imageFile);
+			string imageString = (string)properties.GetValue("Image", string.Empty);
+			this.Image = DesignSerializeHelper.StringToImage(imageString);
 		}
 
 		#endregion

@@ -524,11 +524,11 @@ namespace Solvelio.Windows.Controls
         {
             get
             {
-                return type;
+                return typeGroup;
             }
             set
             {
-                type = value;
+                typeGroup = value;
             }
         }
 
@@ -574,7 +574,7 @@ namespace Solvelio.Windows.Controls
             }
         }
 
-        private string type;
+        private string typeGroup;
         private string typeId;
         private string typeName;
         private bool designing;

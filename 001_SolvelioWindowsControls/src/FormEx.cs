@@ -356,9 +356,9 @@ namespace Solvelio.Windows.Controls
 
             // Example: a 1300x800 design on a 1280x1024 screen gives factorX = 1280/1300 ≈ 0.985
             // and factorY = 1.28, clamped to 1 below.
-            decimal factorX = (decimal)(currentScreenWidth) * 1.00m / designWidth;
+            decimal factorX = currentScreenWidth * 1.00m / designWidth;
 
-            decimal factorY = (decimal)(currentScreenHeight) * 1.00m / designHeight;
+            decimal factorY = currentScreenHeight * 1.00m / designHeight;
 
 
             // Factors are capped at 1, so forms are only ever shrunk, never enlarged.
@@ -515,8 +515,7 @@ namespace Solvelio.Windows.Controls
         protected virtual int GetMinWidth(Control control)
         {
             // Every control keeps at least 18 px of width.
-            int w = 18;
-            return w;
+            return 18;
         }
         /// <summary>
         /// 按比例修改控件字体
@@ -848,18 +847,18 @@ namespace Solvelio.Windows.Controls
 
 
         #region IDesignType Members
-        private string type;
+        private string typeGroup;
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
         public string TypeGroup
         {
             get
             {
-                return type;
+                return typeGroup;
             }
             set
             {
-                type = value;
+                typeGroup = value;
             }
         }
         private string typeId;
@@ -911,15 +910,15 @@ namespace Solvelio.Windows.Controls
 
         public PropertyList GetProperties()
         {
-            PropertyList properites = new PropertyList();
-            properites.Add(new Property("BorderWidth", this.BorderWidth));
-            properites.Add(new Property("BorderColor", new SerializerColor(this.BorderColor)));
-            properites.Add(new Property("HeaderColor", new SerializerColor(this.HeaderColor)));
-            properites.Add(new Property("ShowDialogBorder", this.ShowDialogBorder));
+            PropertyList properties = new PropertyList();
+            properties.Add(new Property("BorderWidth", this.BorderWidth));
+            properties.Add(new Property("BorderColor", new SerializerColor(this.BorderColor)));
+            properties.Add(new Property("HeaderColor", new SerializerColor(this.HeaderColor)));
+            properties.Add(new Property("ShowDialogBorder", this.ShowDialogBorder));
             // The image is stored as a string produced by DesignSerializeHelper.
-            properites.Add(new Property("Image", DesignSerializeHelper.ImageToString(this.Image)));
-            properites.Add(new Property("UseThemeStyle", this.UseThemeStyle));
-            return properites;
+            properties.Add(new Property("Image", DesignSerializeHelper.ImageToString(this.Image)));
+            properties.Add(new Property("UseThemeStyle", this.UseThemeStyle));
+            return properties;
         }
 
         public void SetProperties(PropertyList properties)

@@ -551,40 +551,41 @@ namespace Solvelio.Windows.Controls
 		{
 			//1>a1 a2 a3 a4 a5 a6
 			int width, height, halfHeight;
-			int avf;
+			int halfElementWidth;
 			int i = 0;
 
 			width = CharSize.Width;
 			height = CharSize.Height;
 			halfHeight = height / 2;
-			// Half thickness sets the bevel at each segment end, e.g. ElementWidth 10 gives avf 5.
-			avf = ElementWidth / 2;
+			// Half thickness sets the bevel at each segment end, e.g. ElementWidth 10 gives
+			// halfElementWidth 5.
+			halfElementWidth = ElementWidth / 2;
 			i = 0;
 
 			segPoints[i][0].X = ElementWidth + 1;
 			segPoints[i][0].Y = 0;
 			segPoints[i][1].X = width - ElementWidth - 1;
 			segPoints[i][1].Y = 0;
-			segPoints[i][2].X = width - avf - 1;
-			segPoints[i][2].Y = avf;
+			segPoints[i][2].X = width - halfElementWidth - 1;
+			segPoints[i][2].Y = halfElementWidth;
 			segPoints[i][3].X = width - ElementWidth - 1;
 			segPoints[i][3].Y = ElementWidth;
 			segPoints[i][4].X = ElementWidth + 1;
 			segPoints[i][4].Y = ElementWidth;
-			segPoints[i][5].X = avf + 1;
-			segPoints[i][5].Y = avf;
+			segPoints[i][5].X = halfElementWidth + 1;
+			segPoints[i][5].Y = halfElementWidth;
 
 
 			//2>b1 b2 b3 b4 b5 b6
 			i++;
 			segPoints[i][0].X = 0;
 			segPoints[i][0].Y = ElementWidth + 1;
-			segPoints[i][1].X = avf;
-			segPoints[i][1].Y = avf + 1;
+			segPoints[i][1].X = halfElementWidth;
+			segPoints[i][1].Y = halfElementWidth + 1;
 			segPoints[i][2].X = ElementWidth;
 			segPoints[i][2].Y = ElementWidth + 1;
 			segPoints[i][3].X = ElementWidth;
-			segPoints[i][3].Y = halfHeight - avf - 1;
+			segPoints[i][3].Y = halfHeight - halfElementWidth - 1;
 			// The fixed 4 and 5 offsets near the middle do not scale with ElementWidth.
 			segPoints[i][4].X = 4;
 			segPoints[i][4].Y = halfHeight - 1;
@@ -595,8 +596,8 @@ namespace Solvelio.Windows.Controls
 			i++;
 			segPoints[i][0].X = width - ElementWidth;
 			segPoints[i][0].Y = ElementWidth + 1;
-			segPoints[i][1].X = width - avf;
-			segPoints[i][1].Y = avf + 1;
+			segPoints[i][1].X = width - halfElementWidth;
+			segPoints[i][1].Y = halfElementWidth + 1;
 			segPoints[i][2].X = width;
 			segPoints[i][2].Y = ElementWidth + 1;
 			segPoints[i][3].X = width;
@@ -604,20 +605,20 @@ namespace Solvelio.Windows.Controls
 			segPoints[i][4].X = width - 4;
 			segPoints[i][4].Y = halfHeight - 1;
 			segPoints[i][5].X = width - ElementWidth;
-			segPoints[i][5].Y = halfHeight - avf - 1;
+			segPoints[i][5].Y = halfHeight - halfElementWidth - 1;
 
 			//4>d1 d2 d3 d4 d5 d6
 			i++;
 			segPoints[i][0].X = ElementWidth + 1;
-			segPoints[i][0].Y = halfHeight - avf;
+			segPoints[i][0].Y = halfHeight - halfElementWidth;
 			segPoints[i][1].X = width - ElementWidth - 1;
-			segPoints[i][1].Y = halfHeight - avf;
+			segPoints[i][1].Y = halfHeight - halfElementWidth;
 			segPoints[i][2].X = width - 5;
 			segPoints[i][2].Y = halfHeight;
 			segPoints[i][3].X = width - ElementWidth - 1;
-			segPoints[i][3].Y = halfHeight + avf;
+			segPoints[i][3].Y = halfHeight + halfElementWidth;
 			segPoints[i][4].X = ElementWidth + 1;
-			segPoints[i][4].Y = halfHeight + avf;
+			segPoints[i][4].Y = halfHeight + halfElementWidth;
 			segPoints[i][5].X = 5;
 			segPoints[i][5].Y = halfHeight;
 
@@ -629,26 +630,26 @@ namespace Solvelio.Windows.Controls
 			segPoints[i][1].X = 4;
 			segPoints[i][1].Y = halfHeight + 1;
 			segPoints[i][2].X = ElementWidth;
-			segPoints[i][2].Y = halfHeight + avf + 1;
+			segPoints[i][2].Y = halfHeight + halfElementWidth + 1;
 			segPoints[i][3].X = ElementWidth;
 			segPoints[i][3].Y = height - ElementWidth - 1;
-			segPoints[i][4].X = avf;
-			segPoints[i][4].Y = height - avf - 1;
+			segPoints[i][4].X = halfElementWidth;
+			segPoints[i][4].Y = height - halfElementWidth - 1;
 			segPoints[i][5].X = 0;
 			segPoints[i][5].Y = height - ElementWidth - 1;
 
 			//6>g1 g2 g3 g4 g5 g6
 			i++;
 			segPoints[i][0].X = width - ElementWidth;
-			segPoints[i][0].Y = halfHeight + avf + 1;
+			segPoints[i][0].Y = halfHeight + halfElementWidth + 1;
 			segPoints[i][1].X = width - 4;
 			segPoints[i][1].Y = halfHeight + 1;
 			segPoints[i][2].X = width;
 			segPoints[i][2].Y = halfHeight + 1;
 			segPoints[i][3].X = width;
 			segPoints[i][3].Y = height - ElementWidth - 1;
-			segPoints[i][4].X = width - avf;
-			segPoints[i][4].Y = height - avf - 1;
+			segPoints[i][4].X = width - halfElementWidth;
+			segPoints[i][4].Y = height - halfElementWidth - 1;
 			segPoints[i][5].X = width - ElementWidth;
 			segPoints[i][5].Y = height - ElementWidth - 1;
 
@@ -658,14 +659,14 @@ namespace Solvelio.Windows.Controls
 			segPoints[i][0].Y = height - ElementWidth;
 			segPoints[i][1].X = width - ElementWidth - 1;
 			segPoints[i][1].Y = height - ElementWidth;
-			segPoints[i][2].X = width - avf - 1;
-			segPoints[i][2].Y = height - avf;
+			segPoints[i][2].X = width - halfElementWidth - 1;
+			segPoints[i][2].Y = height - halfElementWidth;
 			segPoints[i][3].X = width - ElementWidth - 1;
 			segPoints[i][3].Y = height;
 			segPoints[i][4].X = ElementWidth + 1;
 			segPoints[i][4].Y = height;
-			segPoints[i][5].X = avf + 1;
-			segPoints[i][5].Y = height - avf;
+			segPoints[i][5].X = halfElementWidth + 1;
+			segPoints[i][5].Y = height - halfElementWidth;
 		}
 		#endregion
 
@@ -863,13 +864,13 @@ namespace Solvelio.Windows.Controls
 			}
 			else
 			{
-				graphics.FillPolygon(((useValue & (int)0x01) == 0x01) ? brushLight : brushDark, GetOffsetPoint(segPoints[0], offset));
-				graphics.FillPolygon(((useValue & (int)0x02) == 0x02) ? brushLight : brushDark, GetOffsetPoint(segPoints[1], offset));
-				graphics.FillPolygon(((useValue & (int)0x04) == 0x04) ? brushLight : brushDark, GetOffsetPoint(segPoints[2], offset));
-				graphics.FillPolygon(((useValue & (int)0x08) == 0x08) ? brushLight : brushDark, GetOffsetPoint(segPoints[3], offset));
-				graphics.FillPolygon(((useValue & (int)0x10) == 0x10) ? brushLight : brushDark, GetOffsetPoint(segPoints[4], offset));
-				graphics.FillPolygon(((useValue & (int)0x20) == 0x20) ? brushLight : brushDark, GetOffsetPoint(segPoints[5], offset));
-				graphics.FillPolygon(((useValue & (int)0x40) == 0x40) ? brushLight : brushDark, GetOffsetPoint(segPoints[6], offset));
+				graphics.FillPolygon(((useValue & 0x01) == 0x01) ? brushLight : brushDark, GetOffsetPoint(segPoints[0], offset));
+				graphics.FillPolygon(((useValue & 0x02) == 0x02) ? brushLight : brushDark, GetOffsetPoint(segPoints[1], offset));
+				graphics.FillPolygon(((useValue & 0x04) == 0x04) ? brushLight : brushDark, GetOffsetPoint(segPoints[2], offset));
+				graphics.FillPolygon(((useValue & 0x08) == 0x08) ? brushLight : brushDark, GetOffsetPoint(segPoints[3], offset));
+				graphics.FillPolygon(((useValue & 0x10) == 0x10) ? brushLight : brushDark, GetOffsetPoint(segPoints[4], offset));
+				graphics.FillPolygon(((useValue & 0x20) == 0x20) ? brushLight : brushDark, GetOffsetPoint(segPoints[5], offset));
+				graphics.FillPolygon(((useValue & 0x40) == 0x40) ? brushLight : brushDark, GetOffsetPoint(segPoints[6], offset));
 
 				// Advance is the character width plus a gap of ElementWidth.
 				offset.Offset(CharSize.Width + ElementWidth, 0);
@@ -900,29 +901,29 @@ namespace Solvelio.Windows.Controls
 		/// <returns></returns>
 		public PropertyList GetProperties()
 		{
-			PropertyList ht = new PropertyList();
+			PropertyList properties = new PropertyList();
 
-			ht.Add(new Property("BorderWidth", BorderWidth));
+			properties.Add(new Property("BorderWidth", BorderWidth));
 
-			ht.Add(new Property("BorderColor", new SerializerColor(BorderColor)));
+			properties.Add(new Property("BorderColor", new SerializerColor(BorderColor)));
 
-			ht.Add(new Property("Padding", Padding));
+			properties.Add(new Property("Padding", Padding));
 
-			ht.Add(new Property("ForeColor", new SerializerColor(ForeColor)));
+			properties.Add(new Property("ForeColor", new SerializerColor(ForeColor)));
 
-			ht.Add(new Property("Font", new SerializerFont(Font)));
+			properties.Add(new Property("Font", new SerializerFont(Font)));
 
-			ht.Add(new Property("TextAlignment", TextAlignment));
+			properties.Add(new Property("TextAlignment", TextAlignment));
 
-			ht.Add(new Property("UseParentBackColor", UseParentBackColor));
+			properties.Add(new Property("UseParentBackColor", UseParentBackColor));
 
-			ht.Add(new Property("UseThemeStyle", UseThemeStyle));
+			properties.Add(new Property("UseThemeStyle", UseThemeStyle));
 
-			ht.Add(new Property("CharSize", charSize));
+			properties.Add(new Property("CharSize", charSize));
 
-			ht.Add(new Property("ElementWidth", ElementWidth));
+			properties.Add(new Property("ElementWidth", ElementWidth));
 
-			return ht;
+			return properties;
 		}
 
 		/// <summary>
@@ -967,7 +968,7 @@ namespace Solvelio.Windows.Controls
 		#endregion
 
 		#region IDesignType 成员===============================================
-		private string type;
+		private string typeGroup;
 		private string typeId;
 		private string typeName;
 
@@ -978,8 +979,8 @@ namespace Solvelio.Windows.Controls
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public string TypeGroup
 		{
-			get { return type; }
-			set { type = value; }
+			get { return typeGroup; }
+			set { typeGroup = value; }
 		}
 
 		/// <summary>

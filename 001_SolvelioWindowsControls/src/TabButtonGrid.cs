@@ -50,7 +50,7 @@ namespace Solvelio.Windows.Controls
         private int tabRight;
         private int index;
         private int lastIndex;
-        private string type;
+        private string typeGroup;
         private string typeId;
         private string typeName;
         private bool designing=false;
@@ -311,8 +311,8 @@ namespace Solvelio.Windows.Controls
                     tabNext=Tabs[index + 1];
 
                 SizeF size = MeasureTabItemString(tab);
-                int temp = Math.Max((int)size.Width, MinTabWidth);
-                int calculatingWidth = nearSideLocation + temp;
+                int tabWidth = Math.Max((int)size.Width, MinTabWidth);
+                int calculatingWidth = nearSideLocation + tabWidth;
                 // The next-page button's width is reserved whenever another tab follows or the
                 // page does not start at the first tab, because the button must stay reachable in
                 // either case.
@@ -733,11 +733,11 @@ namespace Solvelio.Windows.Controls
         {
             get
             {
-                return type;
+                return typeGroup;
             }
             set
             {
-                type = value;
+                typeGroup = value;
             }
         }
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -866,7 +866,7 @@ namespace Solvelio.Windows.Controls
 
             tmrHold = new Timer();
             tmrHold.Interval = 1000;
-            tmrHold.Enabled = false; ;
+            tmrHold.Enabled = false;
             tmrHold.Tick += new EventHandler(tmrHold_Tick);
         }
 

@@ -319,8 +319,8 @@ namespace Solvelio.Windows.Controls
 					{
 						// Otherwise the title takes its measured width plus one pixel and the
 						// value fills the remainder to its right.
-						SizeF middlesize = graphics.MeasureString(Title, TitleFont);
-						r1 = new Rectangle(r.Left, r.Top, (int)middlesize.Width + 1, r.Height);
+						SizeF titleSize = graphics.MeasureString(Title, TitleFont);
+						r1 = new Rectangle(r.Left, r.Top, (int)titleSize.Width + 1, r.Height);
 						r2 = new Rectangle(r1.Right, r.Top, r.Width - r1.Width, r.Height);
 					}
 				}
@@ -439,12 +439,12 @@ namespace Solvelio.Windows.Controls
 
 		#region IDesignType
 
-		string type;
+		string typeGroup;
 		[Browsable(false)]
 		public string TypeGroup
 		{
-			get { return type; }
-			set { type = value; }
+			get { return typeGroup; }
+			set { typeGroup = value; }
 		}
 
 		string typeId;
