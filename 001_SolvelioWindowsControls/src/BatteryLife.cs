@@ -84,55 +84,55 @@ namespace Solvelio.Windows.Controls
 		{
 			BatteryChargeStatus batteryChargeStatus = this.BatteryChargeStatus;
 			bool designMode = this.DesignMode;
-			int b;
+			int percent;
 			if (designMode)
 			{
 				// The designer shows a fixed 75% so the bar is visible without reading the
 				// battery.
-				b = 75;
+				percent = 75;
 			}
 			else
 			{
-				b = this.BatteryLifePercent;
+				percent = this.BatteryLifePercent;
 			}
 			// At runtime an Unknown status is drawn as charging at 100%, the same as onDesktop,
 			// which forces Unknown.
 			if (!designMode && batteryChargeStatus == BatteryChargeStatus.Unknown)
 			{
 				batteryChargeStatus = BatteryChargeStatus.Charging;
-				b = 100;
+				percent = 100;
 			}
-			string text = b.ToString() + "% ";
+			string text = percent.ToString() + "% ";
 			e.Graphics.MeasureString(text, this.Font);
-			int num = 4;
+			int nubWidth = 4;
 			int height = base.ClientRectangle.Height;
-			int num2 = height / 2;
+			int nubHeight = height / 2;
 			StringFormat stringFormat = new StringFormat();
 			stringFormat.Alignment = StringAlignment.Far;
 			stringFormat.LineAlignment = StringAlignment.Center;
 			// The label column is sized for the widest text, "100% ", so the bar does not shift as
 			// the digits change.
-			SizeF sizeF = this.graphics.MeasureString("100% ", this.Font);
-			Rectangle layoutRectangle = new Rectangle(0, 0, (int)sizeF.Width, base.ClientRectangle.Height);
+			SizeF labelSize = this.graphics.MeasureString("100% ", this.Font);
+			Rectangle labelRect = new Rectangle(0, 0, (int)labelSize.Width, base.ClientRectangle.Height);
 			// The bar takes the remaining width minus 4 px for the nub.
-			Rectangle rectangle = new Rectangle(layoutRectangle.Right, 0, base.ClientRectangle.Width - layoutRectangle.Width - num, base.ClientRectangle.Height);
+			Rectangle barRect = new Rectangle(labelRect.Right, 0, base.ClientRectangle.Width - labelRect.Width - nubWidth, base.ClientRectangle.Height);
 			// The nub is half the client height and centered vertically. With a height of 12 it is
 			// 6 px tall at y = 3.
-			Rectangle rectangle2 = new Rectangle(rectangle.Right, (base.ClientRectangle.Height - num2) / 2, num, num2);
+			Rectangle nubRect = new Rectangle(barRect.Right, (base.ClientRectangle.Height - nubHeight) / 2, nubWidth, nubHeight);
 			SolidBrush solidBrush = new SolidBrush(this.BackColor);
 			this.graphics.FillRectangle(solidBrush, 0, 0, this.Width, this.Height);
 			solidBrush.Dispose();
-			this.graphics.DrawString(text, this.Font, this.brushPercentage, layoutRectangle, stringFormat);
+			this.graphics.DrawString(text, this.Font, this.brushPercentage, labelRect, stringFormat);
 			stringFormat.Dispose();
 			Brush brush = null;
 			// Charging draws a full white bar with an icon. At or below LowValue (20, inclusive)
 			// the bar is red. Otherwise it uses StatusBarColor.
 			if (batteryChargeStatus == BatteryChargeStatus.Charging)
 			{
-				b = 100;
+				percent = 100;
 				brush = DrawingElement.GetSolidBrush(Color.White);
 			}
-			else if (b <= this.LowValue)
+			else if (percent <= this.LowValue)
 			{
 				brush = new SolidBrush(Color.Red);
 			}
@@ -140,25 +140,25 @@ namespace Solvelio.Windows.Controls
 			{
 				brush = this.brushStatusBarColor;
 			}
-			// The fill is inset border+1 = 2 px on every side and scaled by b/100. A 40 px bar
+			// The fill is inset border+1 = 2 px on every side and scaled by percent/100. A 40 px bar
 			// gives a 36 px inner width, so 75% fills 27 px.
-			this.graphics.FillRectangle(brush, rectangle.X + ((int)this._borderSize + 1), rectangle.Y + ((int)this._borderSize + 1), Convert.ToInt32((float)(rectangle.Width - ((int)this._borderSize + 1) * 2) * ((float)b / 100f)), rectangle.Height - ((int)this._borderSize + 1) * 2);
+			this.graphics.FillRectangle(brush, barRect.X + (this._borderSize + 1), barRect.Y + (this._borderSize + 1), Convert.ToInt32((barRect.Width - (this._borderSize + 1) * 2) * (percent / 100f)), barRect.Height - (this._borderSize + 1) * 2);
 			if (brush != this.brushStatusBarColor)
 			{
 				brush.Dispose();
 			}
-			this.graphics.DrawRectangle(this.penBorderColor, rectangle.X, rectangle.Y, rectangle.Width - 1, rectangle.Height - 1);
+			this.graphics.DrawRectangle(this.penBorderColor, barRect.X, barRect.Y, barRect.Width - 1, barRect.Height - 1);
 			// Drawing at X-1 makes the nub share the bar's right border pixel.
-			this.graphics.DrawRectangle(this.penBorderColor, rectangle2.X - 1, rectangle2.Y, rectangle2.Width - 1, rectangle2.Height - 1);
+			this.graphics.DrawRectangle(this.penBorderColor, nubRect.X - 1, nubRect.Y, nubRect.Width - 1, nubRect.Height - 1);
 			if (batteryChargeStatus == BatteryChargeStatus.Charging)
 			{
 				Image charging = Resources.charging;
-				Rectangle rectangle3 = new Rectangle(0, 0, charging.Width, charging.Height);
-				Rectangle destRect = new Rectangle(rectangle.Left + (rectangle.Width - rectangle3.Width) / 2, (rectangle.Height - rectangle3.Height) / 2, rectangle3.Width, rectangle3.Height);
+				Rectangle iconRect = new Rectangle(0, 0, charging.Width, charging.Height);
+				Rectangle destRect = new Rectangle(barRect.Left + (barRect.Width - iconRect.Width) / 2, (barRect.Height - iconRect.Height) / 2, iconRect.Width, iconRect.Height);
 				System.Drawing.Imaging.ImageAttributes imageAttributes = new System.Drawing.Imaging.ImageAttributes();
 				// White in the icon is keyed out, so only its non-white pixels land on the bar.
 				imageAttributes.SetColorKey(Color.White, Color.White);
-				this.graphics.DrawImage(charging, destRect, 0, 0, rectangle3.Width, rectangle3.Height, GraphicsUnit.Pixel, imageAttributes);
+				this.graphics.DrawImage(charging, destRect, 0, 0, iconRect.Width, iconRect.Height, GraphicsUnit.Pixel, imageAttributes);
 				imageAttributes.Dispose();
 			}
 			e.Graphics.DrawImage(this.bitmap, 0, 0);
@@ -187,14 +187,14 @@ namespace Solvelio.Windows.Controls
 
 		public bool UpdateBatteryLife()
 		{
-			if (this.system_power_status_ex == null)
+			if (this.powerStatus == null)
 			{
 				// The platform does not report its power status, so it is taken as unknown.
 				this.batteryChargeStatusCache = BatteryChargeStatus.Unknown;
 				this.Invalidate();
 				return false;
 			}
-			float batteryLifePercent = this.system_power_status_ex.BatteryLifePercent;
+			float batteryLifePercent = this.powerStatus.BatteryLifePercent;
 			// The value is a 0–1 fraction, scaled and capped at 100 (0.47 gives 47).
 			if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor == 2)
 			{
@@ -206,7 +206,7 @@ namespace Solvelio.Windows.Controls
 			{
 				this.batteryLifePercentCache = Convert.ToByte(Math.Min(batteryLifePercent * 100f, 100f));
 			}
-			this.batteryChargeStatusCache = this.system_power_status_ex.BatteryChargeStatus;
+			this.batteryChargeStatusCache = this.powerStatus.BatteryChargeStatus;
 			this.Invalidate();
 			return true;
 		}
@@ -379,11 +379,11 @@ namespace Solvelio.Windows.Controls
 		{
 			get
 			{
-				return this.type;
+				return this.typeGroup;
 			}
 			set
 			{
-				this.type = value;
+				this.typeGroup = value;
 			}
 		}
 
@@ -455,7 +455,7 @@ namespace Solvelio.Windows.Controls
 
 		private static bool onDesktop;
 
-		private PowerStatus system_power_status_ex = ReadPowerStatus();
+		private PowerStatus powerStatus = ReadPowerStatus();
 
 		/// <summary>
 		/// Null where the platform cannot report it (Mono throws NotImplementedException).
@@ -494,7 +494,7 @@ namespace Solvelio.Windows.Controls
 
 		private int lowValue = 20;
 
-		private string type;
+		private string typeGroup;
 
 		private string typeId;
 

@@ -59,18 +59,18 @@ namespace Solvelio.Windows.Controls
 			graphics.Clear(this.Parent.BackColor);
 			// The strip is inset _marginX on both sides and _marginY at the top only, so it
 			// reaches the bottom edge. For a 200x40 control it is (8, 15, 184, 25).
-			Rectangle rectangle = new Rectangle(this._marginX, this._marginY, base.Width - 2 * this._marginX, base.Height - this._marginY);
-			graphics.FillRectangle(DrawingElement.GetSolidBrush(this.BackColor), rectangle);
+			Rectangle stripRect = new Rectangle(this._marginX, this._marginY, base.Width - 2 * this._marginX, base.Height - this._marginY);
+			graphics.FillRectangle(DrawingElement.GetSolidBrush(this.BackColor), stripRect);
 			// The text starts 42 px into the strip, clearing the glyph drawn from left+16 to
 			// left+40.
-			Rectangle layoutRectangle = new Rectangle(rectangle.Left + this._textMargin, rectangle.Top, rectangle.Width - this._textMargin, rectangle.Height);
-			graphics.DrawString(this.Text, this.Font, DrawingElement.GetSolidBrush(this.ForeColor), layoutRectangle, stringFormat);
-			graphics.DrawLine(DrawingElement.GetPen(this.BorderColor), rectangle.Left, rectangle.Bottom - 1, rectangle.Right - 1, rectangle.Bottom - 1);
-			int num = 24;
-			int x = 16 + rectangle.Left;
-			int y = rectangle.Bottom - num - 6;
-			Rectangle rectangle2 = new Rectangle(x, y, num, num);
-			ControlPaintEx.DrawCollpase(graphics, rectangle2, this.ForeColor, 1, this.Collapsed);
+			Rectangle textRect = new Rectangle(stripRect.Left + this._textMargin, stripRect.Top, stripRect.Width - this._textMargin, stripRect.Height);
+			graphics.DrawString(this.Text, this.Font, DrawingElement.GetSolidBrush(this.ForeColor), textRect, stringFormat);
+			graphics.DrawLine(DrawingElement.GetPen(this.BorderColor), stripRect.Left, stripRect.Bottom - 1, stripRect.Right - 1, stripRect.Bottom - 1);
+			int glyphSize = 24;
+			int x = 16 + stripRect.Left;
+			int y = stripRect.Bottom - glyphSize - 6;
+			Rectangle glyphRect = new Rectangle(x, y, glyphSize, glyphSize);
+			ControlPaintEx.DrawCollpase(graphics, glyphRect, this.ForeColor, 1, this.Collapsed);
 			stringFormat.Dispose();
 		}
 

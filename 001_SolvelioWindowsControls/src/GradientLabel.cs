@@ -46,7 +46,7 @@ namespace Solvelio.Windows.Controls
 
 		public GradientLabel() : base()
 		{
-			this.TextChanged += new EventHandler(UserTextBox_TextChanged);
+			this.TextChanged += new EventHandler(GradientLabel_TextChanged);
 		} 
 		#endregion
 
@@ -214,14 +214,12 @@ namespace Solvelio.Windows.Controls
 
 		private Color GetTopColor()
 		{
-			Color color = GetColor(+15, +5, +13);
-			return color;
+			return GetColor(+15, +5, +13);
 		}
 
 		private Color GetBotColor()
 		{
-			Color color = GetColor(+48, +33, +21);
-			return color;
+			return GetColor(+48, +33, +21);
 		}
 
 		private Color GetColor(int R, int G, int B)
@@ -270,7 +268,7 @@ namespace Solvelio.Windows.Controls
 		#endregion
 
 		#region Event handlers
-		private void UserTextBox_TextChanged(object sender, EventArgs e)
+		private void GradientLabel_TextChanged(object sender, EventArgs e)
 		{
 			this.Invalidate();
 		}

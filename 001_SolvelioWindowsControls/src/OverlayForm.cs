@@ -39,9 +39,9 @@ namespace Solvelio.Windows.Controls
                     System.Reflection.MethodInfo method = type.GetMethod("SetStyle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                     if (method != null)
                     {
-                        // Sets the control style bit 0x800 through reflection, as the comment
-                        // above says, so that a translucent back color is accepted.
-                        method.Invoke(this, new System.Object[] { 0x800, true });
+                        // Sets the style through reflection, as the comment above says, so that a
+                        // translucent back color is accepted.
+                        method.Invoke(this, new System.Object[] { ControlStyles.SupportsTransparentBackColor, true });
                     }
                 }
             }

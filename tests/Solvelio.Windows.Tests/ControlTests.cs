@@ -95,7 +95,7 @@ namespace Solvelio.Windows.Tests
             // Where the platform reports it, the charge comes as a 0-1 fraction.
             PowerStatus status = (PowerStatus)Activator.CreateInstance(typeof(PowerStatus), BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null,
                 new object[] { BatteryChargeStatus.High, 0, 0.47f, 0, PowerLineStatus.Offline }, null);
-            typeof(BatteryLife).GetField("system_power_status_ex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battery, status);
+            typeof(BatteryLife).GetField("powerStatus", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battery, status);
             Assert.True(battery.UpdateBatteryLife());
             Assert.Equal(47, battery.BatteryLifePercent);
             battery.Size = new Size(0, 24);

@@ -132,22 +132,22 @@ namespace Solvelio.Windows.Controls.Printing
 		public void SetMapping(string fieldName, string srcFieldName, string headerText, int widthProtion){
 			// Keys are stored in upper case, so "Name" and "NAME" refer to the same column;
 			// calling again with an existing key updates the column in place.
-			string major = fieldName.ToUpperInvariant();
-			if(_mappings.ContainsKey(major)){
-				_mappings[major].SrcFieldName = srcFieldName;
-				_mappings[major].HeaderText = headerText;
-				_mappings[major].WidthPortion = widthProtion;
+			string key = fieldName.ToUpperInvariant();
+			if(_mappings.ContainsKey(key)){
+				_mappings[key].SrcFieldName = srcFieldName;
+				_mappings[key].HeaderText = headerText;
+				_mappings[key].WidthPortion = widthProtion;
 				ResetMappings();
 				return;
 			}
 
 			BillContentColumn column = new BillContentColumn();
-			column.FieldName = major;
+			column.FieldName = key;
 			column.SrcFieldName = srcFieldName;
 			column.HeaderText = headerText;
 			column.WidthPortion = widthProtion;
 			
-			_mappings.Add(major, column);
+			_mappings.Add(key, column);
 			ResetMappings();
 		}
 
@@ -374,16 +374,16 @@ namespace Solvelio.Windows.Controls.Printing
 					gxGraphics.Clear(this.BackColor);
 					// The text is laid out at the target rectangle width in a bitmap sized to the
 					// measured text, then stretched onto rect.
-					Rectangle _rect = new Rectangle(0, 0, rect.Width, h);
+					Rectangle layoutRect = new Rectangle(0, 0, rect.Width, h);
 					
-					gxGraphics.DrawString(text, font, DrawingElement.GetSolidBrush(this.ForeColor), _rect, sf);
+					gxGraphics.DrawString(text, font, DrawingElement.GetSolidBrush(this.ForeColor), layoutRect, sf);
 				}finally{
 					if(gxGraphics != null){gxGraphics.Dispose();}
 				}
 				
 				// The destination height is doubled and written back through ref, so the caller
 				// sees the new row height.
-				height = Convert.ToInt32(height * 2);
+				height = height * 2;
 				rect.Height = height;
 				Rectangle rectDest = new Rectangle(rect.X, rect.Y, rect.Width, height);
 				Rectangle rectSrc = new Rectangle(0, 0, gxBitmap.Width, gxBitmap.Height);
@@ -418,9 +418,9 @@ namespace Solvelio.Windows.Controls.Printing
 		private string GetNumberText(decimal number){
 			// Whole numbers print without decimals, so qty 3.00 prints "3" while 2.5 goes through
 			// FormatNumber and prints 2.50.
-			decimal i = number - decimal.Truncate(number);
+			decimal fraction = number - decimal.Truncate(number);
 			string text = string.Empty;
-			if(i == 0)
+			if(fraction == 0)
 				text = Convert.ToInt32(number).ToString();
 			else
 				text = FormatNumber(number).ToString();

@@ -273,7 +273,7 @@ namespace Solvelio.Windows.Controls.Printing
 			{
 				if (g != null)
 				{
-					((System.IDisposable)(g)).Dispose();
+					g.Dispose();
 				}
 			}
 		}

@@ -230,15 +230,15 @@ namespace Solvelio.Windows.Controls.Printing
 			format.Alignment = StringAlignment.Near;
 			format.LineAlignment = StringAlignment.Near;
 			Font font = new Font(FontName, BillText.GetFontSize(text.Size), FontStyle.Regular);
-			SizeF sf = graphics.MeasureString(text.Text, font);
-			textHeight = (int)sf.Height;
-			if (sf.Width > clientWidth)
+			SizeF textSize = graphics.MeasureString(text.Text, font);
+			textHeight = (int)textSize.Height;
+			if (textSize.Width > clientWidth)
 			{
 				format.LineAlignment = StringAlignment.Near;
 				// Wrapped height is estimated by line count: measured width 500 in a 200 client
 				// width gives 2 full lines plus a remainder, so 3 lines.
-				int lines = (int)sf.Width / clientWidth;
-				if ((sf.Width % clientWidth) > 0)
+				int lines = (int)textSize.Width / clientWidth;
+				if ((textSize.Width % clientWidth) > 0)
 				{
 					lines++;
 				}
@@ -262,7 +262,6 @@ namespace Solvelio.Windows.Controls.Printing
 
 		private int DrawImage(Graphics graphics, ImagePosition position, int y, int clientWidth)
 		{
-			int imageHeight = 0;
 			int height = Image.Height;
 			int width = Image.Width;
 			if (width > clientWidth)
@@ -270,7 +269,7 @@ namespace Solvelio.Windows.Controls.Printing
 				width = clientWidth;
 				// Keeps the aspect ratio when scaling down: a 768x200 image in a 384 width becomes
 				// 384x100.
-				height = (int)((double)clientWidth / (double)Image.Width * Image.Height);
+				height = (int)((double)clientWidth / Image.Width * Image.Height);
 			}
 			Rectangle rect = Rectangle.Empty;
 			switch (position)
@@ -293,10 +292,9 @@ namespace Solvelio.Windows.Controls.Printing
 					rect = new Rectangle(Padding.Left + (clientWidth - width)/2, y, width, height);
 					break;
 			}
-			imageHeight = height;
 			Rectangle sourceRect = new Rectangle(0, 0, Image.Width, Image.Height);
 			graphics.DrawImage(Image, rect, sourceRect, GraphicsUnit.Pixel);
-			return imageHeight;
+			return height;
 		}
 		#endregion
 
