@@ -35,9 +35,9 @@ namespace Solvelio.Windows.Drawing
 					Color pixel = image.GetPixel(i, j);
 					// Grayscale value is the plain average of R, G and B, with the pixel's alpha
 					// kept. Example: (90, 120, 150) becomes (120, 120, 120).
-					int num1 = (pixel.R + pixel.G) + pixel.B;
-					num1 = num1 / 3;
-					map.SetPixel(i, j, Color.FromArgb(pixel.A, num1, num1, num1));
+					int gray = (pixel.R + pixel.G) + pixel.B;
+					gray = gray / 3;
+					map.SetPixel(i, j, Color.FromArgb(pixel.A, gray, gray, gray));
 				}
 			}
 			return map;
@@ -46,13 +46,13 @@ namespace Solvelio.Windows.Drawing
 		// Draws a check box
 		public static void DrawCheckBox(Graphics g, Pen pen, Rectangle rect, bool chked, bool enabled)
 		{
-			Rectangle rectangle1 = rect;
+			Rectangle borderRect = rect;
 			if (chked)
 			{
 				// The inset shrinks only the area the check mark is drawn in. The border below
-				// still uses the original rectangle saved in rectangle1.
+				// still uses the original rectangle saved in borderRect.
 				rect.Inflate(-2, -2);
-				Image image1 = checkedImage;
+				Image image = checkedImage;
 				if (!enabled)
 				{
 					// The gray image is built once from the shared check image and then cached in
@@ -61,16 +61,16 @@ namespace Solvelio.Windows.Drawing
 					{
 						checkedImageUnenabled = GetUnenableImage(checkedImage as Bitmap);
 					}
-					image1 = checkedImageUnenabled;
+					image = checkedImageUnenabled;
 				}
 				// When no image resource is available, the check is drawn as two three-pixel-thick
 				// strokes offset 4 px from the inset corner.
-				if (image1 != null)
+				if (image != null)
 				{
-					Rectangle rectangle = new Rectangle(0, 0, image1.Width, image1.Height);
+					Rectangle sourceRect = new Rectangle(0, 0, image.Width, image.Height);
 					using (ImageAttributes attributes = new ImageAttributes())
 					{
-						g.DrawImage(image1, rect, 0, 0, rectangle.Width, rectangle.Height, GraphicsUnit.Pixel, attributes);
+						g.DrawImage(image, rect, 0, 0, sourceRect.Width, sourceRect.Height, GraphicsUnit.Pixel, attributes);
 					}
 				}
 				else
@@ -88,11 +88,11 @@ namespace Solvelio.Windows.Drawing
 			// one.
 			if (enabled)
 			{
-				DrawBorder(g, rectangle1, true);
+				DrawBorder(g, borderRect, true);
 			}
 			else
 			{
-				DrawBorder(g, rectangle1, 2, Color.Gray);
+				DrawBorder(g, borderRect, 2, Color.Gray);
 			}
 		}
 
@@ -107,7 +107,7 @@ namespace Solvelio.Windows.Drawing
 
 		public static int RGBSum(Color color)
 		{
-			return color.R + color.G + color.B;;
+			return color.R + color.G + color.B;
 		}
 
 
@@ -147,95 +147,91 @@ namespace Solvelio.Windows.Drawing
 		// Draws a dialog border with expire style
 		public static void DrawDialogBorderExpire(Graphics g, Color headerColor, Color backColor, Rectangle bounds)
 		{
-			Color[] pe = new Color[24];
-			Color[] pf = new Color[8];
+			Color[] headerColors = new Color[24];
+			Color[] frameColors = new Color[8];
 			
-			int num = 110;
-			int[] numArray1 = new int[]{46, 9, -13, -7, 13, 8, -27, -10, -5, -4, -3, -2, -1, -1, 1, -2, 0, 
+			int tabWidth = 110;
+			int[] redSteps = new int[]{46, 9, -13, -7, 13, 8, -27, -10, -5, -4, -3, -2, -1, -1, 1, -2, 0, 
                                            -1, -1, 0, 0, 0, 0, 0};
-			int[] numArray2 = new int[]{52, 12, -14, -10, 8, 5, -22, -9, -6, -5, -4, -1, -2, 0, 0, -2, 0, 
+			int[] greenSteps = new int[]{52, 12, -14, -10, 8, 5, -22, -9, -6, -5, -4, -1, -2, 0, 0, -2, 0, 
                                            -1, -1, 0, 0, 0, 0, 0};
-			int[] numArray3 = new int[]{36, 16, -7, -8, 0, 1, -12, -7, -5, -4, -4, -2, -1, -1, 1, -2, 1, 
+			int[] blueSteps = new int[]{36, 16, -7, -8, 0, 1, -12, -7, -5, -4, -4, -2, -1, -1, 1, -2, 1, 
                                            -2, 0, 0, 0, 0, 0, 0};
 			Color color = headerColor;
-			for (int i = 0; i < numArray1.Length; i++)
+			for (int i = 0; i < redSteps.Length; i++)
 			{
 				// Each row's colour is the previous row's colour plus an offset, so the offsets
 				// build up down the header; each channel stays within 0 to 255.
-				color = ClampColor((int) (color.R + numArray1[i]), (int) (color.G + numArray2[i]), (int) (color.B + numArray3[i]));
-				pe[i] = color;
+				color = ClampColor(color.R + redSteps[i], color.G + greenSteps[i], color.B + blueSteps[i]);
+				headerColors[i] = color;
 			}
 			//border color from dark to deep again
 			color = headerColor;
-			color = ClampColor((int) (color.R - 26), (int) (color.G - 17), (int) (color.B - 27));
-			pf[0] = color;
-			color = ClampColor((int) (color.R + 38), (int) (color.G + 30), (int) (color.B + 28));
-			pf[1] = color;
-			color = ClampColor((int) (color.R + 11), (int) (color.G + 12), (int) (color.B + 13));
-			pf[2] = color;
-			color = ClampColor((int) (color.R - 49), (int) (color.G - 44), (int) (color.B - 41));
-			pf[3] = color;
-			// num2 to num4 are computed from the last pf colour but are not read afterwards.
-			int num2 = -(color.R - backColor.R) / 3;
-			int num3 = -(color.G - backColor.G) / 3;
-			int num4 = -(color.B - backColor.B) / 3;
-			pf[4] = ClampColor(backColor.R + 8, backColor.G - 2, backColor.B + 1);
-			pf[5] = ClampColor(backColor.R - 3, backColor.G - 11, backColor.B + 1);
-			pf[6] = ClampColor(backColor.R - 3, backColor.G - 11, backColor.B + 1);
-			pf[7] = ClampColor(backColor.R + 6, backColor.G + 13, backColor.B + 12);
+			color = ClampColor(color.R - 26, color.G - 17, color.B - 27);
+			frameColors[0] = color;
+			color = ClampColor(color.R + 38, color.G + 30, color.B + 28);
+			frameColors[1] = color;
+			color = ClampColor(color.R + 11, color.G + 12, color.B + 13);
+			frameColors[2] = color;
+			color = ClampColor(color.R - 49, color.G - 44, color.B - 41);
+			frameColors[3] = color;
+			frameColors[4] = ClampColor(backColor.R + 8, backColor.G - 2, backColor.B + 1);
+			frameColors[5] = ClampColor(backColor.R - 3, backColor.G - 11, backColor.B + 1);
+			frameColors[6] = ClampColor(backColor.R - 3, backColor.G - 11, backColor.B + 1);
+			frameColors[7] = ClampColor(backColor.R + 6, backColor.G + 13, backColor.B + 12);
 			
 			// The 24 header rows are drawn at absolute y = j and do not move with bounds.Top.
-			for (int j = 0; j < pe.Length; j++)
+			for (int j = 0; j < headerColors.Length; j++)
 			{
-				Pen pen = DrawingElement.GetPen(pe[j]);
+				Pen pen = DrawingElement.GetPen(headerColors[j]);
 				g.DrawLine(pen, bounds.Left, j, bounds.Width, j);
 			}
 			int height = bounds.Height;
-			for (int k = 0; k < pf.Length; k++)
+			for (int k = 0; k < frameColors.Length; k++)
 			{				
-				int num7 = 0;
+				int inset = 0;
 				if (k > 1)
 				{
-					num7 = 4;
+					inset = 4;
 				}
 				if (k == 3)
 				{
-					num7 = 3;
+					inset = 3;
 				}
-				Pen pen = DrawingElement.GetPen(pf[k]);
-				// The last pf colour uses its own fixed insets. The other entries draw nested
+				Pen pen = DrawingElement.GetPen(frameColors[k]);
+				// The last frame colour uses its own fixed insets. The other entries draw nested
 				// frame lines inset by their index.
-				if (k != (pf.Length - 1))
+				if (k != (frameColors.Length - 1))
 				{
 					if (k > 1)
 					{
-						g.DrawLine(pen, 4, 20 + k, (bounds.Width - num) - 1, 20 + k);
+						g.DrawLine(pen, 4, 20 + k, (bounds.Width - tabWidth) - 1, 20 + k);
 					}
 					if (k < 3)
 					{
-						g.DrawLine(pen, (bounds.Width - 1) - k, 0, (bounds.Width - 1) - k, (bounds.Height - num7) - 1);
+						g.DrawLine(pen, (bounds.Width - 1) - k, 0, (bounds.Width - 1) - k, (bounds.Height - inset) - 1);
 					}
 					else
 					{
-						g.DrawLine(pen, (bounds.Width - 1) - k, 3, (bounds.Width - 1) - k, (bounds.Height - num7) - 1);
+						g.DrawLine(pen, (bounds.Width - 1) - k, 3, (bounds.Width - 1) - k, (bounds.Height - inset) - 1);
 					}
-					g.DrawLine(pen, num7 + 1, (bounds.Height - 1) - k, (bounds.Width - 1) - num7, (bounds.Height - 1) - k);
+					g.DrawLine(pen, inset + 1, (bounds.Height - 1) - k, (bounds.Width - 1) - inset, (bounds.Height - 1) - k);
 					if (k > 3)
 					{
-						g.DrawLine(pen, k, 20 + num7, k, (bounds.Height - 1) - num7);
+						g.DrawLine(pen, k, 20 + inset, k, (bounds.Height - 1) - inset);
 					}
 					else if (k != 3)
 					{
-						g.DrawLine(pen, k, num7, k, (bounds.Height - 1) - num7);
+						g.DrawLine(pen, k, inset, k, (bounds.Height - 1) - inset);
 					}
 					else
 					{
-						g.DrawLine(pen, k, 2 + num7, k, (bounds.Height - 1) - num7);
+						g.DrawLine(pen, k, 2 + inset, k, (bounds.Height - 1) - inset);
 					}
 				}
 				else
 				{
-					g.DrawLine(pen, 8, 20 + k, (bounds.Width - num) - 1, 20 + k);
+					g.DrawLine(pen, 8, 20 + k, (bounds.Width - tabWidth) - 1, 20 + k);
 					g.DrawLine(pen, (bounds.Width - 1) - k, 3, (bounds.Width - 1) - k, (bounds.Height - 8) - 1);
 					g.DrawLine(pen, 9, (bounds.Height - 1) - k, bounds.Width - 8, (bounds.Height - 1) - k);
 					g.DrawLine(pen, 7, 28, k, (bounds.Height - 1) - 8);
@@ -246,28 +242,28 @@ namespace Solvelio.Windows.Drawing
 			color = backColor;
 			// Each channel steps by one twenty-fifth of its distance to 255. After 22 steps it
 			// stays below white. Example: R = 5 steps by 10 and reaches 225.
-			int num8 = (0xff - color.R) / 25;
-			int num9 = (0xff - color.G) / 25;
-			int num10 = (0xff - color.B) / 25;
+			int stepR = (0xff - color.R) / 25;
+			int stepG = (0xff - color.G) / 25;
+			int stepB = (0xff - color.B) / 25;
 			//paint header
 			for (int i = 0; i < 22; i++)
 			{
-				color = Color.FromArgb(color.R + num8, color.G + num9, color.B + num10);
+				color = Color.FromArgb(color.R + stepR, color.G + stepG, color.B + stepB);
 				Pen pen = DrawingElement.GetPen(color);
-				g.DrawLine(pen, (bounds.Width - num) + i, 24 - i, bounds.Width - 9, 24 - i);
+				g.DrawLine(pen, (bounds.Width - tabWidth) + i, 24 - i, bounds.Width - 9, 24 - i);
 			}
 			for (int i = 0; i < 4; i++)
 			{
-				Pen pen = DrawingElement.GetPen(pf[i + 4]);
+				Pen pen = DrawingElement.GetPen(frameColors[i + 4]);
 				if (i == 3)
 				{
-					g.DrawLine(pen, (bounds.Width - num) + i, 24, ((bounds.Width - num) + i) + 0x12, 6);
+					g.DrawLine(pen, (bounds.Width - tabWidth) + i, 24, ((bounds.Width - tabWidth) + i) + 18, 6);
 				}
 				else
 				{
-					g.DrawLine(pen, (bounds.Width - num) + i, 24, ((bounds.Width - num) + i) + 0x15, 3);
+					g.DrawLine(pen, (bounds.Width - tabWidth) + i, 24, ((bounds.Width - tabWidth) + i) + 21, 3);
 				}
-				g.DrawLine(pen, ((bounds.Width - num) + 0x18) - i, 3 + i, bounds.Width - 8, 3 + i);
+				g.DrawLine(pen, ((bounds.Width - tabWidth) + 24) - i, 3 + i, bounds.Width - 8, 3 + i);
 			}
 		}
 
@@ -287,9 +283,9 @@ namespace Solvelio.Windows.Drawing
 			// Is the button disabled
 			if (!item.Enabled)
 			{
-				LinearGradientBrush b = new LinearGradientBrush(item.Bounds, ControlPaintEx.Dark(item.BackColor), Color.White, 90f);
-				graphics.FillRectangle(b, item.Bounds);
-				b.Dispose();
+				LinearGradientBrush gradientBrush = new LinearGradientBrush(item.Bounds, ControlPaintEx.Dark(item.BackColor), Color.White, 90f);
+				graphics.FillRectangle(gradientBrush, item.Bounds);
+				gradientBrush.Dispose();
 
 				Color color = Color.FromArgb(128, 128, 128);
 				Pen pen = new Pen(color);
@@ -319,14 +315,14 @@ namespace Solvelio.Windows.Drawing
 			}
 			else if (item.BackgroundImage == null)
 			{
-				float num3;
+				float gradientAngle;
 				if (item.IsMouseDown)
 				{
-					num3 = 270f;
+					gradientAngle = 270f;
 				}
 				else
 				{
-					num3 = 90f;
+					gradientAngle = 90f;
 				}
 				if (item.Focused || item.IsMouseDown)
 				{
@@ -334,16 +330,11 @@ namespace Solvelio.Windows.Drawing
 				}
 				else
 				{
-					Point point1 = new Point(0, 0);					
-					Point point2 = new Point(item.Bounds.Width, item.Bounds.Height);
-					Rectangle rectangle = item.Bounds;
-					rectangle.Height = (int) ((double) ((rectangle.Height * 5) / 10));					
-					LinearGradientBrush brush = new LinearGradientBrush(item.Bounds, ControlPaintEx.Light(item.BackColor), ControlPaintEx.Dark(item.BackColor), num3);					
-					int num4 = 2;
+					LinearGradientBrush brush = new LinearGradientBrush(item.Bounds, ControlPaintEx.Light(item.BackColor), ControlPaintEx.Dark(item.BackColor), gradientAngle);					
+					int radius = 2;
 
-					Rectangle rectangle3 = new Rectangle(item.Bounds.Location, item.Bounds.Size);
-					Rectangle rect = new Rectangle(item.Bounds.Location, new Size(rectangle3.Width - 1, rectangle3.Height - 1));
-					GraphicsPath graphicsPath = GraphicsPathHelper.CreatePath(rect, num4, RoundStyle.All, true);
+					Rectangle rect = new Rectangle(item.Bounds.Location, new Size(item.Bounds.Width - 1, item.Bounds.Height - 1));
+					GraphicsPath graphicsPath = GraphicsPathHelper.CreatePath(rect, radius, RoundStyle.All, true);
 					try
 					{							
 						SmoothingMode smoothingMode = graphics.SmoothingMode;
@@ -356,19 +347,19 @@ namespace Solvelio.Windows.Drawing
 					{							
 						if (graphicsPath != null)
 						{
-							((IDisposable) graphicsPath).Dispose();
+							graphicsPath.Dispose();
 						}
 					}
 				}
 			}
 			else
 			{
-				Rectangle rectangle2 = new Rectangle(item.Bounds.Left + 2, item.Bounds.Top + 2, item.Bounds.Width - 4, item.Bounds.Height - 4);
+				Rectangle imageRect = new Rectangle(item.Bounds.Left + 2, item.Bounds.Top + 2, item.Bounds.Width - 4, item.Bounds.Height - 4);
 				ImageAttributes imageAttr = new ImageAttributes();
 
 				// The background image branch reads item.Parent, so it needs a parent to be set.
 				graphics.FillRectangle(new SolidBrush(item.Parent.BackColor), item.Bounds);
-				graphics.DrawImage(item.BackgroundImage, rectangle2, 0, 0, item.BackgroundImage.Width, item.BackgroundImage.Height, GraphicsUnit.Pixel, imageAttr);
+				graphics.DrawImage(item.BackgroundImage, imageRect, 0, 0, item.BackgroundImage.Width, item.BackgroundImage.Height, GraphicsUnit.Pixel, imageAttr);
 				imageAttr.Dispose();
 			
 				if (item.Focused || item.IsMouseDown)
@@ -386,17 +377,17 @@ namespace Solvelio.Windows.Drawing
 			// line. The remaining words keep their spaces.
 			if (item.IsFirstWordOnFirstLine)
 			{
-				char[] chArray1 = new char[1]
+				char[] separators = new char[1]
 					{
 						' '
 					};
-				string[] strArray1 = item.Text.Split(chArray1);
-				if (strArray1.Length > 1)
+				string[] words = item.Text.Split(separators);
+				if (words.Length > 1)
 				{
 					text = "";
-					for (int i = 0; i < strArray1.Length; i++)
+					for (int i = 0; i < words.Length; i++)
 					{
-						text = text + (i > 1 ? " " : "") + strArray1[i];
+						text = text + (i > 1 ? " " : "") + words[i];
 						if (i == 0)
 						{
 							text = text + "\n";
@@ -415,10 +406,10 @@ namespace Solvelio.Windows.Drawing
 	        if (!item.Enabled)
 			{
 				Rectangle bounds = item.Bounds;
-				Point point4 = bounds.Location;
-				Rectangle layoutRectangle = new Rectangle(point4.X - 1, item.Bounds.Location.Y - 1, item.Bounds.Width, item.Bounds.Height);
+				Point location = bounds.Location;
+				Rectangle shadowRect = new Rectangle(location.X - 1, item.Bounds.Location.Y - 1, item.Bounds.Width, item.Bounds.Height);
 				graphics.DrawString(item.Text, item.Font, new SolidBrush(item.ForeColor), item.Bounds, format);
-				graphics.DrawString(item.Text, item.Font, new SolidBrush(ControlPaintEx.Invert(item.ForeColor)), layoutRectangle, format);				
+				graphics.DrawString(item.Text, item.Font, new SolidBrush(ControlPaintEx.Invert(item.ForeColor)), shadowRect, format);				
 	        }
 			else
 			{
@@ -465,19 +456,16 @@ namespace Solvelio.Windows.Drawing
 		private static void PaintTitleBar(Graphics graphics, Rectangle bounds)
 		{
 			int radius = 2;
-			int num = radius;
-			Rectangle rectangle1 = new Rectangle(bounds.Location, bounds.Size);
-			Rectangle rect = new Rectangle(bounds.Location, new Size(rectangle1.Width - 1, rectangle1.Height - 1));
-			using (GraphicsPath path = GraphicsPathHelper.CreatePath(rectangle1, radius, RoundStyle.All, true))
+			Rectangle rect = new Rectangle(bounds.Location, new Size(bounds.Width - 1, bounds.Height - 1));
+			using (GraphicsPath path = GraphicsPathHelper.CreatePath(bounds, radius, RoundStyle.All, true))
 			{
-				using (GraphicsPath path2 = GraphicsPathHelper.CreatePath(rect, num, RoundStyle.All, true))
+				using (GraphicsPath path2 = GraphicsPathHelper.CreatePath(rect, radius, RoundStyle.All, true))
 				{
 					using (Region region = new Region(path))
 					{							
 						SmoothingMode smoothingMode = graphics.SmoothingMode;
 						graphics.SmoothingMode = SmoothingMode.HighQuality;
-						Color black = Color.Black;
-						using (Pen pen = new Pen(black, 1f))
+						using (Pen pen = new Pen(Color.Black, 1f))
 						{
 							graphics.DrawPath(pen, path2);
 						}
@@ -507,12 +495,12 @@ namespace Solvelio.Windows.Drawing
 				g.FillRectangle(DrawingElement.GetSolidBrush(backColor), bounds);
 				return;
 			}
-			Rectangle rectangle1 = Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
+			Rectangle borderRect = Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
 			Rectangle outLine = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
 			// The glossy band covers the top 36% of the height. Example: a 25 px high button gives
 			// a band ending 9 px below the top.
-			Rectangle rectangle3 = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32((double) (bounds.Height * 0.36)));
-            using (GraphicsPath path = GraphicsPathHelper.CreatePath(rectangle1, 2, RoundStyle.All, true))
+			Rectangle glossRect = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32(bounds.Height * 0.36));
+            using (GraphicsPath path = GraphicsPathHelper.CreatePath(borderRect, 2, RoundStyle.All, true))
 			{
 				using (SolidBrush brush = new SolidBrush(ColorTable.ButtonFocusFill))
 				{
@@ -528,11 +516,9 @@ namespace Solvelio.Windows.Drawing
 					using (PathGradientBrush brush2 = new PathGradientBrush(path2))
 					{
 						brush2.WrapMode = WrapMode.Clamp;
-						brush2.CenterPoint = new PointF((float) Convert.ToSingle((bounds.Left + (bounds.Width / 2))), (float) Convert.ToSingle(bounds.Bottom));
+						brush2.CenterPoint = new PointF(Convert.ToSingle((bounds.Left + (bounds.Width / 2))), Convert.ToSingle(bounds.Bottom));
 						brush2.CenterColor = ColorTable.ButtonFocusCenter;
-						PathGradientBrush local2 = brush2;
-						Color[] colorArray1 = new Color[] { ColorTable.ButtonFocusSurround };
-						local2.SurroundColors = colorArray1;
+						brush2.SurroundColors = new Color[] { ColorTable.ButtonFocusSurround };
 						// The current clip is saved and restored, so the caller's clip is
 						// unchanged when the method returns.
 						Region clip = g.Clip;
@@ -556,9 +542,9 @@ namespace Solvelio.Windows.Drawing
 						g.DrawPath(pen2, path3);
 					}
 				}
-				using (GraphicsPath path4 = GraphicsPathHelper.CreatePath(rectangle3, 2, RoundStyle.Top, true))
+				using (GraphicsPath path4 = GraphicsPathHelper.CreatePath(glossRect, 2, RoundStyle.Top, true))
 				{
-					using (LinearGradientBrush brush3 = new LinearGradientBrush(rectangle3, ColorTable.ButtonFocusGlossyTop, ColorTable.ButtonFocusGlossyBottom, 90f))
+					using (LinearGradientBrush brush3 = new LinearGradientBrush(glossRect, ColorTable.ButtonFocusGlossyTop, ColorTable.ButtonFocusGlossyBottom, 90f))
 					{
 						brush3.WrapMode = WrapMode.TileFlipXY;
 						g.FillPath(brush3, path4);
@@ -582,10 +568,10 @@ namespace Solvelio.Windows.Drawing
 			// The image variant uses the same focus colours at alpha 125, so the background image
 			// shows through.
 			int alphaValue = 125;
-			Rectangle rectangle1 = Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
+			Rectangle borderRect = Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
 			Rectangle outLine = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
-			Rectangle rectangle3 = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32((double) (bounds.Height * 0.36)));
-			using (GraphicsPath path = GraphicsPathHelper.CreatePath(rectangle1, 2, corners, true))
+			Rectangle glossRect = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32(bounds.Height * 0.36));
+			using (GraphicsPath path = GraphicsPathHelper.CreatePath(borderRect, 2, corners, true))
 			{
 				using (SolidBrush brush = new SolidBrush(Color.FromArgb(alphaValue, ColorTable.ButtonFocusFill)))
 				{
@@ -602,9 +588,9 @@ namespace Solvelio.Windows.Drawing
 						g.DrawPath(pen2, path2);
 					}
 				}
-				using (GraphicsPath path3 = GraphicsPathHelper.CreatePath(rectangle3, 2, RoundStyle.Top, true))
+				using (GraphicsPath path3 = GraphicsPathHelper.CreatePath(glossRect, 2, RoundStyle.Top, true))
 				{
-					using (LinearGradientBrush brush2 = new LinearGradientBrush(rectangle3, Color.FromArgb(alphaValue, ColorTable.ButtonFocusGlossyTop), Color.FromArgb(alphaValue, ColorTable.ButtonFocusGlossyBottom), 90f))
+					using (LinearGradientBrush brush2 = new LinearGradientBrush(glossRect, Color.FromArgb(alphaValue, ColorTable.ButtonFocusGlossyTop), Color.FromArgb(alphaValue, ColorTable.ButtonFocusGlossyBottom), 90f))
 					{
 						brush2.WrapMode = WrapMode.TileFlipXY;
 						g.FillPath(brush2, path3);
@@ -627,24 +613,13 @@ namespace Solvelio.Windows.Drawing
 				g.FillRectangle(DrawingElement.GetSolidBrush(backColor), bounds);
 				return;
 			}
-			Rectangle rectangle1 = Rectangle.FromLTRB(bounds.Left, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
-			Rectangle outLine = Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
-			Rectangle rectangle3= Rectangle.FromLTRB(bounds.Left + 1, bounds.Top + 1, bounds.Right - 2, bounds.Top + Convert.ToInt32((double) (bounds.Height * 0.36)));
 			int radius = 2;
 
-			Rectangle rectangle11 = new Rectangle(bounds.Location, bounds.Size);
-			Rectangle rect = new Rectangle(Point.Empty, new Size(rectangle11.Width-1, rectangle11.Height-1));
-			
-			int num3 = ((bounds.Height * 5)/10);
-			Point point1 = new Point(0, 0);
-			Point point2 = new Point(rectangle11.Width, rectangle11.Height);
-			Rectangle rectangle = bounds;
-			rectangle.Height = (int) ((double) ((rectangle.Height * 5) / 10));
 			Color color1 = ControlPaintEx.Light(backColor);
 			Color color2 = ControlPaintEx.Dark(backColor);
 			using (Brush brush = new LinearGradientBrush(bounds, color1, color2, 90f))
 			{
-					using (GraphicsPath path2 = GraphicsPathHelper.CreatePath(rectangle11, radius, RoundStyle.All, true))
+					using (GraphicsPath path2 = GraphicsPathHelper.CreatePath(bounds, radius, RoundStyle.All, true))
 					{
 						g.FillPath(brush, path2);
 					}
@@ -654,14 +629,10 @@ namespace Solvelio.Windows.Drawing
 		public static void DrawBorder(Graphics g, RoundStyle corners, bool isMouseDown, Control control)
 		{
 			Rectangle cliRect = control.ClientRectangle;
-			Rectangle rectangle1 = Rectangle.FromLTRB(cliRect.Left, cliRect.Top, cliRect.Right - 1, cliRect.Bottom - 1);
-			Rectangle outLine = Rectangle.FromLTRB(cliRect.Left + 1, cliRect.Top + 1, cliRect.Right - 2, cliRect.Bottom - 2);
-			Rectangle rectangle3 = Rectangle.FromLTRB(cliRect.Left + 1, cliRect.Top + 1, cliRect.Right - 2, cliRect.Top + Convert.ToInt32((double) (cliRect.Height * 0.36)));
 			int radius = 2;
-			int num1 = radius;
 
-			Rectangle rectangle11 = new Rectangle(Point.Empty, cliRect.Size);
-			Rectangle rect = new Rectangle(Point.Empty, new Size(rectangle11.Width-1, rectangle11.Height-1));
+			Rectangle clientBounds = new Rectangle(Point.Empty, cliRect.Size);
+			Rectangle rect = new Rectangle(Point.Empty, new Size(clientBounds.Width-1, clientBounds.Height-1));
 			
 			// Border is black normally and uses the focus border colour while the mouse is down.
 			Color color = Color.Black;
@@ -669,9 +640,9 @@ namespace Solvelio.Windows.Drawing
 			{
 				color = ColorTable.ButtonFocusBorder;
 			}
-			using (GraphicsPath pathClient = GraphicsPathHelper.CreatePath(rectangle11, radius, RoundStyle.All, true))
+			using (GraphicsPath pathClient = GraphicsPathHelper.CreatePath(clientBounds, radius, RoundStyle.All, true))
 			{
-				using (GraphicsPath pathContent = GraphicsPathHelper.CreatePath(rect, num1, RoundStyle.All, true))
+				using (GraphicsPath pathContent = GraphicsPathHelper.CreatePath(rect, radius, RoundStyle.All, true))
 				{
 					using(Region region = new Region(pathClient))
 					{							
@@ -691,33 +662,33 @@ namespace Solvelio.Windows.Drawing
 		{
 			if (!string.IsNullOrEmpty(text))
 			{
-				StringFormat format1 = new StringFormat();
-				format1.Alignment = textAlign;
+				StringFormat format = new StringFormat();
+				format.Alignment = textAlign;
 				if (textAlign == System.Drawing.StringAlignment.Center)
 				{
-					SizeF ef1 = g.MeasureString(text, font);
+					SizeF textSize = g.MeasureString(text, font);
 					// Text that fits on one line, or that has no space to break at, is centered
 					// vertically by the formatter. Otherwise the block is offset by hand from an
 					// estimate of the wrapped line count.
-					if ((ef1.Width < rectangle.Width) || (text.IndexOf(' ') == -1))
+					if ((textSize.Width < rectangle.Width) || (text.IndexOf(' ') == -1))
 					{
-						format1.LineAlignment = StringAlignment.Center;
+						format.LineAlignment = StringAlignment.Center;
 					}
 					else
 					{
-						int num1 = (int) System.Math.Ceiling((double)((ef1.Width + 1f) / ((float) rectangle.Width)));
+						int lines = (int) System.Math.Ceiling((double)((textSize.Width + 1f) / rectangle.Width));
 						// Example: 3 lines of 15 px text in a 75 px tall rectangle give an offset
 						// of (75 - 45) / 2 = 15. The height shrinks by twice that offset.
-						int num2 = (int) ((rectangle.Height - ((float) (num1 * ef1.Height))) / 2f);
-						if (num2 < 0)
+						int offset = (int) ((rectangle.Height - ((float) (lines * textSize.Height))) / 2f);
+						if (offset < 0)
 						{
-							num2 = 0;
+							offset = 0;
 						}
-						rectangle = new Rectangle(rectangle.X, rectangle.Y + num2, rectangle.Width - 1, (rectangle.Height - 1) - (2 * num2));
+						rectangle = new Rectangle(rectangle.X, rectangle.Y + offset, rectangle.Width - 1, (rectangle.Height - 1) - (2 * offset));
 					}
 				}
-				g.DrawString(text, font, DrawingElement.GetSolidBrush(foreColor), rectangle, format1);
-				format1.Dispose();
+				g.DrawString(text, font, DrawingElement.GetSolidBrush(foreColor), rectangle, format);
+				format.Dispose();
 			}
 		}
 
@@ -763,8 +734,8 @@ namespace Solvelio.Windows.Drawing
 		public static Color Light(Color baseColor)
 		{
 			HLSColor hlsColor = new HLSColor(baseColor);
-			float darkPercentage = 0.5f;
-			return hlsColor.Lighter(darkPercentage);
+			float percOfLightLight = 0.5f;
+			return hlsColor.Lighter(percOfLightLight);
 		}
 
 		public static Color Light(Color baseColor, float percOfLightLight)
@@ -785,14 +756,13 @@ namespace Solvelio.Windows.Drawing
 			// A width of 0 draws nothing.
 			if (borderWidth != 0)
 			{
-				using (Pen greenPen = new Pen(borderColor, (float) borderWidth))
+				using (Pen borderPen = new Pen(borderColor, borderWidth))
 				{
 					// A wide pen is centered on its line, so the rectangle is inset by half the
 					// width to keep the stroke inside the bounds. Example: width 2 on a 100 px box
 					// draws a 98 px rectangle at offset 1.
-					int num1 = borderWidth / 2;
-					int num2 = 0;
-					graphics.DrawRectangle(greenPen, new Rectangle(bounds.Left + num1, bounds.Top + num1, (bounds.Width - borderWidth) - num2, (bounds.Height - borderWidth) - num2));
+					int halfWidth = borderWidth / 2;
+					graphics.DrawRectangle(borderPen, new Rectangle(bounds.Left + halfWidth, bounds.Top + halfWidth, bounds.Width - borderWidth, bounds.Height - borderWidth));
 				}
 			}
 		}
@@ -819,13 +789,12 @@ namespace Solvelio.Windows.Drawing
 
 		private static bool IsNearColor(Color color1, Color color2)
 		{
-			int abs1 = Math.Abs(color1.R - color2.R);
-			int abs2 = Math.Abs(color1.G - color2.G);
-			int abs3 = Math.Abs(color1.B - color2.B);
+			int diffR = Math.Abs(color1.R - color2.R);
+			int diffG = Math.Abs(color1.G - color2.G);
+			int diffB = Math.Abs(color1.B - color2.B);
 			// Colours count as near only when every channel differs by 20 or less. Example: (100,
 			// 100, 100) and (120, 90, 110) are near.
-			bool flag1 = (((abs1 <= 20) && (abs2 <= 20)) && !(abs3 > 20));
-			return flag1;
+			return (((diffR <= 20) && (diffG <= 20)) && !(diffB > 20));
 		}
 
 		/// <summary>
@@ -834,34 +803,34 @@ namespace Solvelio.Windows.Drawing
 		/// </summary>
 		public static void DrawBorder(Graphics graphics, Rectangle bounds, bool isSunken)
 		{
-			Pen pen1;
+			Pen pen;
 
 			if (isSunken)
 			{
-				pen1 =DrawingElement.GetPen(Color.FromArgb(128, 128, 128));
-				graphics.DrawRectangle(pen1, bounds.Left, bounds.Top, bounds.Width - 1, bounds.Height - 1);
+				pen =DrawingElement.GetPen(Color.FromArgb(128, 128, 128));
+				graphics.DrawRectangle(pen, bounds.Left, bounds.Top, bounds.Width - 1, bounds.Height - 1);
 
-				pen1 = DrawingElement.GetPen(Color.FromArgb(25, 25, 25));
-				graphics.DrawRectangle(pen1, bounds.Left + 1, bounds.Top + 1, bounds.Width - 3, bounds.Height - 3);
+				pen = DrawingElement.GetPen(Color.FromArgb(25, 25, 25));
+				graphics.DrawRectangle(pen, bounds.Left + 1, bounds.Top + 1, bounds.Width - 3, bounds.Height - 3);
 
-				pen1 = DrawingElement.GetPen(Color.FromArgb(223, 223, 223));
-				graphics.DrawLine(pen1, bounds.Right - 1, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
-				graphics.DrawLine(pen1, bounds.Left, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
+				pen = DrawingElement.GetPen(Color.FromArgb(223, 223, 223));
+				graphics.DrawLine(pen, bounds.Right - 1, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
+				graphics.DrawLine(pen, bounds.Left, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
 
-				pen1 =DrawingElement.GetPen(Color.FromArgb(175, 175, 175));
-				graphics.DrawLine(pen1, bounds.Right - 2, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
-				graphics.DrawLine(pen1, bounds.Left + 1, bounds.Bottom - 2, bounds.Right - 2, bounds.Bottom - 2);
+				pen =DrawingElement.GetPen(Color.FromArgb(175, 175, 175));
+				graphics.DrawLine(pen, bounds.Right - 2, bounds.Top + 1, bounds.Right - 2, bounds.Bottom - 2);
+				graphics.DrawLine(pen, bounds.Left + 1, bounds.Bottom - 2, bounds.Right - 2, bounds.Bottom - 2);
 			}
 			else
 			{
-				pen1 = DrawingElement.GetPen(Color.Black);
-				graphics.DrawRectangle(pen1, bounds.Left, bounds.Top, bounds.Width - 1, bounds.Height - 1);
+				pen = DrawingElement.GetPen(Color.Black);
+				graphics.DrawRectangle(pen, bounds.Left, bounds.Top, bounds.Width - 1, bounds.Height - 1);
 			
-				pen1 = DrawingElement.GetPen(Color.FromArgb(223, 223, 223));
-				graphics.DrawRectangle(pen1, bounds.Left + 1, bounds.Top + 1, bounds.Width - 3, bounds.Height - 3);
+				pen = DrawingElement.GetPen(Color.FromArgb(223, 223, 223));
+				graphics.DrawRectangle(pen, bounds.Left + 1, bounds.Top + 1, bounds.Width - 3, bounds.Height - 3);
 
-				pen1 = DrawingElement.GetPen(Color.FromArgb(128, 128, 128));
-				graphics.DrawRectangle(pen1, bounds.Left, bounds.Top, bounds.Width - 2, bounds.Height - 2);
+				pen = DrawingElement.GetPen(Color.FromArgb(128, 128, 128));
+				graphics.DrawRectangle(pen, bounds.Left, bounds.Top, bounds.Width - 2, bounds.Height - 2);
 			}
 		}
 
@@ -892,43 +861,43 @@ namespace Solvelio.Windows.Drawing
 			{
 				return;
 			}
-			StringFormat format2 = format.Clone() as StringFormat;
-			SizeF ef1 = g.MeasureString(text, font);
-			int num4;
-			int num5;
-			string text2;
-			int num6;
-			int num7;
+			StringFormat lineFormat = format.Clone() as StringFormat;
+			SizeF textSize = g.MeasureString(text, font);
+			int lines;
+			int offset;
+			string firstChar;
+			int charsPerLine;
+			int breakAt;
 
 			try
 			{
 				if (rectangle.Width >= 50)
 				{
-					if ((ef1.Width >= rectangle.Width) || text.IndexOf('\n') != -1)
+					if ((textSize.Width >= rectangle.Width) || text.IndexOf('\n') != -1)
 					{
-						num4 = (int) System.Math.Ceiling((double)((ef1.Width + 1f) / ((float) rectangle.Width)));
-						num5 = 0;
+						lines = (int) System.Math.Ceiling((double)((textSize.Width + 1f) / rectangle.Width));
+						offset = 0;
 						// The manual wrapping runs only for text with no space and no newline,
 						// because the formatter cannot break such a run by itself. A line break is
-						// inserted every num6 characters.
+						// inserted every charsPerLine characters.
 						if ((text.IndexOf(' ') == -1) && (text.IndexOf('\n') == -1))
 						{
-							text2 = text.Substring(0, 1);
-							SizeF ef2 = g.MeasureString(text2, font);
+							firstChar = text.Substring(0, 1);
+							SizeF charSize = g.MeasureString(firstChar, font);
 							// Characters per line come from the average glyph width of the whole
 							// string. Example: 100 px of text over 20 characters is 5 px each, so
 							// a 60 px rectangle holds 12 per line.
-							num6 = (int) (rectangle.Width / (ef1.Width / text.Length));
-							num7 = num6;
-							while (text.Length > num7)
+							charsPerLine = (int) (rectangle.Width / (textSize.Width / text.Length));
+							breakAt = charsPerLine;
+							while (text.Length > breakAt)
 							{
-								text = text.Insert(num7, "\n");
+								text = text.Insert(breakAt, "\n");
 								// The extra 1 skips past the newline just inserted, so each later
-								// break lands num6 real characters after the previous one.
-								num7 += num6 + 1;
+								// break lands charsPerLine real characters after the previous one.
+								breakAt += charsPerLine + 1;
 							}
 						}
-						switch (format2.LineAlignment)
+						switch (lineFormat.LineAlignment)
 						{
 							case System.Drawing.StringAlignment.Near:
 							{
@@ -936,24 +905,24 @@ namespace Solvelio.Windows.Drawing
 							}
 							case System.Drawing.StringAlignment.Far:
 							{
-								num5 = (int) ((rectangle.Height - ((float) (num4 * ef1.Height))) / 1f);
-								if (num5 < 0)
+								offset = (int) ((rectangle.Height - ((float) (lines * textSize.Height))) / 1f);
+								if (offset < 0)
 								{
-									num5 = 0;
+									offset = 0;
 								}
-								rectangle = new Rectangle(rectangle.X, rectangle.Y + num5, rectangle.Width - 1, ((rectangle.Height - 1) - num5));
-								format2.LineAlignment = System.Drawing.StringAlignment.Near;				
+								rectangle = new Rectangle(rectangle.X, rectangle.Y + offset, rectangle.Width - 1, ((rectangle.Height - 1) - offset));
+								lineFormat.LineAlignment = System.Drawing.StringAlignment.Near;				
 								break;
 							}
 							case System.Drawing.StringAlignment.Center:
 							{
-								num5 = (int) ((rectangle.Height - ((float) (num4 * ef1.Height))) / 2f);
-								if (num5 < 0)
+								offset = (int) ((rectangle.Height - ((float) (lines * textSize.Height))) / 2f);
+								if (offset < 0)
 								{
-									num5 = 0;
+									offset = 0;
 								}
-								rectangle = new Rectangle(rectangle.X, rectangle.Y + num5, rectangle.Width - 1, (rectangle.Height - 1) - (2 * num5));
-								format2.LineAlignment = System.Drawing.StringAlignment.Near;			
+								rectangle = new Rectangle(rectangle.X, rectangle.Y + offset, rectangle.Width - 1, (rectangle.Height - 1) - (2 * offset));
+								lineFormat.LineAlignment = System.Drawing.StringAlignment.Near;			
 								break;
 							}
 						}
@@ -965,9 +934,9 @@ namespace Solvelio.Windows.Drawing
 
 				throw;
 			}
-			using (Brush brush1 = new SolidBrush(foreColor))
+			using (Brush brush = new SolidBrush(foreColor))
 			{
-				g.DrawString(text, font, brush1, rectangle, format2);
+				g.DrawString(text, font, brush, rectangle, lineFormat);
 			}
 		}
 
@@ -979,46 +948,46 @@ namespace Solvelio.Windows.Drawing
 			}
 			// The caller's StringFormat is cloned, so changing LineAlignment here never alters the
 			// caller's instance.
-			StringFormat format1 = format.Clone() as StringFormat;
-			SizeF ef1 = g.MeasureString(text, font);
-			int num1, num4;
-			string text2;
-			SizeF ef2;
-			int num5, num6;
+			StringFormat lineFormat = format.Clone() as StringFormat;
+			SizeF textSize = g.MeasureString(text, font);
+			int lines, offset;
+			string firstChar;
+			SizeF charSize;
+			int charsPerLine, breakAt;
 			try
 			{
 				// Rectangles narrower than 50 px skip all wrapping and offset logic and are drawn
 				// as they are.
 				if (rectangle.Width >= 50)
 				{
-					if ((ef1.Width >= rectangle.Width) || text.IndexOf('\n') != -1)
+					if ((textSize.Width >= rectangle.Width) || text.IndexOf('\n') != -1)
 					{
 						// Estimated line count: measured width plus 1, divided by the rectangle
 						// width and rounded up. Example: 130 px of text in a 60 px rectangle gives
 						// 3 lines.
-						num1 = (int) System.Math.Ceiling((double)((ef1.Width + 1f) / ((float) rectangle.Width)));
-						num4 = 0;
+						lines = (int) System.Math.Ceiling((double)((textSize.Width + 1f) / rectangle.Width));
+						offset = 0;
 						if ((text.IndexOf(' ') == -1) && (text.IndexOf('\n') == -1))
 						{
-							text2 = text.Substring(0, 1);
-							ef2 = g.MeasureString(text2, font);
+							firstChar = text.Substring(0, 1);
+							charSize = g.MeasureString(firstChar, font);
 							// Unlike DrawText1, characters per line here come from the width of
 							// the first character alone. Example: a 60 px rectangle and a 6 px
 							// first glyph give 10 per line.
-							num5 = Convert.ToInt32(rectangle.Width / ef2.Width);
-							num6 = num5;
-							// num1 counts lines. It restarts at 1 and grows with each inserted
+							charsPerLine = Convert.ToInt32(rectangle.Width / charSize.Width);
+							breakAt = charsPerLine;
+							// The line count restarts at 1 and grows with each inserted
 							// break, so the vertical offset below uses the real line count rather
 							// than the width estimate.
-							num1 = 1;
-							while (text.Length > num6)
+							lines = 1;
+							while (text.Length > breakAt)
 							{
-								text = text.Insert(num6, "\n");
-								num6 = num6 + num5 + 1;
-								num1++;
+								text = text.Insert(breakAt, "\n");
+								breakAt = breakAt + charsPerLine + 1;
+								lines++;
 							}
 						}
-						switch (format1.LineAlignment)
+						switch (lineFormat.LineAlignment)
 						{
 							case System.Drawing.StringAlignment.Near:
 							{
@@ -1028,28 +997,28 @@ namespace Solvelio.Windows.Drawing
 							{
 								// For Far alignment the whole free height goes above the text, so
 								// the block sits at the bottom.
-								num4 = (int) ((rectangle.Height - ((float) (num1 * ef1.Height))) / 1f);
-								if (num4 < 0)
+								offset = (int) ((rectangle.Height - ((float) (lines * textSize.Height))) / 1f);
+								if (offset < 0)
 								{
-									num4 = 0;
+									offset = 0;
 								}
-								rectangle = new Rectangle(rectangle.X, rectangle.Y + num4, rectangle.Width - 1, ((rectangle.Height - 1) - num4));
-																format1.LineAlignment = System.Drawing.StringAlignment.Near;
+								rectangle = new Rectangle(rectangle.X, rectangle.Y + offset, rectangle.Width - 1, ((rectangle.Height - 1) - offset));
+																lineFormat.LineAlignment = System.Drawing.StringAlignment.Near;
 								break;
 							}
 							case System.Drawing.StringAlignment.Center:
 							{
-								// Centers the block of num1 lines by hand, then switches to Near
+								// Centers the block of lines by hand, then switches to Near
 								// alignment so the formatter does not center it a second time. The
 								// offset is clamped at 0 when the text is taller than the
 								// rectangle.
-								num4 = (int) ((rectangle.Height - ((float) (num1 * ef1.Height))) / 2f);
-								if (num4 < 0)
+								offset = (int) ((rectangle.Height - ((float) (lines * textSize.Height))) / 2f);
+								if (offset < 0)
 								{
-									num4 = 0;
+									offset = 0;
 								}
-								rectangle = new Rectangle(rectangle.X, rectangle.Y + num4, rectangle.Width - 1, (rectangle.Height - 1) - (2 * num4));
-								format1.LineAlignment = System.Drawing.StringAlignment.Near;
+								rectangle = new Rectangle(rectangle.X, rectangle.Y + offset, rectangle.Width - 1, (rectangle.Height - 1) - (2 * offset));
+								lineFormat.LineAlignment = System.Drawing.StringAlignment.Near;
 								break;
 							}
 						}
@@ -1062,9 +1031,9 @@ namespace Solvelio.Windows.Drawing
 				throw;
 			}
 
-			using (Brush brush1 = new SolidBrush(foreColor))
+			using (Brush brush = new SolidBrush(foreColor))
 			{
-				g.DrawString(text, font, brush1, rectangle, format1);
+				g.DrawString(text, font, brush, rectangle, lineFormat);
 			}
 		}
 
@@ -1144,13 +1113,11 @@ namespace Solvelio.Windows.Drawing
 			uint clSystemMask = delphiColor >>24&0xFF;
 			if (clSystemMask == 0x01 || clSystemMask == 0xFF)
 				return Color.Transparent;
-			int b = (int)(delphiColor & 0xFF);
+			int r = (int)(delphiColor & 0xFF);
 			int g = (int)(delphiColor >> 8 & 0xFF);
-			int r = (int)(delphiColor >> 16 & 0xFF);
+			int b = (int)(delphiColor >> 16 & 0xFF);
 			#endregion
-			// The arguments are passed in the order (low byte, middle byte, high byte), which
-			// makes the low byte the red channel.
-			return Color.FromArgb(b, g,r);
+			return Color.FromArgb(r, g, b);
 		}
 
 		/// <summary>
