@@ -140,7 +140,7 @@ namespace Solvelio.Windows.Drawing
 
             // The border is always derived from BackColor, even when the selected colour fills the
             // element.
-            Color borderColor = ControlPaintEx.Light(BackColor, 0.3f);
+            Color borderColor = ControlPaintEx.Light(BackColor, VisualStyleManager.BORDER_LIGTH_PERC);
             Color backColor = BackColor;
             Color foreColor = ForeColor;
 
@@ -155,7 +155,7 @@ namespace Solvelio.Windows.Drawing
                 }
                 if (IsMouseDown)
                 {
-                    borderColor = ControlPaintEx.Dark(BackColor, 0.3f);
+                    borderColor = ControlPaintEx.Dark(BackColor, VisualStyleManager.BORDER_DRAK_PERC);
                     backColor = ControlPaintEx.Light(backColor);
                     foreColor = ControlPaintEx.DarkDark(ForeColor);
                 }

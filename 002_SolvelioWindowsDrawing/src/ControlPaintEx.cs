@@ -773,7 +773,7 @@ namespace Solvelio.Windows.Drawing
 		/// </summary>
 		public static void DrawBorder(Graphics graphics, Rectangle bounds, int borderWidth, bool isMouseDown, Color backColor, Color foreColor, Color parentBackColor)
 		{
-			Color borderColor = ControlPaintEx.Light(backColor, 0.3f);
+			Color borderColor = ControlPaintEx.Light(backColor, VisualStyleManager.BORDER_LIGTH_PERC);
 
 			if (IsNearColor(backColor, parentBackColor))
 			{
@@ -782,7 +782,7 @@ namespace Solvelio.Windows.Drawing
 			
 			if (isMouseDown)
 			{
-				borderColor = ControlPaintEx.Dark(borderColor, 0.3f);
+				borderColor = ControlPaintEx.Dark(borderColor, VisualStyleManager.BORDER_DRAK_PERC);
 			}
 			DrawBorder(graphics, bounds, borderWidth, borderColor);
 		}
