@@ -141,9 +141,9 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
                     rectClr.Height = Size.Height;
                     using (var g = System.Drawing.Graphics.FromImage(bmp as System.Drawing.Bitmap))
                     {
-                        using (var FGbrush = new SolidBrush(LEDFont.BlackBackgroundWhiteText ? Color.Black : Color.White))
+                        using (var backgroundBrush = new SolidBrush(LEDFont.BlackBackgroundWhiteText ? Color.Black : Color.White))
                         {
-                            g.FillRectangle(FGbrush, rectClr);
+                            g.FillRectangle(backgroundBrush, rectClr);
                         }
                     }
 
@@ -198,9 +198,7 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
             // Returns 0 so that callers do not advance for characters without a font.
             if (font == null) return 0;
 
-            var len=font.DrawChar(bmp, c, x, y);
-
-            return len;
+            return font.DrawChar(bmp, c, x, y);
 
         }
 

@@ -115,10 +115,10 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
                 }
             }
             string pixel = name.Substring(start, name.Length - start);
-            string[] arr = pixel.ToUpper().Split(new char[] {'X'});
-            // A name without an 'X' leaves only one part, and indexing arr[1] then throws.
-            this.charWidth = Convert.ToInt32(arr[0]);
-            this.charHeight = Convert.ToInt32(arr[1]);
+            string[] parts = pixel.ToUpper().Split(new char[] {'X'});
+            // A name without an 'X' leaves only one part, and indexing parts[1] then throws.
+            this.charWidth = Convert.ToInt32(parts[0]);
+            this.charHeight = Convert.ToInt32(parts[1]);
 
             // A file whose path contains "CHINESE" is indexed by GB2312 code instead of by
             // character value.
@@ -155,8 +155,7 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
         {
             foreach(char ch in text)
             {
-                int w = DrawChar(bmp, ch, x, y);
-                x += w;
+                x += DrawChar(bmp, ch, x, y);
             }
         }
 
@@ -202,9 +201,9 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
         /// GB2312 row/column to linear index, with both bytes starting at 0xA1 (161); e.g.
         /// 0xB0,0xA1 gives 15*94+0 = 1410.
         /// </summary>
-        int GetChineseCodeGB2312(int Hb, int Lb)
+        int GetChineseCodeGB2312(int highByte, int lowByte)
         {
-            return (((Hb - 161) * 94) + (Lb - 161));
+            return (((highByte - 161) * 94) + (lowByte - 161));
         }
 
         public static void SetPixel( Bitmap bmp, int x, int y )
@@ -401,43 +400,42 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
             }
             // Each column takes ceil(height/8) bytes; a 16-high font uses 2 bytes per column, so
             // an 8-wide glyph takes 16 bytes.
-            int h = height / BYTE_LENGTH;
+            int bytesPerColumn = height / BYTE_LENGTH;
             if (height % BYTE_LENGTH != 0)
             {
-                h++;
+                bytesPerColumn++;
             }
-            int lenPerChar = h * width;
+            int lenPerChar = bytesPerColumn * width;
             int startIndex = index * lenPerChar;
             int endIndex = startIndex + lenPerChar - 1;
 
-            int xxx = x;
+            int pixelX = x;
             // Pixels are written from the bottom row (y-1+height) upward, the most significant bit
             // first.
             y--;
-            int yyy = y + height;
+            int pixelY = y + height;
             int lineCount = 0;
-            Size size = GetSizeOfBmp( bmp );
             for (int i = startIndex; i <= endIndex; i++)
             {
-                byte b = fontBuffer[i];
-                int flag = 0x80;
+                byte bits = fontBuffer[i];
+                int mask = 0x80;
                 for (int j = 0; j < BYTE_LENGTH; j++)
                 {
-                    bool isEmpty = (b & flag) == 0;
+                    bool isEmpty = (bits & mask) == 0;
                     if (!isEmpty)
                     {
-                        SetPixel( bmp , xxx, yyy);
+                        SetPixel( bmp , pixelX, pixelY);
                     }
 
-                    flag /= 2;
-                    yyy--;
+                    mask /= 2;
+                    pixelY--;
                     lineCount++;
                     // Once a column is complete, any padding bits in its last byte are skipped and
                     // the next column starts.
                     if (lineCount >= height)
                     {
-                        yyy = y + height;
-                        xxx++;
+                        pixelY = y + height;
+                        pixelX++;
                         lineCount = 0;
                         break;
                     }

@@ -96,8 +96,7 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
             // text.
             if (Paint != null)
             {
-                var evnt = new LedGraphicPaintEventArgs(bmpData);
-                Paint(this, evnt);
+                Paint(this, new LedGraphicPaintEventArgs(bmpData));
             }
 
             //解除锁定
@@ -175,81 +174,81 @@ namespace Solvelio.Windows.Drawing.LEDGraphics
             // Sample layout for a 132x65 display: a 12-pixel name row, then two 24-pixel rows at
             // y=14 and y=38. The left column spans x 0-55 and the right column x 63-126.
             // LEDDrawerProvider.Initialize must have run first.
-            var ret = new LedGraphicLayout();
+            var layout = new LedGraphicLayout();
 
-            ret.Add(new LedGraphicBlock()
+            layout.Add(new LedGraphicBlock()
             {
                 Name = "Name",
                 Bounds = new Rectangle(0, 0, 132, 12)
             });
 
             // Far alignment right-aligns the figure, so digits line up at the column's right edge.
-            ret.Add(new LedGraphicBlock()
+            layout.Add(new LedGraphicBlock()
             {
                 Name = "Tare",
                 Bounds = new Rectangle(0, 14, 56, 24),
                 LineAlignment = StringAlignment.Far
             });
 
-            ret.Add(new LedGraphicBlock()
+            layout.Add(new LedGraphicBlock()
             {
                 Name = "Weight",
                 Bounds = new Rectangle(0 + 63, 14, 64, 24),
                 LineAlignment = StringAlignment.Far
             });
 
-            ret.Add(new LedGraphicBlock()
+            layout.Add(new LedGraphicBlock()
             {
                 Name = "Price",
                 Bounds = new Rectangle(0, 38, 56, 24),
                 LineAlignment = StringAlignment.Far
             });
 
-            ret.Add(new LedGraphicBlock()
+            layout.Add(new LedGraphicBlock()
             {
                 Name = "Amount",
                 Bounds = new Rectangle(0 + 63, 38, 64, 24),
                 LineAlignment = StringAlignment.Far
             });
 
-            var Tare = "13.456";
-            var Weight = "123.456";
-            var Price = "123.45";
-            var Amount = "1234.56";
+            var tare = "13.456";
+            var weight = "123.456";
+            var price = "123.45";
+            var amount = "1234.56";
 
-            var kgLen = "kg";
-            var kgSymbol = LEDFont.YUAN_PER_KG;
+            var kgUnit = "kg";
+            var pricePerKgSymbol = LEDFont.YUAN_PER_KG;
             var amountSymbol = "￥";
 
             // A unit or currency sign is added only when the whole string still fits the block
             // width. Otherwise the bare number is shown.
-            if (LEDDrawerProvider.GetInstance().MeasureString(ret["Tare"].LineHeight, Tare + kgLen).Width <= ret["Tare"].Bounds.Width)
+            if (LEDDrawerProvider.GetInstance().MeasureString(layout["Tare"].LineHeight, tare + kgUnit).Width <= layout["Tare"].Bounds.Width)
             {
-                Tare += kgLen;
+                tare += kgUnit;
             }
 
-            if (LEDDrawerProvider.GetInstance().MeasureString(ret["Weight"].LineHeight, Weight + kgLen).Width <= ret["Weight"].Bounds.Width)
+            if (LEDDrawerProvider.GetInstance().MeasureString(layout["Weight"].LineHeight, weight + kgUnit).Width <= layout["Weight"].Bounds.Width)
             {
-                Weight += kgLen;
+                weight += kgUnit;
             }
 
-            if (LEDDrawerProvider.GetInstance().MeasureString(ret["Price"].LineHeight, Price + kgSymbol).Width <= ret["Price"].Bounds.Width)
+            if (LEDDrawerProvider.GetInstance().MeasureString(layout["Price"].LineHeight, price + pricePerKgSymbol).Width <= layout["Price"].Bounds.Width)
             {
-                Price += kgSymbol;
+                price += pricePerKgSymbol;
             }
 
-            if (LEDDrawerProvider.GetInstance().MeasureString(ret["Amount"].LineHeight, amountSymbol + Amount).Width <= ret["Amount"].Bounds.Width)
+            if (LEDDrawerProvider.GetInstance().MeasureString(layout["Amount"].LineHeight, amountSymbol + amount).Width <= layout["Amount"].Bounds.Width)
             {
-                Amount = amountSymbol + Amount;
+                amount = amountSymbol + amount;
             }
 
-            ret["Name"].Text = "Apple - 山东红富士";
-            ret["Tare"].Text = Tare;
-            ret["Weight"].Text = Weight;
-            ret["Price"].Text = Price;
-            ret["Amount"].Text = Amount;
+            layout["Name"].Text = "Apple - 山东红富士";
+            layout["Tare"].Text = tare;
+            layout["Weight"].Text = weight;
+            layout["Price"].Text = price;
+            layout["Amount"].Text = amount;
 
-            return ret;
+            return layout;
         }
     }
 }
