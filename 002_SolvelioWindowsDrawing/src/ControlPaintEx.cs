@@ -186,7 +186,6 @@ namespace Solvelio.Windows.Drawing
 				Pen pen = DrawingElement.GetPen(headerColors[j]);
 				g.DrawLine(pen, bounds.Left, j, bounds.Width, j);
 			}
-			int height = bounds.Height;
 			for (int k = 0; k < frameColors.Length; k++)
 			{				
 				int inset = 0;
