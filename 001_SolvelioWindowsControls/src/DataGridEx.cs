@@ -1018,10 +1018,10 @@ namespace Solvelio.Windows.Controls
             if (_cm != null && _groupedColumns != null)
             {
                 PropertyDescriptorCollection propCol = _cm.GetItemProperties();
-                foreach (DataGridExGroupColumn dgGropedColumn in _groupedColumns)
+                foreach (DataGridExGroupColumn groupColumn in _groupedColumns)
                 {
-                    dgGropedColumn.column = _columns[dgGropedColumn.ColumnName];
-                    dgGropedColumn.Propdesc = propCol.Find(dgGropedColumn.ColumnName, true);
+                    groupColumn.column = _columns[groupColumn.ColumnName];
+                    groupColumn.Propdesc = propCol.Find(groupColumn.ColumnName, true);
                 }
             }
         }

@@ -392,8 +392,8 @@ namespace Solvelio.Windows.Controls
             }
         }
 
-        private List<ControlElement> _chas = new List<ControlElement>();
-        private String _chaContent = String.Empty;
+        private List<ControlElement> _charKeys = new List<ControlElement>();
+        private String _charContent = String.Empty;
 
         private String _signContent = "1 2 3 4 5 6 7 8 9 0 : ; ( ) $ [ ] \" _ ' , °C ! + - * %";
 
@@ -700,9 +700,9 @@ namespace Solvelio.Windows.Controls
 
             this.Buttons.Clear();
             _defaultBoundses.Clear();
-            _chas.Clear();
+            _charKeys.Clear();
 
-            List<Char> cs = new List<Char>();
+            List<Char> keyChars = new List<Char>();
 
             Int32 prefFontSize = 18;
 
@@ -766,8 +766,8 @@ namespace Solvelio.Windows.Controls
                         if (control.Text.Length == 1)
                         {
                             char c = control.Text[0];
-                            this._chas.Add(control);
-                            cs.Add(c);
+                            this._charKeys.Add(control);
+                            keyChars.Add(c);
                         }
                         break;
                 }
@@ -775,16 +775,16 @@ namespace Solvelio.Windows.Controls
                 this.Buttons.Add(control);
                 _defaultBoundses.Add(control.Bounds);
             }
-            // Both lists are reversed so that _chas and cs stay index-aligned, which
+            // Both lists are reversed so that _charKeys and keyChars stay index-aligned, which
             // ChangeCharactors relies on.
-            _chas.Reverse();
-            cs.Reverse();
+            _charKeys.Reverse();
+            keyChars.Reverse();
 
-            foreach (char c in cs)
+            foreach (char c in keyChars)
             {
-                // _chaContent is never cleared, so every layout load appends the current
+                // _charContent is never cleared, so every layout load appends the current
                 // characters to whatever was there before.
-                _chaContent += c + " ";
+                _charContent += c + " ";
             }
 
             // The default size includes the words strip, so the scale factors in Scale are
@@ -1208,16 +1208,16 @@ namespace Solvelio.Windows.Controls
 
         private void ChangeCharactors(String content)
         {
-            // The content is split on spaces and assigned in order to _chas. Extra keys keep their
+            // The content is split on spaces and assigned in order to _charKeys. Extra keys keep their
             // text, and extra tokens are ignored.
             string[] chars = content.Split(' ');
-            for (int i = 0; i < _chas.Count; i++)
+            for (int i = 0; i < _charKeys.Count; i++)
             {
                 if (chars.Length <= i)
                 {
                     break;
                 }
-                _chas[i].Text = chars[i];
+                _charKeys[i].Text = chars[i];
             }
             Invalidate();
         }
@@ -1537,7 +1537,7 @@ namespace Solvelio.Windows.Controls
             if (_iputMode != KeyboradIputModes.Number)
             {
                 Boolean upperCase = (_capslock && !_shift) || (!_capslock && _shift);
-                foreach (ControlElement element in _chas)
+                foreach (ControlElement element in _charKeys)
                 {
                     if (upperCase)
                     {

@@ -60,7 +60,7 @@ namespace Solvelio.Windows.Controls
             this.keyboard.Text = "keyboard1";
             this.keyboard.WordsCurrentPage = 0;
             this.keyboard.WordsForeColor = System.Drawing.Color.White;
-            this.keyboard.ButtonClick += new Solvelio.Windows.Controls.KeyboardButtonClickEventHandler(this.keyboard1_ButtonClick);
+            this.keyboard.ButtonClick += new Solvelio.Windows.Controls.KeyboardButtonClickEventHandler(this.keyboard_ButtonClick);
             // 
             // KeyboardForm
             // 
@@ -239,7 +239,7 @@ namespace Solvelio.Windows.Controls
         }
 
         #region Event handler methods==========================================
-        private void keyboard1_ButtonClick(object sender, KeyboardEventArgs e)
+        private void keyboard_ButtonClick(object sender, KeyboardEventArgs e)
         {
             OnButtonClick(e);
         }

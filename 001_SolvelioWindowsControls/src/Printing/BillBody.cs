@@ -306,7 +306,7 @@ namespace Solvelio.Windows.Controls.Printing
 			Rectangle rect;
 			
 			int nameWidth = _mappings["NAME"].Width;
-			bool drawDisocunt = true;
+			bool drawDiscount = true;
 			bool drawPrice = true;
 			bool drawQty = true;
 			
@@ -319,24 +319,24 @@ namespace Solvelio.Windows.Controls.Printing
 				if(qty == 1 && price == originalPrice && sizeF.Width > _mappings["NAME"].Width + _mappings["DISCOUNT"].Width){
 					if(sizeF.Width > _mappings["NAME"].Width + _mappings["DISCOUNT"].Width + _mappings["PRICE"].Width){
 						nameWidth = nameWidth + _mappings["DISCOUNT"].Width + _mappings["PRICE"].Width + _mappings["QTY"].Width;
-						drawDisocunt = false;
+						drawDiscount = false;
 						drawPrice = false;
 						drawQty = false;
 					}else{
 						nameWidth = nameWidth + _mappings["DISCOUNT"].Width + _mappings["PRICE"].Width;
-						drawDisocunt = false;
+						drawDiscount = false;
 						drawPrice = false;					
 					}
 				}else{
 					nameWidth = nameWidth + _mappings["DISCOUNT"].Width;
-					drawDisocunt = false;
+					drawDiscount = false;
 				}
 			}
 
 			rect = new Rectangle(Padding.Left, y, nameWidth, height);
 			graphics.DrawString(name, this.Font, DrawingElement.GetSolidBrush(this.ForeColor), rect, _leftCenterStringFormat);
 			
-			if(drawDisocunt){
+			if(drawDiscount){
 				rect = new Rectangle(rect.Right, rect.Top, _mappings["DISCOUNT"].Width, rect.Height);
 				// With IsDiscountOff the value shown is what was taken off, for example 100.00 -
 				// 85.00 prints "15%".
