@@ -932,12 +932,12 @@ namespace Solvelio.Windows.Controls
                 height -= _sbHorz.Height;
             }
 
-            int visiableRows = height / _rowHeight;
+            int visibleRows = height / _rowHeight;
             if (height % _rowHeight != 0)
             {
-                visiableRows++;
+                visibleRows++;
             }
-            return visiableRows;
+            return visibleRows;
         }
 
         public virtual void PageUp()
@@ -946,10 +946,10 @@ namespace Solvelio.Windows.Controls
             {
                 return;
             }
-            int visiableRows = GetRowCountOnePage();
+            int visibleRows = GetRowCountOnePage();
             // Moves back by one page less one row, so the old first row stays on screen as the new
             // last row. The result is clamped at 0.
-            int idx = _rowVisibleFirst - visiableRows + 1;
+            int idx = _rowVisibleFirst - visibleRows + 1;
             if (idx < 0)
             {
                 idx = 0;
@@ -966,8 +966,8 @@ namespace Solvelio.Windows.Controls
             {
                 return;
             }
-            int visiableRows = GetRowCountOnePage();
-            int idx = _rowVisibleFirst + visiableRows - 1;  
+            int visibleRows = GetRowCountOnePage();
+            int idx = _rowVisibleFirst + visibleRows - 1;  
             // When a full page step would run past the data, nothing moves, instead of stopping at
             // the last row.
             if (idx > _cm.Count - 1)

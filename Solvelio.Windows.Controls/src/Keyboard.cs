@@ -667,9 +667,9 @@ namespace Solvelio.Windows.Controls
 
             // The words strip is 32 px high only for simplified Chinese outside number mode. The
             // layout's keys are shifted down by this height plus the padding.
-            int wordAreaheight = GetWordsAreaHeight();
+            int wordAreaHeight = GetWordsAreaHeight();
 
-            _wordsArea = new Rectangle(_wordsAreaPadding, _wordsAreaPadding, serializeModel.Width - 2 * _wordsAreaPadding, wordAreaheight);
+            _wordsArea = new Rectangle(_wordsAreaPadding, _wordsAreaPadding, serializeModel.Width - 2 * _wordsAreaPadding, wordAreaHeight);
             currentKeyboardSize = new Size(serializeModel.Width, serializeModel.Height);
             if (this.BackColor != serializeModel.BackColor.ToColor())
             {
@@ -717,7 +717,7 @@ namespace Solvelio.Windows.Controls
                 // Key bounds are stored in layout coordinates below the words strip.
                 // _defaultBoundses keeps them unscaled so that every resize starts again from the
                 // originals.
-                control.Bounds = new Rectangle(model.Left, model.Top + wordAreaheight + _wordsAreaPadding, model.Width, model.Height);
+                control.Bounds = new Rectangle(model.Left, model.Top + wordAreaHeight + _wordsAreaPadding, model.Width, model.Height);
                 control.BackColor = Color.FromArgb(0x1D, 0x1C, 0x21);
                 control.ForeColor = Color.FromArgb(0xff, 0xFF, 0xFF);
                 control.Text = model.Text;
@@ -789,7 +789,7 @@ namespace Solvelio.Windows.Controls
 
             // The default size includes the words strip, so the scale factors in Scale are
             // measured against the full control height and not just the key area.
-            _defaultSize = new Size(serializeModel.Width, serializeModel.Height + wordAreaheight + _wordsAreaPadding);
+            _defaultSize = new Size(serializeModel.Width, serializeModel.Height + wordAreaHeight + _wordsAreaPadding);
             _defaultWordAreaBounds = _wordsArea;
             _defaultWordsNextBounds = _wordsNextElement.Bounds;
             _defaultWordsPriorBounds = _wordsPriorElement.Bounds;
